@@ -1,0 +1,134 @@
+using Alvitec.Toolset;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Alvitec.FarLoneSails
+{
+    [System.Serializable]
+    public sealed class DynamicParticleSystem
+    {
+        public ParticleSystem particleSystem;
+        [SerializeField, CurveProperty]
+        private AnimationCurve speedCurve;
+        [SerializeField, CurveProperty]
+        private AnimationCurve sizeCurve;
+        [SerializeField, CurveProperty]
+        private AnimationCurve emissionCurve;
+        [SerializeField]
+        private bool applyGravity = false;
+        [SerializeField, CurveProperty]
+        private AnimationCurve gravityCurve;
+
+        private ParticleSystemData particleSystemData = new ParticleSystemData();
+
+        private bool hasBeenInitialized = false;
+
+        private IEnumerator updateColorRoutine;
+
+        public DynamicParticleSystem() { }
+
+        public void StoreInitialParticleSystemConfiguration()
+        {
+            if (!hasBeenInitialized)
+            {
+                particleSystemData.main = particleSystem.main;
+                particleSystemData.emission = particleSystem.emission;
+
+                particleSystemData.initialStartSpeed = particleSystem.main.startSpeed;
+                particleSystemData.tempStartSpeed = particleSystem.main.startSpeed;
+                particleSystemData.initialGravity = particleSystem.main.gravityModifier;
+                particleSystemData.tempGravity = particleSystem.main.gravityModifier;
+                particleSystemData.initialStartSize = particleSystem.main.startSize;
+                particleSystemData.tempStartSize = particleSystem.main.startSize;
+                particleSystemData.initialStartEmission = particleSystem.emission.rateOverTime;
+                particleSystemData.tempStartEmission = particleSystem.emission.rateOverTime;
+                particleSystemData.initialStartColor = particleSystem.main.startColor;
+                particleSystemData.tempStartColor = particleSystem.main.startColor;
+
+                hasBeenInitialized = true;
+            }
+        }
+
+        public void UpdateParticles(float intensity)
+        {
+            ParticleSystem.MainModule main = particleSystem.main;
+            main.startSpeed = RecalculateCurve(particleSystemData.tempStartSpeed, particleSystemData.initialStartSpeed, speedCurve.Evaluate(intensity));
+
+            main.startSize = RecalculateCurve(particleSystemData.tempStartSize, particleSystemData.initialStartSize, sizeCurve.Evaluate(intensity));
+            
+            if (applyGravity)
+            {
+                main.gravityModifier = RecalculateCurve(particleSystemData.tempGravity, particleSystemData.initialGravity, gravityCurve.Evaluate(intensity));
+            }
+
+            ParticleSystem.EmissionModule emission = particleSystem.emission;
+            emission.rateOverTime = RecalculateCurve(particleSystemData.tempStartEmission, particleSystemData.initialStartEmission, emissionCurve.Evaluate(intensity));
+            
+        }
+
+        public float GetAlpha()
+        {
+            return particleSystem.main.startColor.color.a;
+        }
+
+        public void UpdateParticleAlpha(float alpha)
+        {
+            ParticleSystem.MainModule main = particleSystem.main;
+            main.startColor = new Color(main.startColor.color.r, main.startColor.color.g, main.startColor.color.b, alpha/255f);
+
+        }
+
+        private ParticleSystem.MinMaxCurve RecalculateCurve(ParticleSystem.MinMaxCurve tempCurve, ParticleSystem.MinMaxCurve initialCurve, float multyplier)
+        {
+            if (tempCurve.mode == ParticleSystemCurveMode.Constant)
+            {
+                tempCurve.constant = (multyplier * initialCurve.constant);
+            }
+            else if (tempCurve.mode == ParticleSystemCurveMode.TwoConstants)
+            {
+                tempCurve.constantMin = (multyplier * initialCurve.constantMin);
+                tempCurve.constantMax = (multyplier * initialCurve.constantMax);
+            }
+            else if (tempCurve.mode == ParticleSystemCurveMode.Curve)
+            {
+                for (int i = 0; i < tempCurve.curve.keys.Length; i++)
+                {
+                    tempCurve.curve.keys[i].value = (initialCurve.curve.keys[i].value * multyplier);
+                }
+            }
+            else if (tempCurve.mode == ParticleSystemCurveMode.TwoCurves)
+            {
+                for (int i = 0; i < tempCurve.curveMin.keys.Length; i++)
+                {
+                    tempCurve.curveMin.keys[i].value = (initialCurve.curveMin.keys[i].value * multyplier);
+                }
+                for (int i = 0; i < tempCurve.curveMax.keys.Length; i++)
+                {
+                    tempCurve.curveMax.keys[i].value = (initialCurve.curveMax.keys[i].value * multyplier);
+                }
+            }
+
+            return tempCurve;
+        }
+
+        private Color CalculateColorBlend(Color startColor, Color targetColor, float multiplyer)
+        {
+            return (targetColor - startColor) * multiplyer;
+        }
+
+        public void UpdateParticleColor(float v, Color targetHue)
+        {
+            ParticleSystem.MinMaxGradient main = particleSystem.main.startColor;
+            if  (main.mode == ParticleSystemGradientMode.Color)
+            {
+                main.color = particleSystemData.initialStartColor.color + (targetHue - particleSystemData.initialStartColor.color) * v;
+                ParticleSystem.MainModule mainModule = particleSystem.main;
+                mainModule.startColor = main;
+            } else
+            {
+                Debug.LogWarning("ParticleSystem: Unable to blend between color gradients");
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Special class for mailboxes
+/// </summary>
+public class ItemMailBox : MonoBehaviour
+{
+    
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+
+// Mimics an item's position
+namespace Alvitec.FarLoneSails
+{
+    public class ItemMimic : MonoBehaviour
+    {
+        [SerializeField]
+        private Item targetItem;
+
+        private Vector3 temp;
+
+        private void FixedUpdate()
+        {
+            if (transform.position != targetItem.GetPosition())
+            {
+                transform.position = targetItem.GetPosition();
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+using Alvitec.AnimationSystem;
+
+
+
+namespace Alvitec.FarLoneSails
+{
+    public class SailForce : DynamicFloat
+    {
+        [SerializeField]
+        Vehicle vehicle;
+        [SerializeField]
+        float multiplier = 1;
+
+
+
+        public override float GetValue()
+        {
+            return vehicle.modules.sail.GetButtonForce() * multiplier;
+        }
+    }
+}

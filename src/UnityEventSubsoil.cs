@@ -1,0 +1,8 @@
+using UnityEngine.Events;
+
+namespace Alvitec.FarLoneSails
+{
+	public class UnityEventSubsoil : UnityEvent<GroundTypeVehicle>
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Alvitec.FarLoneSails
+{
+	public static class VehicleAnimationParameter
+	{
+		public static int speed = Animator.StringToHash("speed");
+	}
+}
