@@ -525,7 +525,7 @@ namespace Alvitec.FarLoneSails
                     else if ((transform.parent != null && !LayerTool.IsInLayer(ignoreLayer, currentGround.layer)) || position == CharacterPosition.Start)
                     {
                         transform.SetParent(null);
-                        SceneManager.MoveGameObjectToScene(gameObject, startScene);
+                        UnityEngine.SceneManagement.SceneManager.MoveGameObjectToScene(gameObject, startScene);
 
                         currentParent = null;
                         SetPosition(CharacterPosition.OnField);

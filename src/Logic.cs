@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using FMODUnity;
 using FMOD.Studio;
+using Alvitec.Toolset;
 
 
 //Camera quality

@@ -15,7 +15,7 @@ namespace Alvitec.FarLoneSails
 
         private void Update()
         {
-            if (Input.GetKey(KeyCode.LeftShift) && Input.GetKeyDown(KeyCode.Y))
+            if (UnityEngine.Input.GetKey(KeyCode.LeftShift) && UnityEngine.Input.GetKeyDown(KeyCode.Y))
             {
                 if (postProcessLayer.antialiasingMode == PostProcessLayer.Antialiasing.TemporalAntialiasing)
                 {

@@ -55,7 +55,7 @@ namespace Alvitec.FarLoneSails
 			});
 
 			while(!keyPressed) {
-				if(Input.anyKey) {
+				if(UnityEngine.Input.anyKey) {
 					keyPressed = true;
 				}
 

@@ -62,7 +62,7 @@ namespace Alvitec.FarLoneSails
 
             Application.backgroundLoadingPriority = ThreadPriority.Low;
 
-            op = SceneManager.LoadSceneAsync(loadBuildIndex, LoadSceneMode.Additive);
+            op = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(loadBuildIndex, LoadSceneMode.Additive);
             op.allowSceneActivation = false;
 
             while (!op.isDone)
@@ -76,7 +76,7 @@ namespace Alvitec.FarLoneSails
 
             yield return null;
 
-            SceneManager.SetActiveScene(SceneManager.GetSceneByBuildIndex(loadBuildIndex));
+            UnityEngine.SceneManagement.SceneManager.SetActiveScene(UnityEngine.SceneManagement.SceneManager.GetSceneByBuildIndex(loadBuildIndex));
 
             yield return null;
 
@@ -96,9 +96,9 @@ namespace Alvitec.FarLoneSails
 
             GC.Collect();
 
-            for (int i = 0; i < SceneManager.sceneCount; i++)
+            for (int i = 0; i < UnityEngine.SceneManagement.SceneManager.sceneCount; i++)
             {
-                while (!SceneManager.GetSceneAt(i).isLoaded)
+                while (!UnityEngine.SceneManagement.SceneManager.GetSceneAt(i).isLoaded)
                 {
                     yield return null;
                 }
@@ -108,7 +108,7 @@ namespace Alvitec.FarLoneSails
 
             Time.timeScale = 1;
 
-            op = SceneManager.UnloadSceneAsync(0);
+            op = UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync(0);
             op.allowSceneActivation = false;
         }
 
@@ -189,7 +189,7 @@ namespace Alvitec.FarLoneSails
         /// </summary>
         private void Update()
         {
-            if (Input.anyKeyDown)
+            if (UnityEngine.Input.anyKeyDown)
             {
                 if (!fadeDone)
                 {

@@ -135,7 +135,7 @@ namespace Alvitec.FarLoneSails
 			if (ignoreSurface == false)
 			{
 				bool rotationSpecialCondition = false;
-				if (surfaceSettings.GetGroundType() != GroundType.Asphalt)
+				if (surfaceSettings.GetGroundType() != GroundTypeVehicle.Asphalt)
 				{
 					float pushForce = API.Vehicle.modules.motor.GetButtonEngine().GetPushForce();
 					if (pushForce > 0f)

@@ -5,6 +5,7 @@ using FlatBuffers;
 
 namespace Alvitec.FarLoneSails.SaveGame
 {
+    using SceneManager = UnityEngine.SceneManagement.SceneManager;
     public sealed class DataSaverSavable : DataSaver
     {
         private class SavableBuffer

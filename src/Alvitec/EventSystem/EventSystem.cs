@@ -1,0 +1,4 @@
+// The maker's event system; AnalyticManager imports it but uses nothing of it.
+namespace Alvitec.EventSystem
+{
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Alvitec.RigidbodyParentSystem
+{
+    /// <summary>
+    /// A parent that passes its motion on to its children (<see cref="IChild"/>).
+    /// </summary>
+    public interface IParent
+    {
+        void AddChild(GameObject child);
+
+        void RemoveChild(GameObject child);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// Kind of ground under the vehicle's wheels.
+    /// </summary>
+    public enum GroundTypeVehicle
+    {
+        Asphalt,
+        Sand,
+        Mud,
+        Gravel
+    }
+}

@@ -1,0 +1,14 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// A button the character activates by touching it.
+    /// </summary>
+    public interface IButton
+    {
+        bool IsActive();
+        void SetActive(bool state);
+        void EnterAction();
+        void ExitAction();
+        void StayAction();
+    }
+}

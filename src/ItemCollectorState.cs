@@ -1,0 +1,11 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// Position of the item collector's pipe.
+    /// </summary>
+    public enum ItemCollectorState
+    {
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,9 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>Number of the player controlling a character.</summary>
+    public enum PlayerNr
+    {
+        Player1,
+        Player2
+    }
+}

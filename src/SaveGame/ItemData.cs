@@ -1,0 +1,25 @@
+using FlatBuffers;
+
+namespace Alvitec.FarLoneSails.SaveGame
+{
+    /// <summary>Save table ItemData {pos: Vec3; parent: int; isTaken: bool}, root of an item's own buffer (identifier "ITEM").</summary>
+    public sealed class ItemData : Table
+    {
+        public static ItemData GetRootAsItemData(ByteBuffer _bb) { return GetRootAsItemData(_bb, new ItemData()); }
+        public static ItemData GetRootAsItemData(ByteBuffer _bb, ItemData obj) { return obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb); }
+        public static bool ItemDataBufferHasIdentifier(ByteBuffer _bb) { return __has_identifier(_bb, "ITEM"); }
+        public ItemData __assign(int _i, ByteBuffer _bb) { bb_pos = _i; bb = _bb; return this; }
+
+        public Vec3 Pos { get { return GetPos(new Vec3()); } }
+        public Vec3 GetPos(Vec3 obj) { int o = __offset(4); return o != 0 ? obj.__assign(o + bb_pos, bb) : null; }
+        public int Parent { get { int o = __offset(6); return o != 0 ? bb.GetInt(o + bb_pos) : 0; } }
+        public bool IsTaken { get { int o = __offset(8); return o != 0 && bb.Get(o + bb_pos) != 0; } }
+
+        public static void StartItemData(FlatBufferBuilder builder) { builder.StartObject(3); }
+        public static void AddPos(FlatBufferBuilder builder, Offset<Vec3> posOffset) { builder.AddStruct(0, posOffset.Value, 0); }
+        public static void AddParent(FlatBufferBuilder builder, int parent) { builder.AddInt(1, parent, 0); }
+        public static void AddIsTaken(FlatBufferBuilder builder, bool isTaken) { builder.AddBool(2, isTaken, false); }
+        public static Offset<ItemData> EndItemData(FlatBufferBuilder builder) { int o = builder.EndObject(); return new Offset<ItemData>(o); }
+        public static void FinishItemDataBuffer(FlatBufferBuilder builder, Offset<ItemData> offset) { builder.Finish(offset.Value, "ITEM"); }
+    }
+}

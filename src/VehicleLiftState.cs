@@ -1,0 +1,13 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// State of the vehicle's lift.
+    /// </summary>
+    public enum VehicleLiftState
+    {
+        Down,
+        GoingUp,
+        Up,
+        GoingDown
+    }
+}

@@ -1,0 +1,12 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// State of the vehicle's front light.
+    /// </summary>
+    public enum VehicleLightState
+    {
+        Off,
+        On,
+        Broken
+    }
+}

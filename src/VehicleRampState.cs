@@ -1,0 +1,13 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// State of the vehicle's ramp.
+    /// </summary>
+    public enum VehicleRampState
+    {
+        Closed,
+        Moving,
+        Open,
+        Anchor
+    }
+}

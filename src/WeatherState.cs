@@ -1,0 +1,12 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// Load state of a weather.
+    /// </summary>
+    public enum WeatherState
+    {
+        Unloaded,
+        Loaded,
+        Idle
+    }
+}

@@ -1,0 +1,11 @@
+namespace Alvitec.FarLoneSails
+{
+    /// <summary>
+    /// Side of a wheel.
+    /// </summary>
+    public enum WheelType
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,184 @@
+// Stand-in for the Unity engine: AnimationCurve, Keyframe, WrapMode (Hermite evaluation between keys, wrap modes at the ends).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum WrapMode
+    {
+        Default = 0,
+        Once = 1,
+        Clamp = 1,
+        Loop = 2,
+        PingPong = 4,
+        ClampForever = 8
+    }
+
+    public enum WeightedMode { None = 0, In = 1, Out = 2, Both = 3 }
+
+    [Serializable]
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+        public float inTangent;
+        public float outTangent;
+        public float inWeight;
+        public float outWeight;
+        public WeightedMode weightedMode;
+
+        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+            inWeight = 1f / 3f; outWeight = 1f / 3f; weightedMode = WeightedMode.None;
+        }
+        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
+            : this(time, value, inTangent, outTangent) { this.inWeight = inWeight; this.outWeight = outWeight; }
+    }
+
+    [Serializable]
+    public class AnimationCurve : IEquatable<AnimationCurve>
+    {
+        private List<Keyframe> m_Keys = new List<Keyframe>();
+
+        public AnimationCurve() { }
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
+        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
+
+        public Keyframe[] keys
+        {
+            get => m_Keys.ToArray();
+            set
+            {
+                m_Keys = new List<Keyframe>(value ?? new Keyframe[0]);
+                m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
+            }
+        }
+
+        public int length => m_Keys.Count;
+        public Keyframe this[int index] => m_Keys[index];
+
+        public float Evaluate(float time)
+        {
+            int n = m_Keys.Count;
+            if (n == 0) return 0f;
+            if (n == 1) return m_Keys[0].value;
+            float first = m_Keys[0].time, last = m_Keys[n - 1].time;
+            if (time < first) time = Wrap(time, first, last, preWrapMode);
+            else if (time > last) time = Wrap(time, first, last, postWrapMode);
+            if (time <= first) return m_Keys[0].value;
+            if (time >= last) return m_Keys[n - 1].value;
+            int i = 1;
+            while (i < n - 1 && m_Keys[i].time < time) i++;
+            return Interpolate(m_Keys[i - 1], m_Keys[i], time);
+        }
+
+        private static float Wrap(float time, float first, float last, WrapMode mode)
+        {
+            float len = last - first;
+            if (len <= 0f) return first;
+            switch (mode)
+            {
+                case WrapMode.Loop: return first + Mathf.Repeat(time - first, len);
+                case WrapMode.PingPong: return first + Mathf.PingPong(time - first, len);
+                default: return Mathf.Clamp(time, first, last);
+            }
+        }
+
+        private static float Interpolate(Keyframe k0, Keyframe k1, float time)
+        {
+            float dt = k1.time - k0.time;
+            if (dt <= 0f) return k1.value;
+            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
+            float t = (time - k0.time) / dt;
+            float m0 = k0.outTangent * dt, m1 = k1.inTangent * dt;
+            float t2 = t * t, t3 = t2 * t;
+            float a = 2f * t3 - 3f * t2 + 1f, b = t3 - 2f * t2 + t, c = t3 - t2, d = -2f * t3 + 3f * t2;
+            return a * k0.value + b * m0 + c * m1 + d * k1.value;
+        }
+
+        public int AddKey(float time, float value)
+        {
+            int index = AddKey(new Keyframe(time, value));
+            if (index >= 0) SmoothTangents(index, 0f);
+            return index;
+        }
+
+        public int AddKey(Keyframe key)
+        {
+            for (int i = 0; i < m_Keys.Count; i++)
+                if (m_Keys[i].time == key.time) return -1;
+            int at = 0;
+            while (at < m_Keys.Count && m_Keys[at].time < key.time) at++;
+            m_Keys.Insert(at, key);
+            return at;
+        }
+
+        public int MoveKey(int index, Keyframe key)
+        {
+            Keyframe old = m_Keys[index];
+            m_Keys.RemoveAt(index);
+            foreach (Keyframe k in m_Keys)
+                if (k.time == key.time) { key.time = old.time; break; }
+            return AddKey(key);
+        }
+
+        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
+
+        public void SmoothTangents(int index, float weight)
+        {
+            int n = m_Keys.Count;
+            if (n < 2 || index < 0 || index >= n) return;
+            Keyframe k = m_Keys[index];
+            float m;
+            if (index == 0) m = Slope(k, m_Keys[1]);
+            else if (index == n - 1) m = Slope(m_Keys[n - 2], k);
+            else
+            {
+                float m1 = Slope(m_Keys[index - 1], k), m2 = Slope(k, m_Keys[index + 1]);
+                m = (1f + weight) * 0.5f * m1 + (1f - weight) * 0.5f * m2;
+            }
+            k.inTangent = m; k.outTangent = m;
+            m_Keys[index] = k;
+        }
+
+        private static float Slope(Keyframe a, Keyframe b)
+        {
+            float dx = b.time - a.time;
+            return dx != 0f ? (b.value - a.value) / dx : 0f;
+        }
+
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+
+        public bool Equals(AnimationCurve other)
+        {
+            if (other is null) return false;
+            if (ReferenceEquals(this, other)) return true;
+            if (m_Keys.Count != other.m_Keys.Count || preWrapMode != other.preWrapMode || postWrapMode != other.postWrapMode) return false;
+            for (int i = 0; i < m_Keys.Count; i++)
+            {
+                Keyframe a = m_Keys[i], b = other.m_Keys[i];
+                if (a.time != b.time || a.value != b.value || a.inTangent != b.inTangent || a.outTangent != b.outTangent) return false;
+            }
+            return true;
+        }
+        public override bool Equals(object o) => o is AnimationCurve c && Equals(c);
+        public override int GetHashCode() => m_Keys.Count;
+    }
+}

@@ -1,0 +1,227 @@
+// Stand-in for the Unity UI: UnityEngine.EventSystems (EventSystem, handler interfaces, event data, ExecuteEvents).
+// Host entries, as Unity's input module: EventSystem.current.MoveStandIn(MoveDirection), SubmitStandIn(), CancelStandIn().
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
+
+    public interface IEventSystemHandler { }
+    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
+    public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+        public virtual bool used => m_Used;
+        public virtual void Use() => m_Used = true;
+        public virtual void Reset() => m_Used = false;
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        private readonly EventSystem m_EventSystem;
+        public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
+        public GameObject selectedObject
+        {
+            get => m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null;
+            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 moveVector { get; set; }
+        public MoveDirection moveDir { get; set; }
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public InputButton button { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public int clickCount { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject pointerEnter { get; set; }
+    }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public static class ExecuteEvents
+    {
+        public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+        public static T ValidateEventData<T>(BaseEventData data) where T : class
+        {
+            if (!(data is T t)) throw new ArgumentException("Invalid type: " + data?.GetType() + " passed to event expecting " + typeof(T));
+            return t;
+        }
+
+        public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
+        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
+        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
+        public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
+        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
+        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
+        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
+        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
+
+        // Components of target that implement T and are active and enabled (as Unity sends them).
+        static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
+        {
+            var list = new List<T>();
+            if (target == null || !target.activeInHierarchy) return list;
+            foreach (Component c in target.GetComponents<Component>())
+            {
+                if (!(c is T t)) continue;
+                if (c is Behaviour b && !b.isActiveAndEnabled) continue;
+                list.Add(t);
+            }
+            return list;
+        }
+
+        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+        {
+            List<T> handlers = Handlers<T>(target);
+            foreach (T h in handlers)
+            {
+                try { functor(h, eventData); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+            return handlers.Count > 0;
+        }
+
+        public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+        {
+            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+                if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
+            return null;
+        }
+
+        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler => Handlers<T>(go).Count > 0;
+
+        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+        {
+            for (Transform t = root != null ? root.transform : null; t != null; t = t.parent)
+                if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
+            return null;
+        }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
+        static EventSystem() { EngineLoop.Resetting += () => s_EventSystems.Clear(); }
+
+        public static EventSystem current
+        {
+            get
+            {
+                s_EventSystems.RemoveAll(e => e == null);
+                return s_EventSystems.Count > 0 ? s_EventSystems[0] : null;
+            }
+            set
+            {
+                int i = s_EventSystems.IndexOf(value);
+                if (i > 0) { s_EventSystems.RemoveAt(i); s_EventSystems.Insert(0, value); }
+            }
+        }
+
+        [SerializeField] private GameObject m_FirstSelected;
+        [SerializeField] private bool m_sendNavigationEvents = true;
+        [SerializeField] private int m_DragThreshold = 10;
+        private GameObject m_CurrentSelected;
+
+        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
+        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
+        public int pixelDragThreshold { get => m_DragThreshold; set => m_DragThreshold = value; }
+        public GameObject currentSelectedGameObject => m_CurrentSelected;
+        [Obsolete] public GameObject lastSelectedGameObject => null;
+        public bool alreadySelecting { get; private set; }
+        public bool isFocused => true;
+
+        protected virtual void OnEnable() { if (!s_EventSystems.Contains(this)) s_EventSystems.Add(this); }
+        protected virtual void OnDisable() { s_EventSystems.Remove(this); }
+
+        // Unity's input module selects the first selected object when it activates.
+        protected virtual void Start()
+        {
+            if (m_CurrentSelected == null && m_FirstSelected != null) SetSelectedGameObject(m_FirstSelected);
+        }
+
+        public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
+        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+        {
+            if (alreadySelecting)
+            {
+                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                return;
+            }
+            alreadySelecting = true;
+            try
+            {
+                if (selected == m_CurrentSelected) return;
+                ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.deselectHandler);
+                m_CurrentSelected = selected;
+                ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
+            }
+            finally { alreadySelecting = false; }
+        }
+
+        public bool IsPointerOverGameObject() => false;
+        public bool IsPointerOverGameObject(int pointerId) => false;
+        public void UpdateModules() { }
+
+        // ---- stand-in entries for the host (what Unity's standalone input module does with move/submit/cancel) ----
+        GameObject SelectedOrFirst()
+        {
+            if (m_CurrentSelected == null && m_FirstSelected != null && m_FirstSelected.activeInHierarchy) SetSelectedGameObject(m_FirstSelected);
+            return m_CurrentSelected;
+        }
+
+        public bool MoveStandIn(MoveDirection direction)
+        {
+            if (!sendNavigationEvents || direction == MoveDirection.None) return false;
+            GameObject selected = SelectedOrFirst();
+            if (selected == null) return false;
+            Vector2 v = direction == MoveDirection.Left ? Vector2.left : direction == MoveDirection.Right ? Vector2.right : direction == MoveDirection.Up ? Vector2.up : Vector2.down;
+            var data = new AxisEventData(this) { moveVector = v, moveDir = direction };
+            return ExecuteEvents.Execute(selected, data, ExecuteEvents.moveHandler);
+        }
+
+        public bool SubmitStandIn()
+        {
+            if (!sendNavigationEvents) return false;
+            GameObject selected = SelectedOrFirst();
+            return selected != null && ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.submitHandler);
+        }
+
+        public bool CancelStandIn()
+        {
+            if (!sendNavigationEvents) return false;
+            GameObject selected = SelectedOrFirst();
+            return selected != null && ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.cancelHandler);
+        }
+
+        public override string ToString() => "<b>Selected:</b>" + (m_CurrentSelected != null ? m_CurrentSelected.name : "");
+    }
+}

@@ -1,0 +1,605 @@
+// Stand-in for the Unity engine: Physics (simple step: integration, push-out contacts, trigger/collision messages, ray queries vs collider boxes), Ray, RaycastHit, Bounds, LayerMask, Collision.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+
+    public struct Ray
+    {
+        Vector3 m_Origin, m_Direction;
+        public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
+        public Vector3 origin { get => m_Origin; set => m_Origin = value; }
+        public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
+        public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
+        public override string ToString() => "Origin: " + m_Origin + ", Dir: " + m_Direction;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Vector3 barycentricCoordinate { get; set; }
+        public Collider collider { get; internal set; }
+        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null;
+        public int triangleIndex => -1;
+        public Vector2 textureCoord => Vector2.zero;
+        public Vector2 lightmapCoord => Vector2.zero;
+    }
+
+    public struct Bounds
+    {
+        Vector3 m_Center, m_Extents;
+        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+        public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+        public void Expand(float amount) => m_Extents += Vector3.one * (amount * 0.5f);
+        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
+        public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
+        public bool Intersects(Bounds o) { Vector3 a = min, b = max, c = o.min, d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
+        public Vector3 ClosestPoint(Vector3 p) { Vector3 a = min, b = max; return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z)); }
+        public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
+        public bool IntersectRay(Ray ray) => Physics.RayBox(ray.origin, ray.direction, min, max, out float t, out _) && t >= 0f;
+        public bool IntersectRay(Ray ray, out float distance) { bool hit = Physics.RayBox(ray.origin, ray.direction, min, max, out distance, out _); return hit; }
+        public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
+        public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
+        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
+        public override bool Equals(object o) => o is Bounds b && this == b;
+        public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
+    }
+
+    public struct LayerMask
+    {
+        static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        int m_Mask;
+        public int value { get => m_Mask; set => m_Mask = value; }
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
+        public static int NameToLayer(string layerName) { int i = Array.IndexOf(s_Names, layerName); return string.IsNullOrEmpty(layerName) ? -1 : i; }
+        public static int GetMask(params string[] layerNames)
+        {
+            int m = 0;
+            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
+            return m;
+        }
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider thisCollider { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+        public float separation { get; internal set; }
+    }
+
+    public class Collision
+    {
+        internal ContactPoint[] m_Contacts = new ContactPoint[0];
+        public Collider collider { get; internal set; }
+        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
+        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider?.gameObject;
+        public Transform transform => rigidbody != null ? rigidbody.transform : collider?.transform;
+        public Vector3 relativeVelocity { get; internal set; }
+        public Vector3 impulse { get; internal set; }
+        public ContactPoint[] contacts => m_Contacts;
+        public int contactCount => m_Contacts.Length;
+        public ContactPoint GetContact(int index) => m_Contacts[index];
+        public int GetContacts(ContactPoint[] contacts) { int n = Math.Min(contacts.Length, m_Contacts.Length); Array.Copy(m_Contacts, contacts, n); return n; }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = ~0;
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+        public static bool queriesHitTriggers { get; set; } = true;
+        public static bool queriesHitBackfaces { get; set; }
+        public static bool autoSimulation { get; set; } = true;
+        public static bool autoSyncTransforms { get; set; } = true;
+        public static float defaultContactOffset { get; set; } = 0.01f;
+        public static float bounceThreshold { get; set; } = 2f;
+        public static float sleepThreshold { get; set; } = 0.005f;
+        public static int defaultSolverIterations { get; set; } = 6;
+
+        static readonly List<Collider> s_Colliders = new List<Collider>();
+        static readonly List<Rigidbody> s_Bodies = new List<Rigidbody>();
+        static readonly List<Joint> s_Joints = new List<Joint>();
+        static readonly HashSet<(int, int)> s_IgnoredPairs = new HashSet<(int, int)>();
+        static readonly bool[,] s_IgnoredLayers = new bool[32, 32];
+        static Dictionary<(int, int), Pair> s_Pairs = new Dictionary<(int, int), Pair>();
+
+        sealed class Pair { public Collider a, b; public bool trigger; public Vector3 normal, point, relVel; }
+
+        internal static void Register(Component c)
+        {
+            if (c is Collider col) s_Colliders.Add(col);
+            else if (c is Rigidbody rb) s_Bodies.Add(rb);
+            else if (c is Joint j) s_Joints.Add(j);
+        }
+        internal static void Unregister(Component c)
+        {
+            if (c is Collider col) s_Colliders.Remove(col);
+            else if (c is Rigidbody rb) s_Bodies.Remove(rb);
+            else if (c is Joint j) s_Joints.Remove(j);
+        }
+        internal static void Reset()
+        {
+            s_Colliders.Clear(); s_Bodies.Clear(); s_Joints.Clear(); s_IgnoredPairs.Clear(); s_Pairs.Clear();
+            Array.Clear(s_IgnoredLayers, 0, s_IgnoredLayers.Length);
+            gravity = new Vector3(0f, -9.81f, 0f);
+            queriesHitTriggers = true;
+            autoSimulation = true;
+        }
+
+        static (int, int) Key(Collider a, Collider b) { int x = a.GetInstanceID(), y = b.GetInstanceID(); return x < y ? (x, y) : (y, x); }
+
+        public static void IgnoreCollision(Collider collider1, Collider collider2) => IgnoreCollision(collider1, collider2, true);
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
+        {
+            if (collider1 == null || collider2 == null) return;
+            if (ignore) s_IgnoredPairs.Add(Key(collider1, collider2)); else s_IgnoredPairs.Remove(Key(collider1, collider2));
+        }
+        public static bool GetIgnoreCollision(Collider collider1, Collider collider2) => s_IgnoredPairs.Contains(Key(collider1, collider2));
+        public static void IgnoreLayerCollision(int layer1, int layer2) => IgnoreLayerCollision(layer1, layer2, true);
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { s_IgnoredLayers[layer1, layer2] = ignore; s_IgnoredLayers[layer2, layer1] = ignore; }
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => s_IgnoredLayers[layer1, layer2];
+
+        static bool Ignored(Collider a, Collider b) =>
+            s_IgnoredLayers[a.gameObject.layer & 31, b.gameObject.layer & 31] || (s_IgnoredPairs.Count > 0 && s_IgnoredPairs.Contains(Key(a, b)));
+
+        static bool Solid(Collider c) => !c.isTrigger && !(c is WheelCollider);
+        static bool Dynamic(Rigidbody rb) => rb != null && !rb.isKinematic && rb.detectCollisions;
+
+        // ---- the step ----
+        public static void Simulate(float step)
+        {
+            if (step <= 0f) return;
+            var bodies = new List<Rigidbody>();
+            foreach (Rigidbody rb in s_Bodies) if (!rb.m_Destroyed && rb.gameObject.activeInHierarchy) bodies.Add(rb);
+            // parents before children, so that writing poses back keeps each body where it was simulated
+            bodies.Sort((x, y) => Depth(x.transform).CompareTo(Depth(y.transform)));
+            var colliders = new List<Collider>();
+            foreach (Collider c in s_Colliders) if (c.IsLive) colliders.Add(c);
+
+            foreach (Joint j in s_Joints.ToArray()) if (!j.m_Destroyed && j.gameObject.activeInHierarchy) j.Apply(step);
+
+            foreach (Rigidbody rb in bodies)
+            {
+                rb.m_Pos = rb.transform.position;
+                rb.m_Rot = rb.transform.rotation;
+                if (rb.isKinematic)
+                {
+                    Vector3 from = rb.m_Pos;
+                    if (rb.m_MovePosition.HasValue) { rb.m_Pos = rb.m_MovePosition.Value; rb.m_MovePosition = null; }
+                    if (rb.m_MoveRotation.HasValue) { rb.m_Rot = rb.m_MoveRotation.Value; rb.m_MoveRotation = null; }
+                    rb.m_Force = rb.m_Torque = rb.m_VelocityChange = rb.m_AngularChange = Vector3.zero;
+                    continue;
+                }
+                if (rb.m_Sleeping) { rb.m_Force = rb.m_Torque = Vector3.zero; continue; }
+                Vector3 acc = rb.m_Force + (rb.useGravity ? gravity : Vector3.zero);
+                rb.m_Velocity += acc * step + rb.m_VelocityChange;
+                rb.m_AngularVelocity += rb.m_Torque * step + rb.m_AngularChange;
+                rb.m_Force = rb.m_Torque = rb.m_VelocityChange = rb.m_AngularChange = Vector3.zero;
+                rb.m_Velocity *= Math.Max(0f, 1f - rb.drag * step);
+                rb.m_AngularVelocity *= Math.Max(0f, 1f - rb.angularDrag * step);
+                if (rb.m_AngularVelocity.magnitude > rb.maxAngularVelocity) rb.m_AngularVelocity = rb.m_AngularVelocity.normalized * rb.maxAngularVelocity;
+                rb.ApplyConstraints();
+            }
+
+            foreach (Collider c in colliders) if (c is WheelCollider w) w.Step(step);
+
+            foreach (Rigidbody rb in bodies)
+            {
+                if (!rb.isKinematic && !rb.m_Sleeping)
+                {
+                    rb.ApplyConstraints();
+                    rb.m_Pos += rb.m_Velocity * step;
+                    float av = rb.m_AngularVelocity.magnitude;
+                    if (av > 1e-6f) rb.m_Rot = Quaternion.AngleAxis(av * step * Mathf.Rad2Deg, rb.m_AngularVelocity / av) * rb.m_Rot;
+                }
+                rb.transform.position = rb.m_Pos;
+                rb.transform.rotation = rb.m_Rot;
+            }
+
+            var joined = JoinedBodies();
+            var contacts = new Dictionary<(int, int), Pair>();
+            ResolveContacts(bodies, colliders, contacts, joined);
+            Dispatch(colliders, contacts, joined);
+        }
+
+        static int Depth(Transform t) { int d = 0; while (t.m_Parent != null) { t = t.m_Parent; d++; } return d; }
+
+        // bodies joined by a joint without enableCollision do not collide with each other
+        static HashSet<(Rigidbody, Rigidbody)> JoinedBodies()
+        {
+            var joined = new HashSet<(Rigidbody, Rigidbody)>();
+            foreach (Joint jt in s_Joints)
+            {
+                if (jt.m_Destroyed || jt.enableCollision || jt.connectedBody == null) continue;
+                Rigidbody own = jt.GetComponent<Rigidbody>();
+                if (own == null) continue;
+                joined.Add((own, jt.connectedBody)); joined.Add((jt.connectedBody, own));
+            }
+            return joined;
+        }
+
+        static void ResolveContacts(List<Rigidbody> bodies, List<Collider> colliders, Dictionary<(int, int), Pair> contacts, HashSet<(Rigidbody, Rigidbody)> joined)
+        {
+            var solids = new List<Collider>();
+            var owner = new Dictionary<Collider, Rigidbody>();
+            foreach (Collider c in colliders) if (Solid(c)) { solids.Add(c); owner[c] = c.attachedRigidbody; }
+            if (solids.Count == 0) return;
+            var bounds = new Bounds[solids.Count];
+            for (int i = 0; i < solids.Count; i++) bounds[i] = solids[i].bounds;
+
+            for (int iter = 0; iter < 3; iter++)
+            {
+                bool moved = false;
+                foreach (Rigidbody rb in bodies)
+                {
+                    if (!Dynamic(rb)) continue;
+                    for (int i = 0; i < solids.Count; i++)
+                    {
+                        if (owner[solids[i]] != rb) continue;
+                        for (int j = 0; j < solids.Count; j++)
+                        {
+                            Collider a = solids[i], b = solids[j];
+                            Rigidbody other = owner[b];
+                            if (other == rb || !bounds[i].Intersects(bounds[j]) || Ignored(a, b)) continue;
+                            if (other != null && (!other.detectCollisions || joined.Contains((rb, other)))) continue;
+                            if (!Penetration(bounds[i], bounds[j], out Vector3 n, out float pen)) continue;
+                            bool otherDyn = Dynamic(other);
+                            float share = otherDyn ? other.mass / (rb.mass + other.mass) : 1f;
+                            Vector3 push = rb.MaskPosition(n * (pen * share));
+                            if (push.sqrMagnitude > 0f) { rb.transform.position += push; moved = true; }
+                            if (otherDyn)
+                            {
+                                Vector3 opush = other.MaskPosition(-n * (pen * (1f - share)));
+                                if (opush.sqrMagnitude > 0f) { other.transform.position += opush; moved = true; }
+                            }
+                            // velocity into the contact is removed (inelastic), with simple friction
+                            Vector3 vo = other != null ? other.GetPointVelocity(bounds[i].ClosestPoint(bounds[j].center)) : Vector3.zero;
+                            Vector3 rel = rb.m_Velocity - vo;
+                            float vn = Vector3.Dot(rel, n);
+                            if (vn < 0f)
+                            {
+                                float invA = 1f / rb.mass, invB = otherDyn ? 1f / other.mass : 0f;
+                                float j2 = -vn / (invA + invB);
+                                rb.m_Velocity += n * (j2 * invA);
+                                if (otherDyn) other.m_Velocity -= n * (j2 * invB);
+                                Vector3 vt = rel - n * vn;
+                                float vtm = vt.magnitude;
+                                if (vtm > 1e-6f)
+                                {
+                                    float mu = Friction(a, b);
+                                    float dv = Math.Min(vtm, mu * j2 * invA);
+                                    rb.m_Velocity -= vt / vtm * dv;
+                                    if (otherDyn) other.m_Velocity += vt / vtm * (mu * j2 * invB > vtm ? vtm : mu * j2 * invB);
+                                }
+                                rb.ApplyConstraints();
+                                if (otherDyn) other.ApplyConstraints();
+                            }
+                            var key = Key(a, b);
+                            if (!contacts.ContainsKey(key))
+                                contacts[key] = new Pair { a = a, b = b, normal = n, point = ContactPointOf(bounds[i], bounds[j]), relVel = rel };
+                            for (int k = 0; k < solids.Count; k++)
+                            {
+                                Rigidbody ok = owner[solids[k]];
+                                if (ok != null && (ok == rb || ok == other || ok.transform.IsChildOf(rb.transform) || (other != null && ok.transform.IsChildOf(other.transform))))
+                                    bounds[k] = solids[k].bounds;
+                            }
+                        }
+                    }
+                }
+                if (!moved) break;
+            }
+        }
+
+        static float Friction(Collider a, Collider b)
+        {
+            float fa = a.sharedMaterial != null ? a.sharedMaterial.dynamicFriction : 0.6f;
+            float fb = b.sharedMaterial != null ? b.sharedMaterial.dynamicFriction : 0.6f;
+            return (fa + fb) * 0.5f;
+        }
+
+        // Smallest axis of overlap; n points from b towards a.
+        static bool Penetration(Bounds a, Bounds b, out Vector3 n, out float pen)
+        {
+            Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
+            float ox = Math.Min(amax.x, bmax.x) - Math.Max(amin.x, bmin.x);
+            float oy = Math.Min(amax.y, bmax.y) - Math.Max(amin.y, bmin.y);
+            float oz = Math.Min(amax.z, bmax.z) - Math.Max(amin.z, bmin.z);
+            n = Vector3.zero; pen = 0f;
+            if (ox <= 0f || oy <= 0f || oz <= 0f) return false;
+            Vector3 d = a.center - b.center;
+            if (oy <= ox && oy <= oz) { pen = oy; n = new Vector3(0f, d.y >= 0f ? 1f : -1f, 0f); }
+            else if (ox <= oz) { pen = ox; n = new Vector3(d.x >= 0f ? 1f : -1f, 0f, 0f); }
+            else { pen = oz; n = new Vector3(0f, 0f, d.z >= 0f ? 1f : -1f); }
+            return pen > 1e-6f;
+        }
+
+        static Vector3 ContactPointOf(Bounds a, Bounds b)
+        {
+            Vector3 mn = Vector3.Max(a.min, b.min), mx = Vector3.Min(a.max, b.max);
+            return (mn + mx) * 0.5f;
+        }
+
+        // Trigger and collision messages from overlapping bounds (Enter, Stay, Exit).
+        static void Dispatch(List<Collider> colliders, Dictionary<(int, int), Pair> contacts, HashSet<(Rigidbody, Rigidbody)> joined)
+        {
+            var now = new Dictionary<(int, int), Pair>();
+            var live = new List<Collider>();
+            foreach (Collider c in colliders) if (!(c is WheelCollider) && c.IsLive) live.Add(c);
+            var b = new Bounds[live.Count];
+            var rbs = new Rigidbody[live.Count];
+            for (int i = 0; i < live.Count; i++)
+            {
+                b[i] = live[i].bounds;
+                b[i].Expand(live[i].contactOffset * 2f);
+                rbs[i] = live[i].attachedRigidbody;
+            }
+            for (int i = 0; i < live.Count; i++)
+            {
+                if (rbs[i] == null) continue;
+                for (int j = 0; j < live.Count; j++)
+                {
+                    if (j == i || (rbs[j] != null && j < i) || rbs[j] == rbs[i]) continue;
+                    Collider x = live[i], y = live[j];
+                    if (!b[i].Intersects(b[j]) || Ignored(x, y)) continue;
+                    bool trigger = x.isTrigger || y.isTrigger;
+                    if (!trigger && ((!Dynamic(rbs[i]) && !Dynamic(rbs[j])) || (rbs[j] != null && joined.Contains((rbs[i], rbs[j]))))) continue;
+                    var key = Key(x, y);
+                    contacts.TryGetValue(key, out Pair p);
+                    if (p == null)
+                    {
+                        p = new Pair { a = x, b = y };
+                        if (!trigger)
+                        {
+                            Vector3 d = b[i].center - b[j].center;
+                            Penetration(b[i], b[j], out Vector3 n, out _);
+                            p.normal = n == Vector3.zero ? d.normalized : n;
+                            p.point = ContactPointOf(b[i], b[j]);
+                            Vector3 vx = rbs[i] != null ? rbs[i].m_Velocity : Vector3.zero, vy = rbs[j] != null ? rbs[j].m_Velocity : Vector3.zero;
+                            p.relVel = vx - vy;
+                        }
+                    }
+                    p.trigger = trigger;
+                    now[key] = p;
+                }
+            }
+
+            var old = s_Pairs;
+            s_Pairs = now;
+            foreach (var kv in now)
+            {
+                bool stay = old.ContainsKey(kv.Key);
+                Send(kv.Value, stay ? "Stay" : "Enter");
+            }
+            foreach (var kv in old)
+            {
+                if (now.ContainsKey(kv.Key)) continue;
+                Pair p = kv.Value;
+                // as in Unity, no Exit for a collider that was destroyed, disabled or deactivated
+                if (!p.a.IsLive || !p.b.IsLive) continue;
+                Send(p, "Exit");
+            }
+        }
+
+        static void Send(Pair p, string phase)
+        {
+            if (p.trigger)
+            {
+                SendTo(p.a, "OnTrigger" + phase, p.b);
+                SendTo(p.b, "OnTrigger" + phase, p.a);
+            }
+            else
+            {
+                SendTo(p.a, "OnCollision" + phase, MakeCollision(p.a, p.b, p.normal, p.point, p.relVel));
+                SendTo(p.b, "OnCollision" + phase, MakeCollision(p.b, p.a, -p.normal, p.point, -p.relVel));
+            }
+        }
+
+        static Collision MakeCollision(Collider self, Collider other, Vector3 normal, Vector3 point, Vector3 relVel) => new Collision
+        {
+            collider = other,
+            relativeVelocity = relVel,
+            m_Contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
+        };
+
+        static void SendTo(Collider self, string message, object arg)
+        {
+            if (self.m_Destroyed) return;
+            GameObject go = self.gameObject;
+            Messages.Send(go, message, arg, false);
+            Rigidbody rb = self.attachedRigidbody;
+            if (rb != null && rb.gameObject != go && !rb.m_Destroyed) Messages.Send(rb.gameObject, message, arg, false);
+        }
+
+        // ---- queries ----
+        internal static bool RayBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max, out float tEnter, out int axis)
+        {
+            tEnter = float.NegativeInfinity; axis = -1;
+            float tExit = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                float oi = o[i], di = d[i], lo = min[i], hi = max[i];
+                if (Math.Abs(di) < 1e-12f)
+                {
+                    if (oi < lo || oi > hi) return false;
+                    continue;
+                }
+                float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
+                if (t1 > t2) { float s = t1; t1 = t2; t2 = s; }
+                if (t1 > tEnter) { tEnter = t1; axis = i; }
+                if (t2 < tExit) tExit = t2;
+                if (tEnter > tExit) return false;
+            }
+            return tExit >= 0f;
+        }
+
+        // Ray (normalized direction) against one collider; a ray starting inside a collider does not hit it (as in Unity).
+        internal static bool RayCollider(Collider c, Vector3 origin, Vector3 dir, float maxDistance, out RaycastHit hit)
+        {
+            hit = default;
+            Transform t = c.transform;
+            if (c is SphereCollider sc)
+            {
+                Vector3 s = t.lossyScale;
+                float r = sc.radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+                Vector3 center = t.TransformPoint(sc.center), oc = origin - center;
+                float b = Vector3.Dot(oc, dir), cc = oc.sqrMagnitude - r * r;
+                if (cc <= 0f) return false;
+                float disc = b * b - cc;
+                if (disc < 0f) return false;
+                float dist = -b - (float)Math.Sqrt(disc);
+                if (dist < 0f || dist > maxDistance) return false;
+                Vector3 p = origin + dir * dist;
+                hit = new RaycastHit { point = p, normal = (p - center).normalized, distance = dist, collider = c };
+                return true;
+            }
+            c.LocalBox(out Vector3 lc, out Vector3 ls);
+            Vector3 lo = t.InverseTransformPoint(origin), ld = t.InverseTransformVector(dir);
+            Vector3 min = lc - ls * 0.5f, max = lc + ls * 0.5f;
+            if (lo.x > min.x && lo.x < max.x && lo.y > min.y && lo.y < max.y && lo.z > min.z && lo.z < max.z) return false;
+            if (!RayBox(lo, ld, min, max, out float te, out int axis) || te < 0f || te > maxDistance) return false;
+            Vector3 ln = Vector3.zero;
+            if (axis >= 0) ln[axis] = ld[axis] > 0f ? -1f : 1f;
+            hit = new RaycastHit { point = origin + dir * te, normal = t.TransformDirection(ln).normalized, distance = te, collider = c };
+            return true;
+        }
+
+        static bool Accept(Collider c, int layerMask, QueryTriggerInteraction q)
+        {
+            if (!c.IsLive || c is WheelCollider) return false;
+            if ((layerMask & (1 << c.gameObject.layer)) == 0) return false;
+            if (c.isTrigger && (q == QueryTriggerInteraction.Ignore || (q == QueryTriggerInteraction.UseGlobal && !queriesHitTriggers))) return false;
+            return true;
+        }
+
+        static List<RaycastHit> CastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction q, Rigidbody skipBody = null)
+        {
+            var hits = new List<RaycastHit>();
+            float len = direction.magnitude;
+            if (len < 1e-12f || maxDistance < 0f) return hits;
+            Vector3 dir = direction / len;
+            foreach (Collider c in s_Colliders.ToArray())
+            {
+                if (!Accept(c, layerMask, q)) continue;
+                if (skipBody != null && c.attachedRigidbody == skipBody) continue;
+                if (RayCollider(c, origin, dir, maxDistance, out RaycastHit h)) hits.Add(h);
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits;
+        }
+
+        // used by WheelCollider: ignores the colliders of the wheel's own rigidbody
+        internal static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q, WheelCollider wheel)
+        {
+            Rigidbody own = wheel.attachedRigidbody;
+            var hits = CastAll(origin, direction, maxDistance, layerMask, q, own);
+            hitInfo = hits.Count > 0 ? hits[0] : default;
+            return hits.Count > 0;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var hits = CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
+            hitInfo = hits.Count > 0 ? hits[0] : default;
+            return hits.Count > 0;
+        }
+        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction).ToArray();
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var hits = CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
+            int n = Math.Min(hits.Count, results.Length);
+            for (int i = 0; i < n; i++) results[i] = hits[i];
+            return n;
+        }
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask, queryTriggerInteraction);
+
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            hitInfo = default;
+            float len = direction.magnitude;
+            if (len < 1e-12f) return false;
+            Vector3 dir = direction / len;
+            bool found = false;
+            foreach (Collider c in s_Colliders.ToArray())
+            {
+                if (!Accept(c, layerMask, queryTriggerInteraction)) continue;
+                Bounds b = c.bounds;
+                b.Expand(radius * 2f);
+                if (b.Contains(origin)) continue;
+                if (!RayBox(origin, dir, b.min, b.max, out float t, out int axis) || t < 0f || t > maxDistance) continue;
+                if (found && t >= hitInfo.distance) continue;
+                Vector3 n = Vector3.zero;
+                if (axis >= 0) n[axis] = dir[axis] > 0f ? -1f : 1f;
+                hitInfo = new RaycastHit { point = origin + dir * t - n * radius, normal = n, distance = t, collider = c };
+                found = true;
+            }
+            return found;
+        }
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => SphereCast(ray.origin, radius, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var l = new List<Collider>();
+            foreach (Collider c in s_Colliders.ToArray())
+                if (Accept(c, layerMask, queryTriggerInteraction) && c.bounds.SqrDistance(position) <= radius * radius) l.Add(c);
+            return l.ToArray();
+        }
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            Collider[] all = OverlapSphere(position, radius, layerMask, queryTriggerInteraction);
+            int n = Math.Min(all.Length, results.Length);
+            Array.Copy(all, results, n);
+            return n;
+        }
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            var box = new Bounds(center, halfExtents * 2f);
+            var l = new List<Collider>();
+            foreach (Collider c in s_Colliders.ToArray())
+                if (Accept(c, layerMask, queryTriggerInteraction) && c.bounds.Intersects(box)) l.Add(c);
+            return l.ToArray();
+        }
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+            => OverlapBox(center, halfExtents, orientation, layerMask, queryTriggerInteraction).Length > 0;
+        public static void SyncTransforms() { }
+    }
+
+    public static class Physics2D
+    {
+        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+    }
+}

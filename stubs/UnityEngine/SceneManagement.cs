@@ -1,0 +1,277 @@
+// Stand-in for the Unity engine: UnityEngine.SceneManagement (scenes built in code, registered by build index) and AsyncOperation.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        internal float m_Progress;
+        internal bool m_IsDone;
+        bool m_Allow = true;
+        internal Action m_Run;      // does the work once progress reached 0.9 and activation is allowed
+        internal bool m_IsLoad;
+        event Action<AsyncOperation> m_Completed;
+
+        public bool isDone => m_IsDone;
+        public float progress => m_Progress;
+        public int priority { get; set; }
+        public bool allowSceneActivation { get => m_Allow; set => m_Allow = value; }
+        public event Action<AsyncOperation> completed
+        {
+            add { if (m_IsDone) value(this); else m_Completed += value; }
+            remove { m_Completed -= value; }
+        }
+
+        internal static AsyncOperation Completed() => new AsyncOperation { m_Progress = 1f, m_IsDone = true };
+
+        internal void Finish()
+        {
+            m_Progress = 1f;
+            m_IsDone = true;
+            m_Completed?.Invoke(this);
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
+
+    internal sealed class SceneData
+    {
+        internal int handle;
+        internal string name;
+        internal int buildIndex;
+        internal bool isLoaded;
+        internal bool isUnloaded;
+    }
+
+    public struct Scene : IEquatable<Scene>
+    {
+        readonly SceneData m_Data;
+        internal Scene(SceneData data) { m_Data = data; }
+        internal SceneData data => m_Data;
+
+        public int handle => m_Data?.handle ?? 0;
+        public string name => m_Data?.name;
+        public string path => m_Data == null ? null : "Assets/Scenes/" + m_Data.name + ".unity";
+        public int buildIndex => m_Data?.buildIndex ?? -1;
+        public bool isLoaded => m_Data != null && m_Data.isLoaded;
+        public bool isDirty => false;
+        public bool IsValid() => m_Data != null && !m_Data.isUnloaded;
+        public int rootCount => GetRootGameObjects().Length;
+
+        public GameObject[] GetRootGameObjects()
+        {
+            var l = new List<GameObject>();
+            if (m_Data != null)
+                foreach (GameObject go in EngineLoop.AllGameObjects())
+                    if (!go.m_Destroyed && go.m_Scene == m_Data && go.m_Transform.m_Parent == null) l.Add(go);
+            return l.ToArray();
+        }
+        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
+
+        public bool Equals(Scene other) => handle == other.handle;
+        public override bool Equals(object obj) => obj is Scene s && Equals(s);
+        public override int GetHashCode() => handle;
+        public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
+        public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
+        public override string ToString() => name;
+    }
+
+    public static class SceneManager
+    {
+        sealed class Entry { public string name; public Action build; }
+
+        static readonly Dictionary<int, Entry> s_Registry = new Dictionary<int, Entry>();
+        static readonly List<SceneData> s_Loaded = new List<SceneData>();
+        static readonly List<AsyncOperation> s_Queue = new List<AsyncOperation>();
+        static SceneData s_Active, s_Building, s_DontDestroy;
+        static int s_NextHandle;
+
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+        public static event Action<Scene> sceneUnloaded;
+        public static event Action<Scene, Scene> activeSceneChanged;
+
+        // ---- stand-in registry: the host (or a test) registers how to build each scene ----
+        public static void RegisterScene(int buildIndex, string name, Action build)
+        {
+            s_Registry[buildIndex] = new Entry { name = name, build = build };
+        }
+        public static int sceneCountInBuildSettings => s_Registry.Count;
+
+        internal static SceneData DontDestroyScene
+        {
+            get
+            {
+                if (s_DontDestroy == null) s_DontDestroy = new SceneData { handle = ++s_NextHandle, name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
+                return s_DontDestroy;
+            }
+        }
+
+        internal static SceneData SceneForNewObjects()
+        {
+            if (s_Building != null) return s_Building;
+            if (s_Active == null)
+            {
+                s_Active = new SceneData { handle = ++s_NextHandle, name = "Untitled", buildIndex = -1, isLoaded = true };
+                s_Loaded.Add(s_Active);
+            }
+            return s_Active;
+        }
+
+        public static int sceneCount => s_Loaded.Count;
+        public static int loadedSceneCount { get { int n = 0; foreach (SceneData s in s_Loaded) if (s.isLoaded) n++; return n; } }
+        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
+        public static Scene GetActiveScene() => new Scene(s_Active ?? SceneForNewObjects());
+        public static bool SetActiveScene(Scene scene)
+        {
+            if (scene.data == null || !scene.isLoaded || !s_Loaded.Contains(scene.data)) return false;
+            Scene previous = GetActiveScene();
+            s_Active = scene.data;
+            activeSceneChanged?.Invoke(previous, scene);
+            return true;
+        }
+        public static Scene GetSceneByBuildIndex(int buildIndex)
+        {
+            foreach (SceneData s in s_Loaded) if (s.buildIndex == buildIndex) return new Scene(s);
+            return default;
+        }
+        public static Scene GetSceneByName(string name)
+        {
+            foreach (SceneData s in s_Loaded) if (s.name == name) return new Scene(s);
+            return default;
+        }
+        public static Scene CreateScene(string sceneName)
+        {
+            var s = new SceneData { handle = ++s_NextHandle, name = sceneName, buildIndex = -1, isLoaded = true };
+            s_Loaded.Add(s);
+            return new Scene(s);
+        }
+        public static void MoveGameObjectToScene(GameObject go, Scene scene)
+        {
+            if (go == null || scene.data == null) return;
+            if (go.m_Transform.m_Parent != null) throw new ArgumentException("Gameobject is not a root in a scene");
+            go.MoveToScene(scene.data);
+        }
+
+        // ---- loading ----
+        static int IndexOf(string sceneName)
+        {
+            foreach (var kv in s_Registry) if (kv.Value.name == sceneName) return kv.Key;
+            int.TryParse(sceneName, out int i);
+            return int.TryParse(sceneName, out i) ? i : -1;
+        }
+
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
+        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
+        // Stand-in: builds the scene at once (Awake/OnEnable of its objects run right after its build action).
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
+        {
+            if (!s_Registry.TryGetValue(sceneBuildIndex, out Entry e))
+            {
+                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
+            var data = new SceneData { handle = ++s_NextHandle, name = e.name, buildIndex = sceneBuildIndex };
+            s_Loaded.Add(data);
+            Build(data, e, mode);
+        }
+        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
+        {
+            if (!s_Registry.TryGetValue(sceneBuildIndex, out Entry e))
+            {
+                Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
+            var data = new SceneData { handle = ++s_NextHandle, name = e.name, buildIndex = sceneBuildIndex };
+            s_Loaded.Add(data);
+            var op = new AsyncOperation { m_IsLoad = true };
+            op.m_Run = () => Build(data, e, mode);
+            s_Queue.Add(op);
+            return op;
+        }
+
+        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
+        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
+        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene, UnloadSceneOptions.None);
+        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options)
+        {
+            SceneData data = scene.data;
+            if (data == null || !s_Loaded.Contains(data) || data.isUnloaded) return null;
+            var op = new AsyncOperation();
+            op.m_Run = () => Unload(data);
+            s_Queue.Add(op);
+            return op;
+        }
+        [Obsolete] public static bool UnloadScene(int sceneBuildIndex) { SceneData d = GetSceneByBuildIndex(sceneBuildIndex).data; if (d == null) return false; Unload(d); return true; }
+
+        // Called by EngineLoop at the start of each frame: every queued load advances towards 0.9 (loading runs in
+        // the background); operations complete in order, a load only once its activation is allowed.
+        internal static void Process()
+        {
+            bool first = true;
+            foreach (AsyncOperation op in s_Queue.ToArray())
+            {
+                bool wasReady = op.m_Progress >= 0.9f;
+                if (op.m_IsLoad && op.m_Progress < 0.9f) op.m_Progress = Math.Min(0.9f, op.m_Progress + 0.3f);
+                if (!first) continue;
+                if (op.m_IsLoad && (!wasReady || !op.allowSceneActivation)) { first = false; continue; }
+                s_Queue.Remove(op);
+                op.m_Run();
+                op.Finish();
+            }
+        }
+
+        static void Build(SceneData data, Entry e, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+                foreach (SceneData old in s_Loaded.ToArray())
+                    if (old != data && old.isLoaded) Unload(old);
+            SceneData previousBuilding = s_Building;
+            s_Building = data;
+            try
+            {
+                EngineLoop.RunDeferred(e.build);
+            }
+            finally
+            {
+                s_Building = previousBuilding;
+            }
+            data.isLoaded = true;
+            if (mode == LoadSceneMode.Single || s_Active == null || !s_Loaded.Contains(s_Active))
+            {
+                Scene previous = new Scene(s_Active);
+                s_Active = data;
+                activeSceneChanged?.Invoke(previous, new Scene(data));
+            }
+            Time.s_LevelLoadTime = Time.s_TimeD;
+            sceneLoaded?.Invoke(new Scene(data), mode);
+        }
+
+        static void Unload(SceneData data)
+        {
+            foreach (GameObject go in new Scene(data).GetRootGameObjects()) EngineLoop.DestroyNow(go);
+            data.isLoaded = false;
+            data.isUnloaded = true;
+            s_Loaded.Remove(data);
+            if (s_Active == data) s_Active = s_Loaded.Find(x => x.isLoaded);
+            sceneUnloaded?.Invoke(new Scene(data));
+        }
+
+        internal static void Reset()
+        {
+            s_Registry.Clear();
+            s_Loaded.Clear();
+            s_Queue.Clear();
+            s_Active = s_Building = s_DontDestroy = null;
+            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+        }
+    }
+}

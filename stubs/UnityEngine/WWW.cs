@@ -1,0 +1,30 @@
+// Stand-in for the Unity engine: WWW (a yieldable download; file:// URLs are read from disk, other URLs fail since this stand-in has no network).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        public WWW(string url)
+        {
+            this.url = url;
+            try
+            {
+                var uri = new Uri(url);
+                if (uri.IsFile) bytes = File.ReadAllBytes(uri.LocalPath);
+                else error = "no network in this stand-in: " + url;
+            }
+            catch (Exception e) { error = e.Message; }
+            if (bytes == null) bytes = new byte[0];
+        }
+        public string url { get; }
+        public byte[] bytes { get; }
+        public string text => System.Text.Encoding.UTF8.GetString(bytes);
+        public string error { get; }
+        public bool isDone => true;
+        public float progress => 1f;
+        public override bool keepWaiting => false;
+        public void Dispose() { }
+    }
+}
