@@ -38,7 +38,12 @@ namespace FarLoneSails.Host
             Hold(parts[0], false);
         }
 
-        static void Hold(string control, bool down)
+        static void Hold(string controls, bool down)
+        {
+            foreach (string c in controls.Split('+')) HoldOne(c, down);
+        }
+
+        static void HoldOne(string control, bool down)
         {
             InputDevice d = InputManager.StandInDevice;
             float v = down ? 1f : 0f;
@@ -79,8 +84,7 @@ namespace FarLoneSails.Host
             if (API.UIManager != null)
             {
                 s.Append(API.UIManager.GetPauseScreen().IsPaused() ? " | paused" : "");
-                GameObject sel = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
-                if (sel != null) s.Append(" [" + sel.name + "]");
+                s.Append(Scenes.MenuStatus());
             }
             Character c = API.Character;
             if (c != null)

@@ -53,6 +53,7 @@ namespace FarLoneSails.Host
             Menus(ui);
             SoundAndTexts(root);
             AutoFill(root);
+            PostProcess();
         }
 
         /// <summary>The pause menu's panels, settings, controls, dev settings, end and credits (host/Menus.cs).</summary>
@@ -82,6 +83,8 @@ namespace FarLoneSails.Host
             WeatherZones(world);
             SavePoints(world);
             WorldPieces(world);
+            SoundWorld(world);
+            PostProcess();
         }
 
         /// <summary>Ground, the vehicle with its 13 modules, the character and the fuel items (host/World.cs).</summary>

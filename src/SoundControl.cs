@@ -98,12 +98,12 @@ namespace Alvitec.FarLoneSails
 
         public void MusicLightningStrikeA()
         {
-            API.SoundManager.MusicThunderstormLightningStrikeC();
+            API.SoundManager.MusicThunderstormLightningStrikeA();
         }
 
         public void MusicLightningStrikeB()
         {
-            API.SoundManager.MusicThunderstormLightningStrikeC();
+            API.SoundManager.MusicThunderstormLightningStrikeB();
         }
 
         public void MusicLightningStrikeC()
@@ -330,7 +330,7 @@ namespace Alvitec.FarLoneSails
 
         public void MusicAshestormBuildUp()
         {
-            API.SoundManager.MusicAsheStormSetClimax();
+            API.SoundManager.MusicAsheStormBuildUp();
         }
 
         public void MusicAshestormSetClimax()

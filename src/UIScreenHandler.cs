@@ -25,6 +25,7 @@ public class UIScreenHandler : MonoBehaviour, UIScreenElementListener
 
 		public void StartScreenProcessing()
 		{
+			currentSubscreen = 0;
 			panel.SetActive(true);
 
 			for(int i = 0; i < subScreens.Count; i++) {

@@ -51,6 +51,7 @@ namespace Alvitec.FarLoneSails
         [SerializeField] private VehiclePartFront front;           // Reference to front vehicle part
         [SerializeField] private VehiclePartBack back;             // Reference to back vehicle part
         [SerializeField] private Transform pivot;                  // Pivot of the vehicle; useful for animations or rotations
+        [SerializeField] private VehicleHitState[] hitStates;      // Reactions on hitting a construction, per speed range
 
         public VehicleModules modules;        // Aggregated vehicle modules
 
@@ -110,6 +111,7 @@ namespace Alvitec.FarLoneSails
             back.FreezePhysics(true);
 
             API.SaveManager.AddOnLoadSaveGameListener(OnLoading);
+            onHitConstruction += (force, stopWall) => StartCoroutine(OnHit(stopWall));
         }
 
         private void Start()
@@ -232,6 +234,23 @@ namespace Alvitec.FarLoneSails
         public bool IsMoving()
         {
             return isMoving;
+        }
+
+        // Hit reaction of the speed range the vehicle is in: stop at a wall, brake for a while, rumble, shake and damage
+        private IEnumerator OnHit(bool stopWall)
+        {
+            VehicleHitState state = Array.Find(hitStates, h => MathTool.Abs(modules.motor.GetSpeed()) >= h.GetSetting().Min() && MathTool.Abs(modules.motor.GetSpeed()) <= h.GetSetting().Max());
+            if (state == null) yield break;
+            VehicleHitState.Setting setting = state.GetSetting();
+            if (stopWall) { front.ResetVelocity(); back.ResetVelocity(); }
+            front.rigidbody.AddForce(Vector3.up * setting.GetRumpleForce(), ForceMode.Acceleration);
+            setting.GetCameraShake().Apply();
+            setting.ApplyDamages();
+            state.GetEvents().Invoke();
+            if (state.HasAfterHitEvent()) StartCoroutine(state.InvokeAfterHitEvent());
+            modules.motor.Break(setting.GetBrakeForce());
+            yield return new WaitForSeconds(setting.GetBrakeTime());
+            modules.motor.ReleaseBreak();
         }
 
         // On hit foreauce invoker

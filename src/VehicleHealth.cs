@@ -182,6 +182,7 @@ namespace Alvitec.FarLoneSails
 
 
             API.SaveManager.LoadLatestSavePoint();
+            onHealthEmptyRoutine = null;
         }
 
         public void SetGameOverFlag()

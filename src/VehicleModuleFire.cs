@@ -191,7 +191,7 @@ namespace Alvitec.FarLoneSails
             }
 
             //check if fire state is below 50 but above 50 in last frame
-            if (value < fireBigLimit && lastValue > 0 && lastValue >= fireBigLimit)
+            if (value > 0 && value < fireBigLimit && lastValue > 0 && lastValue >= fireBigLimit)
             {
                 state = State.Fire;
 

@@ -123,7 +123,29 @@ namespace Alvitec.FarLoneSails
             IgnoreHitboxTypes();
         }
 
-        void Start() => module = API.Vehicle.GetControls(moduleReference);
+        void Start()
+        {
+            module = API.Vehicle.GetControls(moduleReference);
+
+            //register the handlers with the module's health and fire state changes
+            module.GetHealth().AddOnHealthFullListener(OnHealthFull);
+            module.GetHealth().AddOnHealthReduceListener(OnHealthReduce);
+            module.GetHealth().AddOnHealthChangeListener(OnHealthChange);
+            module.GetFire().AddOnFireChangeListener(OnFireChange);
+        }
+
+        void OnHealthChange(VehicleModuleEventType type, VehicleModuleHealth.State state)
+        {
+            if (state == VehicleModuleHealth.State.Damaged) SetDamaged(type == VehicleModuleEventType.Enter);
+            if (state == VehicleModuleHealth.State.Defect) SetDefect(type == VehicleModuleEventType.Enter);
+        }
+
+        void OnFireChange(VehicleModuleEventType type, VehicleModuleFire.State state)
+        {
+            if (state == VehicleModuleFire.State.Off) SetSmoke(type == VehicleModuleEventType.Exit);
+            if (state == VehicleModuleFire.State.Fire) SetFire(type == VehicleModuleEventType.Enter);
+            if (state == VehicleModuleFire.State.FireBig) SetFireBig(type == VehicleModuleEventType.Enter);
+        }
 
 
         #region Trigger Events

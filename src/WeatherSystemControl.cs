@@ -7,7 +7,7 @@ namespace Alvitec.FarLoneSails
     {
         public void LoadWeather(Weather weather)
         {
-            API.WeatherSystem.SetWeather(weather);
+            weather.Load();
         }
 
         public void SetWindSpeed(float speed)

@@ -14,10 +14,14 @@ namespace FarLoneSails.Tests
             var output = new StringWriter();
             TextWriter console = Console.Out;
             Console.SetOut(output);
+            bool handlerReady = false;
             try
             {
                 Game.Start();
-                Assert.True(Game.RunUntil(() => API.Logic != null && !UnityEngine.SceneManagement.SceneManager.GetSceneByBuildIndex(0).isLoaded));
+                Assert.True(Game.RunUntil(() => API.Logic != null));
+                API.Logic.GetPlatformHandler().AddOnInitListener((handler, success) => handlerReady = success);
+                GameObject introPanel = (GameObject)Host.SceneKit.Get(API.UIManager.GetScreenIntro(), "panel");
+                Assert.True(Game.RunUntil(() => introPanel.activeInHierarchy));
             }
             finally
             {
@@ -25,6 +29,8 @@ namespace FarLoneSails.Tests
             }
             string log = output.ToString();
             Assert.Contains("Logic: Init done (v1.0.0)", log);
+            Assert.True(handlerReady);
+            Assert.IsType<PlatformHandlerSteam>(API.Logic.GetPlatformHandler());
             Assert.False(UnityEngine.SceneManagement.SceneManager.GetSceneByBuildIndex(0).isLoaded);
         }
     }

@@ -23,6 +23,8 @@ namespace Alvitec.FarLoneSails.Input
         private readonly InputAction[] gameActions;
         private readonly InputAction[] menuActions;
         private int sampledFrame = -1;
+        private bool inMenu;
+        private int menuClosedFrame = -1;
 
         public InputControls()
         {
@@ -47,9 +49,21 @@ namespace Alvitec.FarLoneSails.Input
         public bool Enabled { get; set; } = true;
 
         /// <summary>
-        /// True while a menu has the input.
+        /// True while a menu has the input. The press that closes a menu belongs to the menu:
+        /// the game actions read nothing in the frame the menu closes.
         /// </summary>
-        public bool InMenu { get; set; }
+        public bool InMenu
+        {
+            get { return inMenu; }
+            set
+            {
+                if (inMenu && !value)
+                {
+                    menuClosedFrame = Time.frameCount;
+                }
+                inMenu = value;
+            }
+        }
 
         /// <summary>
         /// The device that last drove an action; null when the keyboard did (or nothing yet).
@@ -68,7 +82,7 @@ namespace Alvitec.FarLoneSails.Input
             sampledFrame = Time.frameCount;
 
             InputDevice device = InputManager.ActiveDevice;
-            bool gameBlocked = !Enabled || InMenu;
+            bool gameBlocked = !Enabled || InMenu || menuClosedFrame == Time.frameCount;
 
             for (int i = 0; i < gameActions.Length; i++)
             {

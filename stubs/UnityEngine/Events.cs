@@ -25,7 +25,7 @@ namespace UnityEngine.Events
         protected Delegate[] Calls() => m_Calls.ToArray();
 
         public void RemoveAllListeners() { m_Calls.Clear(); }
-        public int GetPersistentEventCount() => 0;
+        public int GetPersistentEventCount() => m_Calls.Count; // the code-added listeners stand for the persistent calls
         public string GetPersistentMethodName(int index) => throw new ArgumentOutOfRangeException(nameof(index));
         public Object GetPersistentTarget(int index) => throw new ArgumentOutOfRangeException(nameof(index));
         public void SetPersistentListenerState(int index, UnityEventCallState state) => throw new ArgumentOutOfRangeException(nameof(index));

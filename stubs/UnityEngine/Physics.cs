@@ -180,6 +180,7 @@ namespace UnityEngine
                 if (rb.isKinematic)
                 {
                     Vector3 from = rb.m_Pos;
+                    rb.m_KinematicMoved = rb.m_MovePosition.HasValue || rb.m_MoveRotation.HasValue;
                     if (rb.m_MovePosition.HasValue) { rb.m_Pos = rb.m_MovePosition.Value; rb.m_MovePosition = null; }
                     if (rb.m_MoveRotation.HasValue) { rb.m_Rot = rb.m_MoveRotation.Value; rb.m_MoveRotation = null; }
                     rb.m_Force = rb.m_Torque = rb.m_VelocityChange = rb.m_AngularChange = Vector3.zero;
@@ -207,8 +208,13 @@ namespace UnityEngine
                     float av = rb.m_AngularVelocity.magnitude;
                     if (av > 1e-6f) rb.m_Rot = Quaternion.AngleAxis(av * step * Mathf.Rad2Deg, rb.m_AngularVelocity / av) * rb.m_Rot;
                 }
-                rb.transform.position = rb.m_Pos;
-                rb.transform.rotation = rb.m_Rot;
+                // a kinematic body not moved by MovePosition keeps following its parent transform (as in Unity)
+                if (!rb.isKinematic || rb.m_KinematicMoved)
+                {
+                    rb.transform.position = rb.m_Pos;
+                    rb.transform.rotation = rb.m_Rot;
+                }
+                else rb.m_Pos = rb.transform.position;
             }
 
             var joined = JoinedBodies();

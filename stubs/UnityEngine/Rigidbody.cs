@@ -25,6 +25,7 @@ namespace UnityEngine
         internal Vector3? m_MovePosition;
         internal Quaternion? m_MoveRotation;
         internal bool m_Sleeping;
+        internal bool m_KinematicMoved; // a kinematic body moved by MovePosition/MoveRotation this step (else it follows its parent)
         float m_Mass = 1f;
         bool m_IsKinematic;
 

@@ -90,6 +90,12 @@ namespace Alvitec
                 return;
             }
 
+            if (fadeRoutine != null && fadeTarget <= 0f)
+            {
+                // already fading out: callers repeat the stop every frame until the event has stopped
+                return;
+            }
+
             StopFade();
             fadeRoutine = StartCoroutine(IFade(0f, fadeTime));
         }

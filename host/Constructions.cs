@@ -1,0 +1,107 @@
+// Issue 10's constructions: the leashes' reach triggers, the item collector's pipe and slots, the lift, the ramp,
+// and a winch on a raft a short drive ahead (overhead cords are pressed by jumping under them).
+using System.Linq;
+using Alvitec.FarLoneSails;
+using Alvitec.RopeSystem;
+using Alvitec.Toolset;
+using UnityEngine;
+using UnityEngine.Events;
+using static FarLoneSails.Host.SceneKit;
+
+namespace FarLoneSails.Host
+{
+    public static partial class Scenes
+    {
+        static GameObject Trigger(string name, Transform parent, float x, float y, float w, float h, MonoBehaviour target, int layers)
+        {
+            GameObject go = Box(name, parent, x, y, w, h, LeverLayer, true);
+            Add<TriggerProxy>(go, "target", target, "layers", layers);
+            return go;
+        }
+
+        /// <summary>An overhead cord (a ButtonPushGeneric trigger above head height): jump under it to pull it.</summary>
+        static void Cord(string name, Transform parent, float x, float y, UnityAction onPush)
+        {
+            GameObject go = Box(name, parent, x, y, 0.6f, 0.3f, LeverLayer, true);
+            var cord = Add<ButtonPushGeneric>(go, "actors", 1 << CharacterLayer, "checkColliders", false, "checkTriggers", true,
+                "trigger", Obj("Handle", go.transform), "triggerEndPos", new Vector3(0f, -0.2f, 0f), "inTime", 0.2f, "outTime", 0.2f);
+            cord.onPushEvent.AddListener(onPush);
+        }
+
+        static partial void Constructions(GameObject world)
+        {
+            Transform w = world.transform, vehicle = w.Find("Vehicle"), modules = vehicle.Find("Modules");
+            Transform bt = vehicle.Find("Back"), ft = vehicle.Find("Front");
+            int character = 1 << CharacterLayer;
+
+            // Leashes: a reach trigger at each rope's start; the front one pulls to the right, the back one to the left.
+            // (No wall check: its coroutine logs "DoingWallDistanceCheck" every fixed step.)
+            foreach (var (name, part, x, dir) in new[] { ("LeashFront", ft, 2.5f, VehicleLeashDirection.Right), ("LeashBack", bt, -2.5f, VehicleLeashDirection.Left) })
+            {
+                var leash = Set(modules.Find(name).GetComponent<VehicleLeash>(), "forceDirection", dir, "enableWallCheck", false);
+                Trigger(name + "Reach", part, x, 1.2f, 1.6f, 2f, leash, character);
+            }
+
+            // Item collector: the module rides on the back part; pipe trigger behind it, three slots going up into the vehicle
+            Transform c = modules.Find("ItemCollector");
+            c.SetParent(bt, false);
+            c.localPosition = new Vector3(-3f, 0f, 0f);
+            var slots = new[] { (2.1f, 1f), (1.2f, 1.6f), (0.3f, 1f) }
+                .Select((p, i) => Set(new CollectorSlot(), "slot", Obj("Slot" + i, c, p.Item1, p.Item2).transform)).ToArray();
+            var collector = Add<VehicleItemCollector>(c.gameObject, "slots", slots, "pipeMovementTime", 0.5f);
+            var pipe = bt.Find("CollectorTrigger").GetComponent<BoxCollider>();   // wide enough to drop items in from beside the vehicle
+            pipe.center = new Vector3(-0.4f, 0.1f, 0f);
+            pipe.size = new Vector3(1.8f, 0.6f, 2f);
+            Add<TriggerProxy>(pipe.gameObject, "target", collector, "layers", 1 << ItemLayer);
+            Cord("CollectorCord", bt, -2.2f, 2.7f, collector.ToogleCollector);
+            modules.Find("Motor").GetComponent<VehicleMotor>().GetEnergy().AddOnNoEnergyListener(none => { if (!none) collector.OnEnergyFull(); });
+
+            // Lift: the module's object is the platform (it moves itself), on the back part's floor
+            Transform l = modules.Find("Lift");
+            l.SetParent(bt, false);
+            l.gameObject.layer = FloorLayer;
+            l.gameObject.AddComponent<BoxCollider>().size = new Vector3(1f, 0.1f, 2f);
+            var lift = Add<VehicleLift>(l.gameObject, "downPos", new Vector3(-0.5f, 0.1f, 0f), "upPos", new Vector3(-0.5f, 2.6f, 0f),
+                "upTime", 2f, "downTime", 2f, "allowedPassengers", character,
+                "checkCollision", Add<SensorCollision>(Box("LiftBelow", l, 0f, -0.3f, 0.9f, 0.4f, LeverLayer, true), "layers", character | (1 << ItemLayer)));
+            l.localPosition = lift.downPos;
+            Trigger("LiftPassenger", l, 0f, 1.3f, 1f, 2.4f, lift, character);
+            Cord("LiftCord", l, 0f, 2.6f, lift.Toggle);
+
+            // Ramp: hangs on the back part (anchored it falls loose), opens for the character at its back end
+            var ramp = modules.Find("Ramp").GetComponent<VehicleRamp>();
+            Set(ramp, "openAngle", 60f, "time", 1f);
+            var hinge = bt.Find("RampCase").gameObject.AddComponent<SpringJoint>();
+            hinge.connectedBody = bt.GetComponent<Rigidbody>();
+            hinge.spring = 20000f; hinge.damper = 2000f; hinge.maxDistance = 0.05f;
+            GameObject near = Box("RampNear", bt, -2.7f, 1.2f, 1.4f, 2f, LeverLayer, true);
+            var sw = Add<ButtonSwitch>(near, "actors", character, "checkColliders", false, "checkTriggers", true);
+            ((UnityEvent)Get(sw, "enterEvents")).AddListener(ramp.PlayerEnter);
+            ((UnityEvent)Get(sw, "exitEvents")).AddListener(ramp.PlayerExit);
+
+            // The raft (x 16.5..37.5) a short drive ahead with its winch at the far end; the cord past the winch starts it
+            GameObject raftGo = Obj("Raft", w, 27f, 0f);
+            GameObject winchGo = Obj("Winch", raftGo.transform, 10f, 1.5f);
+            var winch = Add<ConstructionWinch>(winchGo, "holder", Obj("Holder", winchGo.transform), "minDistance", 2f, "speed", 3f,
+                "force", 1f, "forceMultiplier", 10f);
+            Trigger("WinchReach", winchGo.transform, 0f, 0f, 2f, 3f, winch, character);
+            var raft = Add<ConstructionRaft>(raftGo, "moveSpeed", 2f, "endPos", new Vector3(42f, 0f, 0f), "winch", winch);
+            Trigger("Deck", raftGo.transform, 0f, 1.5f, 23f, 3f, raft, character | (1 << FloorLayer));
+            Cord("RaftCord", raftGo.transform, 11.5f, 2.9f, raft.StartRaft);
+        }
+
+        /// <summary>The constructions' part of the status line (collector, ropes, winch, raft, lift, ramp).</summary>
+        public static string ConstructionStatus()
+        {
+            Vehicle v = API.Vehicle;
+            if (v == null || v.modules.itemCollector == null) return "";
+            var slots = (CollectorSlot[])Get(v.modules.itemCollector, "slots");
+            string Rope(VehicleLeash l) => l.GetRope().IsPlanted() ? string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F1}", l.GetRope().GetDistance()) : "-";
+            var raft = Object.FindObjectOfType<ConstructionRaft>();
+            return " | collector " + Get(v.modules.itemCollector, "state") + " " + slots.Count(s => s.IsUsed()) + "/" + slots.Length
+                + " | rope front " + Rope(v.modules.leashFront) + " back " + Rope(v.modules.leashBack)
+                + (raft != null ? " | winch " + ((ConstructionWinch)Get(raft, "winch")).GetState() + " raft " + raft.transform.position.x.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + " " + Get(raft, "raftState") : "")
+                + " | lift " + v.modules.lift.state + " ramp " + Get(v.modules.ramp, "state");
+        }
+    }
+}

@@ -1,0 +1,137 @@
+// Item collector, leash and winch, raft, lift and ramp (issue 10): the leash in the host's scene, then the rules.
+using Alvitec.FarLoneSails;
+using Alvitec.RopeSystem;
+using UnityEngine;
+using Xunit;
+using static FarLoneSails.Host.SceneKit;
+
+namespace FarLoneSails.Tests
+{
+    public class ConstructionTests
+    {
+        static Vehicle V => API.Vehicle;
+
+        static void StartInVehicle()
+        {
+            Game.Start();
+            Assert.True(Game.RunUntil(() => V != null && V.IsReady() && API.Character != null, 1500));
+        }
+
+        static void Place(Component c, float x, float y)
+        {
+            c.transform.position = new Vector3(x, y, 0f);
+            c.GetComponent<Rigidbody>().position = c.transform.position;
+        }
+
+        [Fact]
+        public void TheLeashRopeTakenOutOfTheVehiclePullsItAlong()
+        {
+            StartInVehicle();
+            Rope rope = V.modules.leashBack.GetRope();
+            float X() => API.Character.transform.position.x;
+            while (X() > -3.4f) Game.Input("left");                // onto the lift, pull its cord, ride up over the sail lever
+            Game.Input("none 10", "jump 20");
+            Assert.True(Game.RunUntil(() => V.modules.lift.state == VehicleLiftState.Up, 300));
+            while (X() > -5.5f) Game.Input("left");                // down at the back end, at the leash
+            Game.Input("none 20", "take");
+            Assert.True(rope.IsPlanted());
+            Assert.Same(rope, API.Character.GetRope());
+
+            float back = V.GetBack().transform.position.x;
+            for (int i = 0; i < 1500 && rope.GetDistance() < rope.GetMaxDistance(); i++) Game.Input("left");
+            Assert.Equal(back, V.GetBack().transform.position.x, 1); // within the rope's length the vehicle stays
+            Game.Input("left 120");
+            Assert.True(V.GetBack().transform.position.x < back - 2f);  // past it, the character drags it along
+            Assert.True(rope.IsPlanted());
+        }
+
+        [Fact]
+        public void TheRopePushesBackPastItsLengthAndBreaksPastTheOffset()
+        {
+            StartInVehicle();
+            Rope rope = V.modules.leashFront.GetRope();
+            float max = rope.GetMaxDistance(), offset = (float)Get(rope, "breakOffset");
+            var marker = new GameObject("Marker").transform;
+            rope.PlantRope(marker);
+            int pushes = 0;
+            rope.onRopePushBack += f => pushes++;
+            void At(float d, int frames)
+            {
+                for (int i = 0; i < frames; i++)
+                {
+                    marker.position = rope.GetStart().position + Vector3.right * d;
+                    UnityEngine.EngineLoop.RunFrame();
+                }
+            }
+
+            At(max - 1f, 20);
+            Assert.Equal(0, pushes);
+            Assert.Equal(0f, V.GetFront().rigidbody.velocity.x, 2);
+            At(max + 1f, 10);
+            Assert.True(pushes > 0);
+            Assert.True(V.GetFront().rigidbody.velocity.x > 0.5f);   // the front leash pulls to the right only
+            Assert.True(rope.IsPlanted());
+            At(max + offset + 1f, 3);
+            Assert.False(rope.IsPlanted());
+        }
+
+        [Fact]
+        public void TheCollectorFillsItsSlotsWhileDownAndRefusesWithoutEnergy()
+        {
+            StartInVehicle();
+            VehicleItemCollector collector = V.modules.itemCollector;
+            VehicleMotorEnergy energy = V.modules.motor.GetEnergy();
+            var slots = (CollectorSlot[])Get(collector, "slots");
+            int used() => System.Array.FindAll(slots, s => s.IsUsed()).Length;
+            int noEnergy = 0;
+            V.modules.motor.AddOnIndicateNoEnergyListener(() => noEnergy++);
+            Item outside = GameObject.Find("ItemOutside").GetComponent<Item>(), inside = GameObject.Find("ItemInside").GetComponent<Item>();
+            float pipe = V.GetBack().transform.position.x - 3.5f;
+
+            collector.ToogleCollector();
+            Assert.True(Game.RunUntil(() => Get(collector, "state").Equals(ItemCollectorState.Down), 60));
+            float full = energy.GetValue();
+            Place(outside, pipe, 0.5f);
+            Assert.True(Game.RunUntil(() => used() == 1 && outside.transform.position == slots[0].GetPosition(), 300));
+            Assert.True(energy.GetValue() < full);                 // down, it drains energy
+            while (API.Character.transform.position.x > -3.5f) Game.Input("left");
+            Game.Input("none 10", "take");                         // the character takes the item out of the first slot
+            Assert.Same(outside, API.Character.GetHoldingItem());
+            Assert.Equal(0, used());
+
+            energy.ReduceValue(energy.GetValue());
+            collector.ToogleCollector();
+            Assert.Equal(1, noEnergy);
+            Assert.Equal(ItemCollectorState.Down, Get(collector, "state"));
+            Place(inside, pipe, 0.5f);
+            Game.Input("none 60");
+            Assert.Equal(0, used());                               // no energy: the item waits in the queue
+            energy.IncreaseValue(10f);
+            Assert.True(Game.RunUntil(() => used() == 1, 120));
+        }
+
+        [Fact]
+        public void TheRampAnchorsAtRestAndOpensOrClosesWhileMoving()
+        {
+            StartInVehicle();
+            VehicleRamp ramp = V.modules.ramp;
+            object State() => Get(ramp, "state");
+            Rigidbody rampCase = ((Transform)Get(ramp, "rampCase")).GetComponent<Rigidbody>();
+            Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Closed), 200));
+
+            ramp.PlayerEnter();
+            Assert.Equal(VehicleRampState.Anchor, State());
+            Assert.False(rampCase.isKinematic);
+            ramp.PlayerExit();
+            Assert.Equal(VehicleRampState.Anchor, State());
+
+            Game.Input("right 200");                               // the character pushes the engine lever
+            Assert.True(V.modules.motor.GetSpeed() > 1f);
+            ramp.PlayerEnter();
+            Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Open), 120));
+            Assert.True(rampCase.isKinematic);
+            ramp.PlayerExit();
+            Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Closed), 120));
+        }
+    }
+}

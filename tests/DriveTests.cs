@@ -1,0 +1,126 @@
+// Driving the vehicle: fuel the oven, push the engine lever, steam, brake, hits and surfaces (issue 9).
+using System;
+using Alvitec.FarLoneSails;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static FarLoneSails.Host.SceneKit;
+using static FarLoneSails.Tests.CharacterTests;
+
+namespace FarLoneSails.Tests
+{
+    public class DriveTests
+    {
+        static VehicleMotor M => API.Vehicle.modules.motor;
+        static float VX => API.Vehicle.GetFront().transform.position.x;
+        static float X => API.Character.transform.position.x - VX + 3f;   // place on the vehicle (as at the start)
+
+        static void PushLever(int frames)
+        {
+            Walk("right", () => M.GetButtonEngine().GetPushForce() > 0.5f);
+            Game.Input("right " + frames);
+        }
+
+        [Fact]
+        public void FuelTheOvenPushTheLeverAndTheVehicleDrives()
+        {
+            StartInVehicle();
+            float energy = M.GetEnergy().GetValue();
+            Walk("right", () => X > 0.2f);
+            Game.Input("take", "none 10", "take", "none 30", "jump");      // the item onto the oven's lift, then the oven button
+            GameObject item = GameObject.Find("ItemInside");
+            Assert.True(Game.RunUntil(() => M.GetEnergy().GetValue() >= energy + 9.9f, 600));
+            Assert.True(Game.RunUntil(() => item == null, 300));
+
+            float x = VX;
+            PushLever(240);
+            Assert.True(VX > x + 5f);
+            Assert.True(M.GetSpeed() > 10f);
+            Assert.True(M.GetEnergy().GetValue() < energy + 9f);
+            Assert.True(M.GetTacho().GetDistance() > 0f);
+            Assert.InRange(int.Parse(((Text)Get(UnityEngine.Object.FindObjectOfType<UIVehicleStats>(), "motorSpeed")).text), M.GetSpeedInt() - 2, M.GetSpeedInt() + 2);
+            Assert.Same(GameObject.Find("Ground").GetComponent<VehicleGroundSurface>().GetSetting(), M.GetWheels().GetFrontLeft().GetSurfaceSettings());
+            Assert.False(API.Vehicle.IsFrontCoverActive());
+            Game.Input("zoomout 30");
+            Assert.True(API.Vehicle.IsFrontCoverActive());
+        }
+
+        [Fact]
+        public void PushingSpendsEnergyAndWithoutEnergyTheMotorHiccupsAndPushesNothing()
+        {
+            StartInVehicle();
+            PushLever(1);
+            float energy = M.GetEnergy().GetValue();
+            Game.Input("right 100");                                       // ~1.7 s at full push, 2 energy per second
+            Assert.InRange(energy - M.GetEnergy().GetValue(), 2.5f, 4f);
+
+            int noEnergy = 0;
+            M.AddOnIndicateNoEnergyListener(() => noEnergy++);
+            M.GetEnergy().SetValue(0f);
+            Game.Input("right 300");
+            Assert.True(noEnergy >= 1);
+            Assert.True(Math.Abs(M.GetSpeed()) < 1f);
+            Assert.Equal(0f, M.GetEnergy().GetValue());
+
+            // the development mover pushes a ready vehicle through VehicleMotor.Move without energy
+            float x = VX;
+            API.Vehicle.GetFront().GetComponent<TestUnitVehicleMove>().enabled = true;
+            Game.Input("none 120");
+            Assert.True(VX > x + 0.25f);
+        }
+
+        [Fact]
+        public void DrivingBuildsSteamTheButtonReleasesItAsAPushAndAtHundredItBursts()
+        {
+            StartInVehicle();
+            PushLever(150);
+            float steam = M.GetSteam().GetValue();
+            Assert.True(steam > 3f);
+            float push = 0f;
+            M.GetSteam().AddOnSteamPushListener(f => push = f);
+            Game.Input("jump", "none 10");                                 // the steam button above the lever
+            Assert.True(push > 0f);
+            Assert.True(Game.RunUntil(() => M.GetSteam().GetValue() == 0f, 400));
+
+            bool burst = false;
+            M.GetSteam().AddOnSteamExplosionListener(() => burst = true);
+            PushLever(1);
+            M.GetSteam().SetValue(99.9f);
+            Game.Input("right 30");
+            Assert.True(burst);
+            Assert.True(M.GetHealth().GetValue() < 100f);
+            Assert.True(Game.RunUntil(() => M.GetButtonEngine().GetPushForce() == 0f && M.GetSteam().GetValue() == 0f, 300));
+        }
+
+        [Fact]
+        public void TheBrakeStopsTheVehicleAHitSlowsAndDamagesItAndSandHalvesThePush()
+        {
+            StartInVehicle();
+            PushLever(200);
+            int withBrakes = 0;
+            API.Vehicle.AddOnForceWithBrakesOnListener(() => withBrakes++);
+            Walk("left", () => M.IsOnBrakes());                            // into the brake lever
+            Assert.True(Game.RunUntil(() => Math.Abs(M.GetSpeed()) < 0.5f, 120));
+            API.Vehicle.Move(Vector3.right * 0.1f, true, null);
+            Assert.Equal(1, withBrakes);
+            UnityEngine.Object.FindObjectOfType<VehicleControl>().ReleaseBreak();
+            Assert.False(M.IsOnBrakes());
+
+            PushLever(200);
+            float speed = M.GetSpeed();
+            Assert.True(speed > 10f);
+            API.Vehicle.OnHitConstruction(1f);
+            Game.Input("right 20");
+            Assert.True(M.IsOnBrakes());
+            Assert.True(M.GetSpeed() < speed - 5f);
+            Assert.Equal(75f, M.GetHealth().GetValue(), 0);
+            Game.Input("none 60");
+            Assert.False(M.IsOnBrakes());
+
+            float d = 150f - VX;                                          // onto the sand stretch
+            foreach (VehiclePart part in new VehiclePart[] { API.Vehicle.GetFront(), API.Vehicle.GetBack() }) part.transform.position += Vector3.right * d;
+            Game.Input("none 5");
+            Assert.Equal(0.5f, M.GetWheels().GetFrontLeft().GetSurfaceSettings().GetSpeed(false));
+        }
+    }
+}

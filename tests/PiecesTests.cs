@@ -1,0 +1,180 @@
+using System.Collections.Generic;
+using Alvitec;
+using Alvitec.FarLoneSails;
+using Alvitec.Toolset;
+using UnityEngine;
+using UnityEngine.Events;
+using Xunit;
+using static FarLoneSails.Host.SceneKit;
+
+#pragma warning disable 0618
+namespace FarLoneSails.Tests
+{
+    public class PiecesTests
+    {
+        static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+        static UnityEvent Event(object owner, string field) => (UnityEvent)Get(owner, field);
+        static float Param(FmodEvent e, string name) => ((Dictionary<string, float>)Get(e, "parameters"))[name];
+
+        // the pieces lie behind the vehicle at x -13..-44
+        static void StartAt(float x)
+        {
+            Game.Start();
+            Assert.True(Game.RunUntil(() => API.Character != null && API.Vehicle != null && API.Vehicle.IsReady()));
+            API.Character.Teleport(new Vector3(x, 0.1f, 0f));
+            Game.Input("none 10");
+        }
+
+        [Fact]
+        public void WaterSpinsTheWheelToItsTargetRotationAndWithoutItTheWheelStops()
+        {
+            StartAt(-26f);
+            var wheel = Find<ConstructionWaterWheel>();
+            var sound = (FmodEvent)Get(wheel, "soundEvent");
+            int first = 0, reached = 0;
+            Event(wheel, "onFirstHit").AddListener(() => first++);
+            Event(wheel, "onReachTargetRotation").AddListener(() => reached++);
+            Game.Input("none 60");
+            Assert.Equal(0, first);
+
+            Game.Input("left 60"); // the jet's trigger (x -29) starts the water
+            Assert.True(Game.RunUntil(() => reached == 1, 600));
+            Assert.Equal(1, first);
+            Assert.True(sound.IsPlaying());
+            Assert.InRange(Param(sound, "ParameterRPM"), 0.2f, 1f);
+            Assert.InRange(wheel.transform.eulerAngles.z, 180f, 271f); // 90 degrees clockwise
+
+            ((ParticleSystem)Get(wheel.GetComponentInChildren<ParticleListener>(), "ps")).Stop();
+            Assert.True(Game.RunUntil(() => !sound.IsPlaying(), 900));
+            Assert.InRange(Param(sound, "ParameterRPM"), 0f, 0.01f);
+            Assert.Equal(1, reached);
+        }
+
+        [Fact]
+        public void ACarriedRadioPlaysTheSourcesMusicInsideAndNoiseOutside()
+        {
+            StartAt(-12f);
+            var radio = (ItemRadio)Get(Find<TriggerRadioCheck>(), "spawnRadio");
+            var source = Find<TriggerRadioSource>();
+            FmodEvent music = source.GetMusic(), noise = (FmodEvent)Get(radio, "noiseSound");
+            Assert.False(radio.gameObject.activeSelf);
+            int on = 0, off = 0;
+            Event(radio, "onTurnOn").AddListener(() => on++);
+            Event(radio, "onTurnOff").AddListener(() => off++);
+
+            Game.Input("left 90", "take"); // the check (x -15) brings the radio back: no other exists
+            Assert.True(radio.gameObject.activeSelf);
+            Assert.Equal(radio.GetComponent<Item>(), API.Character.GetHoldingItem());
+
+            Game.Input("left 90"); // into the source (x -25..-21)
+            Assert.Equal(1, on);
+            Assert.True(music.IsPlaying());
+            Assert.Equal(radio.transform, music.transform.parent);
+            Assert.True(((Achievement)Get(API.AchievementManager, "soundOfSilence")).GetUnlocked());
+
+            Game.Input("left 130"); // out: noise while carried, the music fades out
+            Assert.Equal(1, off);
+            Assert.True(noise.IsPlaying());
+            Assert.True(Game.RunUntil(() => music.transform.parent == source.transform, 120));
+            Assert.False(music.IsPlaying());
+        }
+
+        [Fact]
+        public void TheAntennaAngleGivesTheSignalNeedleAndCorrectRange()
+        {
+            StartAt(-32f);
+            var station = Find<ConstructionRadioStation>();
+            Transform platform = (Transform)Get(station, "rotationPlatform"), needle = (Transform)Get(station, "signalNeedle");
+            FmodEvent sound = ((FmodEventParameter[])Get(station, "parameterNeedles"))[0].GetSource();
+            var events = new List<string>();
+            Event(station, "onCorrectRangeEnter").AddListener(() => events.Add("enter"));
+            Event(station, "onCorrectRangeExit").AddListener(() => events.Add("exit"));
+
+            Game.Input("left 60"); // x -34: check starts, antenna turns -60 -> 0
+            Assert.True(Game.RunUntil(() => events.Contains("enter"), 300));
+            Game.Input("none 60");
+            Assert.Equal("enter", events[events.Count - 1]);
+
+            void Angle(float z, float signal, float needleZ, params string[] evt)
+            {
+                events.Clear();
+                platform.localEulerAngles = new Vector3(0f, 0f, z);
+                Game.Input("none 3");
+                Assert.Equal(signal, Param(sound, "Signal"), 3);
+                Assert.Equal(needleZ, needle.eulerAngles.z, 1);
+                Assert.Equal(evt, events);
+            }
+            Angle(-49.5f, 0.5f, 33.75f, "exit");
+            Angle(120f, 1f, 270f);   // clamped
+            Angle(10f, 0f, 352.5f, "enter"); // the limit is inside
+
+            platform.localEulerAngles = Vector3.zero;
+            Game.Input("right 60"); // back through: the toggle turns it out again
+            Assert.True(Game.RunUntil(() => events.Contains("exit"), 300));
+            Game.Input("none 120");
+            Assert.InRange(MathTool.GetNonGimbalEulerAxisRotation(platform.localEulerAngles.z), -62f, -58f);
+        }
+
+        sealed class DoubleSpeed : AnimationSpeedSource
+        {
+            protected override void OnActivate() { }
+            protected override void OnDeactivate() { }
+            public override float GetSpeed(float baseSpeed) => 2f * baseSpeed;
+        }
+
+        [Fact]
+        public void EaseInLoopAndEaseOutRunInTurnAtTheirCurvesAndSpeeds()
+        {
+            EngineLoop.Reset();
+            EngineLoop.FrameTime = Time.fixedDeltaTime;
+            var go = new GameObject("Animated");
+            var a = go.AddComponent<AnimationPosition>();
+            a.axis = Vector3.right;
+            var trace = new List<string>();
+            var xs = new List<float>();
+            foreach (var (name, s) in new[] { ("in", a.easeIn), ("loop", a.loop), ("out", a.easeOut) })
+            {
+                s.time = 0.5f;
+                s.speed = 0.1f;
+                s.enterEvents.AddListener(() => trace.Add(name + "+"));
+                s.exitEvents.AddListener(() => { trace.Add(name + "-"); xs.Add(go.transform.position.x); });
+            }
+            EngineLoop.RunFrame();
+            float Run()
+            {
+                float start = go.transform.position.x;
+                for (int n = xs.Count; xs.Count == n || trace[trace.Count - 1] != "out-";) EngineLoop.RunFrame();
+                return go.transform.position.x - start;
+            }
+
+            a.Trigger();
+            float forward = Run();
+            Assert.Equal(new[] { "in+", "in-", "loop+", "loop-", "out+", "out-" }, trace);
+            float easeIn = xs[0], loop = xs[1] - xs[0], easeOut = xs[2] - xs[1];
+            Assert.InRange(loop, 2.5f, 2.7f); // 0.1 per step
+            Assert.InRange(easeIn / loop, 0.45f, 0.55f); // curve 0 -> 1
+            Assert.InRange(easeOut / loop, 0.45f, 0.55f); // 1 -> 0
+
+            a.Trigger(true);
+            Assert.Equal(0f, forward + Run(), 2);
+
+            a.speedSource = go.AddComponent<DoubleSpeed>();
+            a.Trigger();
+            Assert.Equal(2f * forward, Run(), 2);
+
+            a.loop.time = 0f; // endless
+            a.Loop();
+            Game.RunUntil(() => false, 60);
+            Assert.Equal(AnimationStateType.Loop, a.state);
+            a.EaseOut();
+            Run();
+            Assert.Equal(AnimationStateType.Idle, a.state);
+
+            a.easeIn.triggerOnce = true; // ran already
+            float x0 = go.transform.position.x;
+            a.Trigger();
+            Game.RunUntil(() => false, 30);
+            Assert.Equal(x0, go.transform.position.x);
+        }
+    }
+}
