@@ -2,7 +2,6 @@
 // and a winch on a raft a short drive ahead (overhead cords are pressed by jumping under them).
 using System.Linq;
 using Alvitec.FarLoneSails;
-using Alvitec.RopeSystem;
 using Alvitec.Toolset;
 using UnityEngine;
 using UnityEngine.Events;
@@ -12,7 +11,7 @@ namespace FarLoneSails.Host
 {
     public static partial class Scenes
     {
-        static GameObject Trigger(string name, Transform parent, float x, float y, float w, float h, MonoBehaviour target, int layers)
+        static GameObject ProxyBox(string name, Transform parent, float x, float y, float w, float h, MonoBehaviour target, int layers)
         {
             GameObject go = Box(name, parent, x, y, w, h, LeverLayer, true);
             Add<TriggerProxy>(go, "target", target, "layers", layers);
@@ -20,7 +19,7 @@ namespace FarLoneSails.Host
         }
 
         /// <summary>An overhead cord (a ButtonPushGeneric trigger above head height): jump under it to pull it.</summary>
-        static void Cord(string name, Transform parent, float x, float y, UnityAction onPush)
+        static void PullCord(string name, Transform parent, float x, float y, UnityAction onPush)
         {
             GameObject go = Box(name, parent, x, y, 0.6f, 0.3f, LeverLayer, true);
             var cord = Add<ButtonPushGeneric>(go, "actors", 1 << CharacterLayer, "checkColliders", false, "checkTriggers", true,
@@ -39,7 +38,7 @@ namespace FarLoneSails.Host
             foreach (var (name, part, x, dir) in new[] { ("LeashFront", ft, 2.5f, VehicleLeashDirection.Right), ("LeashBack", bt, -2.5f, VehicleLeashDirection.Left) })
             {
                 var leash = Set(modules.Find(name).GetComponent<VehicleLeash>(), "forceDirection", dir, "enableWallCheck", false);
-                Trigger(name + "Reach", part, x, 1.2f, 1.6f, 2f, leash, character);
+                ProxyBox(name + "Reach", part, x, 1.2f, 1.6f, 2f, leash, character);
             }
 
             // Item collector: the module rides on the back part; pipe trigger behind it, three slots going up into the vehicle
@@ -53,10 +52,10 @@ namespace FarLoneSails.Host
             pipe.center = new Vector3(-0.4f, 0.1f, 0f);
             pipe.size = new Vector3(1.8f, 0.6f, 2f);
             Add<TriggerProxy>(pipe.gameObject, "target", collector, "layers", 1 << ItemLayer);
-            Cord("CollectorCord", bt, -2.2f, 2.7f, collector.ToogleCollector);
+            PullCord("CollectorCord", bt, -2.2f, 2.7f, collector.ToogleCollector);
             modules.Find("Motor").GetComponent<VehicleMotor>().GetEnergy().AddOnNoEnergyListener(none => { if (!none) collector.OnEnergyFull(); });
 
-            // Lift: the module's object is the platform (it moves itself), on the back part's floor
+            // Lift (x -3.5): the module's object is the platform (it moves itself), on the back part's floor, 2.5 m up over the sail lever
             Transform l = modules.Find("Lift");
             l.SetParent(bt, false);
             l.gameObject.layer = FloorLayer;
@@ -65,10 +64,10 @@ namespace FarLoneSails.Host
                 "upTime", 2f, "downTime", 2f, "allowedPassengers", character,
                 "checkCollision", Add<SensorCollision>(Box("LiftBelow", l, 0f, -0.3f, 0.9f, 0.4f, LeverLayer, true), "layers", character | (1 << ItemLayer)));
             l.localPosition = lift.downPos;
-            Trigger("LiftPassenger", l, 0f, 1.3f, 1f, 2.4f, lift, character);
-            Cord("LiftCord", l, 0f, 2.6f, lift.Toggle);
+            ProxyBox("LiftPassenger", l, 0f, 1.3f, 1f, 2.4f, lift, character);
+            PullCord("LiftCord", l, 0f, 2.6f, lift.Toggle);
 
-            // Ramp: hangs on the back part (anchored it falls loose), opens for the character at its back end
+            // Ramp: a spring holds its case to the back part when anchored (physics on); it reacts to the character at the back end
             var ramp = modules.Find("Ramp").GetComponent<VehicleRamp>();
             Set(ramp, "openAngle", 60f, "time", 1f);
             var hinge = bt.Find("RampCase").gameObject.AddComponent<SpringJoint>();
@@ -79,15 +78,18 @@ namespace FarLoneSails.Host
             ((UnityEvent)Get(sw, "enterEvents")).AddListener(ramp.PlayerEnter);
             ((UnityEvent)Get(sw, "exitEvents")).AddListener(ramp.PlayerExit);
 
-            // The raft (x 16.5..37.5) a short drive ahead with its winch at the far end; the cord past the winch starts it
+            // The raft (deck x 15.5..38.5, track 15 m to the right) a short drive ahead with its winch at the far end; the cord past the winch starts it
             GameObject raftGo = Obj("Raft", w, 27f, 0f);
             GameObject winchGo = Obj("Winch", raftGo.transform, 10f, 1.5f);
             var winch = Add<ConstructionWinch>(winchGo, "holder", Obj("Holder", winchGo.transform), "minDistance", 2f, "speed", 3f,
                 "force", 1f, "forceMultiplier", 10f);
-            Trigger("WinchReach", winchGo.transform, 0f, 0f, 2f, 3f, winch, character);
+            ProxyBox("WinchReach", winchGo.transform, 0f, 0f, 2f, 3f, winch, character);
             var raft = Add<ConstructionRaft>(raftGo, "moveSpeed", 2f, "endPos", new Vector3(42f, 0f, 0f), "winch", winch);
-            Trigger("Deck", raftGo.transform, 0f, 1.5f, 23f, 3f, raft, character | (1 << FloorLayer));
-            Cord("RaftCord", raftGo.transform, 11.5f, 2.9f, raft.StartRaft);
+            ProxyBox("Deck", raftGo.transform, 0f, 1.5f, 23f, 3f, raft, character | (1 << FloorLayer));
+            PullCord("RaftCord", raftGo.transform, 11.5f, 2.9f, raft.StartRaft);
+            var control = Add<VehicleControl>(raftGo);                     // brakes hold the vehicle on the raft during the crossing
+            On(raft, "onVehicleIn", control.Break);
+            On(raft, "onReachedEnd", control.ReleaseBreak);
         }
 
         /// <summary>The constructions' part of the status line (collector, ropes, winch, raft, lift, ramp).</summary>

@@ -14,6 +14,8 @@ namespace FarLoneSails.Host
         public static int Main(string[] args)
         {
             Scenes.Register();
+            UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("host: scene " + scene.buildIndex + " " + scene.name + " loaded");
+            UnityEngine.SceneManagement.SceneManager.sceneUnloaded += scene => Console.WriteLine("host: scene " + scene.buildIndex + " " + scene.name + " unloaded");
             UnityEngine.SceneManagement.SceneManager.LoadScene(0);
             string line;
             while (!EngineLoop.QuitRequested && (line = Console.ReadLine()) != null)
@@ -106,6 +108,7 @@ namespace FarLoneSails.Host
                 {
                     s.AppendFormat(CultureInfo.InvariantCulture, " {0}:{1:F0}/{2:F0}", mod.name, mod.GetHealth().GetValue(), mod.GetFire().GetValue());
                 }
+                s.Append(Scenes.ConstructionStatus());
             }
             if (API.WeatherSystem != null)
             {

@@ -109,7 +109,7 @@ namespace FarLoneSails.Host
         static bool IsPlainPart(Type t)
         {
             if (t == typeof(GameObject) || t == typeof(Transform)) return true;
-            if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract) return false;
+            if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract || t == typeof(MonoBehaviour) || t == typeof(Behaviour)) return false;
             if (typeof(Collider).IsAssignableFrom(t) || t == typeof(Rigidbody)) return false;
             return t.Assembly == typeof(GameObject).Assembly || t == typeof(Alvitec.FmodEvent);
         }

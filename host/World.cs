@@ -97,7 +97,7 @@ namespace FarLoneSails.Host
                 "breakHelperWheelFront", Helper(front, "BreakHelperFront"), "breakHelperWheelBack", Helper(back, "BreakHelperBack"));
 
             // Levers (solid: walk and hold against them) and buttons (high triggers: jump under them)
-            GameObject engine = Box("EngineLever", ft, 3.6f - 3f, 0.45f, 0.3f, 0.5f, LeverLayer);     // low: the character can jump over it
+            GameObject engine = Box("EngineLever", ft, 3.6f - 3f, 0.325f, 0.3f, 0.35f, LeverLayer);     // low: the character can jump over it
             var buttonEngine = Add<ButtonForce>(engine, "actors", 1 << CharacterLayer, "direction", TriggerPosition.Left,
                 "trigger", Obj("Handle", engine.transform), "triggerEndPos", new Vector3(1f, 0f, 0f), "inTime", 0.5f, "outTime", 0.5f);
             GameObject brake = Box("BrakeLever", ft, 2.4f - 3f, 1.2f, 0.6f, 1.6f, LeverLayer, true);
@@ -155,7 +155,7 @@ namespace FarLoneSails.Host
             On(Add<TriggerVehicle>(start, "triggerOnce", true), "onEnterVehicle", logic.StartIntro);
 
             Character(w, back);
-            FuelItem(ft, "ItemInside", 0.4f - 3f, 0.45f);
+            FuelItem(ft, "ItemInside", 0.35f - 3f, 0.45f);
             FuelItem(w, "ItemOutside", -11f, 0.3f);
             var sound = Add<VehicleMotorSound>(motor.gameObject);
             FmodParts(sound, "Vehicle");
@@ -189,7 +189,7 @@ namespace FarLoneSails.Host
         {
             GameObject lift = Obj("OvenLift", front.transform, 1f - 3f, 0.15f, FloorLayer);
             Body(lift, 50f, true);
-            Box("OvenTrigger", lift.transform, 0f, 0.5f, 0.8f, 0.9f, FloorLayer, true);
+            Box("OvenTrigger", lift.transform, 0f, 0.3f, 0.6f, 0.5f, FloorLayer, true);     // below carried items
             GameObject sensor = Box("OvenSensor", lift.transform, 0f, 1f, 0.8f, 2f, FloorLayer, true);
             var oven = Module<VehicleOven>(modules, "Oven", "lift", lift.GetComponent<Rigidbody>(),
                 "collisionCheck", Add<SensorCollision>(sensor, "layers", 1 << CharacterLayer),

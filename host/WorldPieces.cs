@@ -58,10 +58,10 @@ namespace FarLoneSails.Host
             var radio = Add<ItemRadio>(radioItem.gameObject, "item", radioItem, "itemSaver", Add<ItemSaver>(radioItem.gameObject, "saveId", "Radio"),
                 "noiseSound", Add<FmodEvent>(Obj("Noise", radioItem.transform), "eventPath", "event:/Radio/Noise"));
             Add<TriggerProxy>(radioItem.gameObject, "target", radio, "layers", 1 << GroundLayer);
-            PieceLog(radio, "onTurnOn", "Radio: on");
+            Transform shadow = Add<ItemMimic>(Obj("RadioShadow", p), "targetItem", radioItem).transform; // follows the radio
+            PieceEvent(radio, "onTurnOn").AddListener(() => Debug.Log("Radio: on, its shadow at x " + shadow.position.x.ToString("F1")));
             PieceLog(radio, "onTurnOff", "Radio: off");
             PieceEvent(radio, "onTurnOn").AddListener(radio.TriggerAchievement);
-            Add<ItemMimic>(Obj("RadioShadow", p), "targetItem", radioItem);
             GameObject source = Box("RadioSource", p, -23f, 1f, 4f, 2f, GroundLayer, true);
             Add<TriggerRadioSource>(source, "musicSource", Add<FmodEvent>(Obj("Music", source.transform), "eventPath", "event:/Music/Radio"),
                 "playFadeTime", 1f, "stopFadeTime", 1f);

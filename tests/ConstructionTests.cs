@@ -1,8 +1,9 @@
-// Item collector, leash and winch, raft, lift and ramp (issue 10): the leash in the host's scene, then the rules.
+// Item collector, leash and winch, raft, lift and ramp (issue 10): leash and raft through the host's scene, then the rules.
 using Alvitec.FarLoneSails;
 using Alvitec.RopeSystem;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 using static FarLoneSails.Host.SceneKit;
 
 namespace FarLoneSails.Tests
@@ -43,6 +44,28 @@ namespace FarLoneSails.Tests
             Game.Input("left 120");
             Assert.True(V.GetBack().transform.position.x < back - 2f);  // past it, the character drags it along
             Assert.True(rope.IsPlanted());
+        }
+
+        [Fact]
+        public void TheWinchPullsTheVehicleOntoTheRaftWhichCarriesItToItsEnd()
+        {
+            StartInVehicle();
+            var raft = Object.FindObjectOfType<ConstructionRaft>();
+            var winch = (ConstructionWinch)Get(raft, "winch");
+            float wx = winch.transform.position.x;
+            void To(float x) { for (int i = 0; i < 3000 && API.Character.transform.position.x < x; i++) Game.Input("right"); }
+            To(3.1f);
+            Game.Input("left 8", "none 5", "jump 3", "right 40", "none 10", "take");   // over the engine lever to the front leash
+            Assert.Same(V.modules.leashFront.GetRope(), API.Character.GetRope());
+            To(wx - 0.5f);
+            Game.Input("none 10", "take");
+            Assert.Equal(WinchState.RopeAttached, winch.GetState());
+            To(wx + 1.4f);
+            Game.Input("none 10", "jump 20");                      // the raft's cord
+            Assert.True(Game.RunUntil(() => Get(raft, "raftState").Equals(RaftState.OnEnd), 2000));
+            Assert.Equal(WinchState.Idle, winch.GetState());
+            Assert.False(V.modules.leashFront.GetRope().IsPlanted());
+            Assert.InRange(V.GetFront().transform.position.x, wx + 1f, winch.transform.position.x);  // carried along, still before the winch
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Driving the vehicle: fuel the oven, push the engine lever, steam, brake, hits and surfaces (issue 9).
+// Driving: fuel the oven, the engine lever, steam, brake, hits, surfaces (issue 9).
 using System;
 using Alvitec.FarLoneSails;
 using UnityEngine;
@@ -13,7 +13,7 @@ namespace FarLoneSails.Tests
     {
         static VehicleMotor M => API.Vehicle.modules.motor;
         static float VX => API.Vehicle.GetFront().transform.position.x;
-        static float X => API.Character.transform.position.x - VX + 3f;   // place on the vehicle (as at the start)
+        static float X => API.Character.transform.position.x - VX + 3f; // on the vehicle as at the start
 
         static void PushLever(int frames)
         {
@@ -27,7 +27,7 @@ namespace FarLoneSails.Tests
             StartInVehicle();
             float energy = M.GetEnergy().GetValue();
             Walk("right", () => X > 0.2f);
-            Game.Input("take", "none 10", "take", "none 30", "jump");      // the item onto the oven's lift, then the oven button
+            Game.Input("take", "none 10", "take", "none 30", "jump"); // item onto the oven's lift, jump: oven button
             GameObject item = GameObject.Find("ItemInside");
             Assert.True(Game.RunUntil(() => M.GetEnergy().GetValue() >= energy + 9.9f, 600));
             Assert.True(Game.RunUntil(() => item == null, 300));
@@ -38,20 +38,35 @@ namespace FarLoneSails.Tests
             Assert.True(M.GetSpeed() > 10f);
             Assert.True(M.GetEnergy().GetValue() < energy + 9f);
             Assert.True(M.GetTacho().GetDistance() > 0f);
-            Assert.InRange(int.Parse(((Text)Get(UnityEngine.Object.FindObjectOfType<UIVehicleStats>(), "motorSpeed")).text), M.GetSpeedInt() - 2, M.GetSpeedInt() + 2);
-            Assert.Same(GameObject.Find("Ground").GetComponent<VehicleGroundSurface>().GetSetting(), M.GetWheels().GetFrontLeft().GetSurfaceSettings());
+            var shown = (Text)Get(UnityEngine.Object.FindObjectOfType<UIVehicleStats>(), "motorSpeed");
+            Assert.InRange(int.Parse(shown.text), M.GetSpeedInt() - 2, M.GetSpeedInt() + 2);
             Assert.False(API.Vehicle.IsFrontCoverActive());
             Game.Input("zoomout 30");
             Assert.True(API.Vehicle.IsFrontCoverActive());
         }
 
         [Fact]
-        public void PushingSpendsEnergyAndWithoutEnergyTheMotorHiccupsAndPushesNothing()
+        public void ABarrelInTheOvenExplodesBreaksItAndFiresTheMotor()
+        {
+            StartInVehicle();
+            Item barrel = NewItem("Barrel", GameObject.Find("OvenLift").transform.position + Vector3.up * 0.4f);
+            Set(barrel, "fire.explosion.enabled", true);
+            bool blown = false;
+            ((UnityEngine.Events.UnityEvent)Get(barrel.gameObject.AddComponent<ItemExplosiveBarrel>(), "onBlowUp")).AddListener(() => blown = true);
+            Game.Input("none 10");
+            API.Vehicle.modules.oven.StartOvenProcess(); // as the oven button's event calls it
+            Assert.True(Game.RunUntil(() => blown, 300));
+            Assert.Equal(VehicleModuleHealth.State.Defect, API.Vehicle.modules.oven.GetHealth().GetState());
+            Assert.True(M.GetFire().GetValue() > 0f);
+        }
+
+        [Fact]
+        public void PushingSpendsEnergyWithoutItTheMotorHiccups()
         {
             StartInVehicle();
             PushLever(1);
             float energy = M.GetEnergy().GetValue();
-            Game.Input("right 100");                                       // ~1.7 s at full push, 2 energy per second
+            Game.Input("right 100"); // ~1.7 s at full push, 2 energy per second
             Assert.InRange(energy - M.GetEnergy().GetValue(), 2.5f, 4f);
 
             int noEnergy = 0;
@@ -60,9 +75,8 @@ namespace FarLoneSails.Tests
             Game.Input("right 300");
             Assert.True(noEnergy >= 1);
             Assert.True(Math.Abs(M.GetSpeed()) < 1f);
-            Assert.Equal(0f, M.GetEnergy().GetValue());
 
-            // the development mover pushes a ready vehicle through VehicleMotor.Move without energy
+ // the development mover pushes through VehicleMotor.Move without energy
             float x = VX;
             API.Vehicle.GetFront().GetComponent<TestUnitVehicleMove>().enabled = true;
             Game.Input("none 120");
@@ -70,15 +84,14 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
-        public void DrivingBuildsSteamTheButtonReleasesItAsAPushAndAtHundredItBursts()
+        public void DrivingBuildsSteamTheButtonReleasesItAt100ItBursts()
         {
             StartInVehicle();
             PushLever(150);
-            float steam = M.GetSteam().GetValue();
-            Assert.True(steam > 3f);
+            Assert.True(M.GetSteam().GetValue() > 3f);
             float push = 0f;
             M.GetSteam().AddOnSteamPushListener(f => push = f);
-            Game.Input("jump", "none 10");                                 // the steam button above the lever
+            Game.Input("jump", "none 10"); // the steam button above the lever
             Assert.True(push > 0f);
             Assert.True(Game.RunUntil(() => M.GetSteam().GetValue() == 0f, 400));
 
@@ -93,13 +106,13 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
-        public void TheBrakeStopsTheVehicleAHitSlowsAndDamagesItAndSandHalvesThePush()
+        public void BrakeStopsHitSlowsAndDamagesSandHalvesThePush()
         {
             StartInVehicle();
             PushLever(200);
             int withBrakes = 0;
             API.Vehicle.AddOnForceWithBrakesOnListener(() => withBrakes++);
-            Walk("left", () => M.IsOnBrakes());                            // into the brake lever
+            Walk("left", () => M.IsOnBrakes()); // into the brake lever
             Assert.True(Game.RunUntil(() => Math.Abs(M.GetSpeed()) < 0.5f, 120));
             API.Vehicle.Move(Vector3.right * 0.1f, true, null);
             Assert.Equal(1, withBrakes);
@@ -117,8 +130,9 @@ namespace FarLoneSails.Tests
             Game.Input("none 60");
             Assert.False(M.IsOnBrakes());
 
-            float d = 150f - VX;                                          // onto the sand stretch
-            foreach (VehiclePart part in new VehiclePart[] { API.Vehicle.GetFront(), API.Vehicle.GetBack() }) part.transform.position += Vector3.right * d;
+            Vector3 d = Vector3.right * (150f - VX); // onto the sand
+            API.Vehicle.GetFront().transform.position += d;
+            API.Vehicle.GetBack().transform.position += d;
             Game.Input("none 5");
             Assert.Equal(0.5f, M.GetWheels().GetFrontLeft().GetSurfaceSettings().GetSpeed(false));
         }

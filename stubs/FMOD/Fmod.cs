@@ -1,7 +1,7 @@
 // Stand-in for FMOD's core namespace (FMOD): result codes and 3D attribute values.
 namespace FMOD
 {
-    public enum RESULT { OK, ERR_INVALID_HANDLE, ERR_INVALID_PARAM, ERR_EVENT_NOTFOUND }
+    public enum RESULT { OK, ERR_INVALID_HANDLE, ERR_INVALID_PARAM }
 
     public struct VECTOR
     {

@@ -6,9 +6,9 @@ using System.Globalization;
 namespace FMOD.Studio
 {
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED }
     public enum LOADING_STATE { UNLOADING, UNLOADED, LOADING, LOADED, ERROR }
-    public enum EVENT_PROPERTY { CHANNELPRIORITY, SCHEDULE_DELAY, SCHEDULE_LOOKAHEAD, MINIMUM_DISTANCE, MAXIMUM_DISTANCE, COOLDOWN, MAX }
+    public enum EVENT_PROPERTY { MINIMUM_DISTANCE, MAXIMUM_DISTANCE }
 
     /// <summary>The Studio system; always valid here.</summary>
     public struct System
@@ -113,14 +113,6 @@ namespace FMOD.Studio
         private StandInTable.Description D { get { return StandInTable.Get<StandInTable.Description>(handle); } }
 
         public bool isValid() { return D != null; }
-        public void clearHandle() { handle = IntPtr.Zero; }
-
-        public RESULT getPath(out string path)
-        {
-            var d = D;
-            path = d != null ? d.path : null;
-            return StandInTable.Result(d);
-        }
 
         public RESULT createInstance(out EventInstance instance)
         {
@@ -160,14 +152,6 @@ namespace FMOD.Studio
 
         public bool isValid() { return I != null; }
         public void clearHandle() { handle = IntPtr.Zero; }
-
-        public RESULT getDescription(out EventDescription description)
-        {
-            var i = I;
-            description = new EventDescription();
-            if (i != null) description.handle = StandInTable.ForPath(i.description.path, null);
-            return StandInTable.Result(i);
-        }
 
         public RESULT start()
         {
@@ -277,23 +261,10 @@ namespace FMOD.Studio
             return getParameterValue(name, out value, out f);
         }
 
-        public RESULT getParameterByName(string name, out float value, out float finalvalue)
-        {
-            return getParameterValue(name, out value, out finalvalue);
-        }
-
         public RESULT setProperty(EVENT_PROPERTY index, float value)
         {
             var i = I;
             if (i != null) i.properties[index] = value;
-            return StandInTable.Result(i);
-        }
-
-        public RESULT getProperty(EVENT_PROPERTY index, out float value)
-        {
-            var i = I;
-            value = -1f;
-            if (i != null && !i.properties.TryGetValue(index, out value)) value = -1f;
             return StandInTable.Result(i);
         }
 
@@ -304,24 +275,10 @@ namespace FMOD.Studio
             return StandInTable.Result(i);
         }
 
-        public RESULT getTimelinePosition(out int position)
-        {
-            var i = I;
-            position = i != null ? i.timelinePosition : 0;
-            return StandInTable.Result(i);
-        }
-
         public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
         {
             var i = I;
             if (i != null) i.attributes = attributes;
-            return StandInTable.Result(i);
-        }
-
-        public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)
-        {
-            var i = I;
-            attributes = i != null ? i.attributes : new ATTRIBUTES_3D();
             return StandInTable.Result(i);
         }
     }
@@ -331,15 +288,6 @@ namespace FMOD.Studio
         public IntPtr handle;
 
         private StandInTable.BusState B { get { return StandInTable.Get<StandInTable.BusState>(handle); } }
-
-        public bool isValid() { return B != null; }
-
-        public RESULT getPath(out string path)
-        {
-            var b = B;
-            path = b != null ? b.path : null;
-            return StandInTable.Result(b);
-        }
 
         /// <summary>Prints when the volume shown to one decimal changes.</summary>
         public RESULT setVolume(float volume)
@@ -355,8 +303,6 @@ namespace FMOD.Studio
             }
             return RESULT.OK;
         }
-
-        public RESULT getVolume(out float volume) { float f; return getVolume(out volume, out f); }
 
         public RESULT getVolume(out float volume, out float finalvolume)
         {

@@ -36,38 +36,11 @@ namespace FMODUnity
             return new EventDescription { handle = StandInTable.ForPath(path, () => new StandInTable.Description { path = path }) };
         }
 
-        public static EventDescription GetEventDescription(Guid guid)
-        {
-            return GetEventDescription(guid.ToString("B"));
-        }
-
         public static EventInstance CreateInstance(string path)
         {
             EventInstance instance;
             GetEventDescription(path).createInstance(out instance);
             return instance;
-        }
-
-        public static EventInstance CreateInstance(Guid guid)
-        {
-            return CreateInstance(guid.ToString("B"));
-        }
-
-        /// <summary>Fire and forget: nothing is kept, the line is printed.</summary>
-        public static void PlayOneShot(string path, Vector3 position = new Vector3())
-        {
-            GetEventDescription(path);
-            Console.WriteLine("FMOD: one-shot " + path);
-        }
-
-        public static void PlayOneShot(Guid guid, Vector3 position = new Vector3())
-        {
-            PlayOneShot(guid.ToString("B"), position);
-        }
-
-        public static void AttachInstanceToGameObject(EventInstance instance, Transform transform)
-        {
-            Attach(instance, transform);
         }
 
         public static void AttachInstanceToGameObject(EventInstance instance, Transform transform, Rigidbody rigidBody)
@@ -105,11 +78,6 @@ namespace FMODUnity
         public static VECTOR ToFMODVector(this Vector3 vec)
         {
             return new VECTOR { x = vec.x, y = vec.y, z = vec.z };
-        }
-
-        public static ATTRIBUTES_3D To3DAttributes(this Vector3 pos)
-        {
-            return new ATTRIBUTES_3D { position = pos.ToFMODVector(), forward = Vector3.forward.ToFMODVector(), up = Vector3.up.ToFMODVector() };
         }
 
         public static ATTRIBUTES_3D To3DAttributes(this Transform transform)

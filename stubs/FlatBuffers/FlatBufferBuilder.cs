@@ -14,9 +14,6 @@ namespace FlatBuffers
         /// <summary>Current offset from the end of the buffer.</summary>
         public int Offset { get { return inner.Offset; } }
 
-        /// <summary>The buffer being built; after Finish, its Position is the start of the data.</summary>
-        public ByteBuffer DataBuffer { get { return new ByteBuffer(inner.DataBuffer); } }
-
         public void Clear() { inner.Clear(); }
 
         // Inline values (structs, vector elements)
@@ -42,7 +39,6 @@ namespace FlatBuffers
         public void AddOffset(int o, int x, int d) { inner.AddOffset(o, x, d); }
         public void AddStruct(int o, int x, int d) { inner.AddStruct(o, x, d); }
 
-        public void Finish(int rootTable) { inner.Finish(rootTable); }
         public void Finish(int rootTable, string fileIdentifier) { inner.Finish(rootTable, fileIdentifier); }
 
         /// <summary>A copy of the finished bytes.</summary>

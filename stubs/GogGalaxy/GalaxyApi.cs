@@ -8,7 +8,6 @@ namespace Galaxy.Api
     {
         private readonly ulong id;
         public GalaxyID(ulong id) { this.id = id; }
-        public ulong ToUint64() { return id; }
         public override string ToString() { return id.ToString(); }
     }
 
@@ -66,9 +65,7 @@ namespace Galaxy.Api
         }
 
         public bool SignedIn() { return signedIn; }
-        public bool IsLoggedOn() { return signedIn; }
         public GalaxyID GetGalaxyID() { return id; }
-        public void SignOut() { signedIn = false; }
     }
 
     public class IStats
@@ -106,13 +103,6 @@ namespace Galaxy.Api
             foreach (var l in ListenerRegistry.Of<GlobalAchievementChangeListener>()) l.OnAchievementUnlocked(name);
         }
 
-        public void ClearAchievement(string name)
-        {
-            uint time;
-            if (Achievements.TryGetValue(name, out time) && time != 0) Console.WriteLine("GOG: achievement cleared " + name);
-            Achievements[name] = 0;
-        }
-
         public int GetStatInt(string name, GalaxyID userID = null)
         {
             int value;
@@ -120,15 +110,7 @@ namespace Galaxy.Api
             return value;
         }
 
-        public float GetStatFloat(string name, GalaxyID userID = null)
-        {
-            float value;
-            FloatStats.TryGetValue(name, out value);
-            return value;
-        }
-
         public void SetStatInt(string name, int value) { IntStats[name] = value; }
-        public void SetStatFloat(string name, float value) { FloatStats[name] = value; }
 
         public void StoreStatsAndAchievements()
         {
@@ -182,10 +164,7 @@ namespace Galaxy.Api
 
     public abstract class IStatsAndAchievementsStoreListener : GalaxyListener
     {
-        public enum FailureReason { FAILURE_REASON_UNDEFINED, FAILURE_REASON_CONNECTION_FAILURE }
-
         public abstract void OnUserStatsAndAchievementsStoreSuccess();
-        public abstract void OnUserStatsAndAchievementsStoreFailure(FailureReason failureReason);
     }
 
     public abstract class GlobalStatsAndAchievementsStoreListener : IStatsAndAchievementsStoreListener

@@ -29,8 +29,6 @@ public class AppViewHitBuilder
 
 public class GoogleAnalyticsV4 : MonoBehaviour
 {
-    public string productName = string.Empty;
-    public string bundleIdentifier = string.Empty;
     public string bundleVersion = string.Empty;
     public bool dryRun = false;
 
@@ -50,8 +48,6 @@ public class GoogleAnalyticsV4 : MonoBehaviour
         sessionRunning = false;
         Console.WriteLine("GoogleAnalytics: session stopped");
     }
-
-    public void DispatchHits() { }
 
     public void Dispose() { sessionRunning = false; }
 

@@ -5,7 +5,6 @@ namespace UnityStandardAssets.ImageEffects
 {
     public class GlobalFogOptimized : MonoBehaviour
     {
-        public bool distanceFog = true;
         public bool heightFog = true;
         public float height = 1.0f;
         public float heightDensity = 2.0f;

@@ -5,7 +5,7 @@ namespace InControl
 {
     /// <summary>
     /// A control's value and its press edges. The host feeds the raw value with SetStandIn;
-    /// InputManager samples every control once per frame, so WasPressed/WasReleased hold for exactly one frame.
+    /// InputManager samples every control once per frame, so WasPressed holds for exactly one frame.
     /// </summary>
     public class InputControl
     {
@@ -16,7 +16,6 @@ namespace InControl
         private float value;
         private bool isPressed;
         private bool wasPressed;
-        private bool wasReleased;
 
         public string Name { get; private set; }
 
@@ -34,7 +33,6 @@ namespace InControl
         public float Value { get { InputManager.Update(); return value; } }
         public bool IsPressed { get { InputManager.Update(); return isPressed; } }
         public bool WasPressed { get { InputManager.Update(); return wasPressed; } }
-        public bool WasReleased { get { InputManager.Update(); return wasReleased; } }
 
         /// <summary>Takes this frame's value (called by InputManager once per frame).</summary>
         internal void Sample()
@@ -43,7 +41,6 @@ namespace InControl
             value = raw;
             isPressed = Mathf.Abs(raw) > PressThreshold;
             wasPressed = isPressed && !last;
-            wasReleased = !isPressed && last;
         }
     }
 }

@@ -5,13 +5,9 @@ namespace InControl
 {
     public enum InputDeviceStyle
     {
-        Unknown,
         XboxOne,
-        Xbox360,
         PlayStation3,
-        PlayStation4,
-        NintendoSwitch,
-        Steam
+        PlayStation4
     }
 
     public class InputDevice
@@ -63,8 +59,6 @@ namespace InControl
             RightTrigger = Add("RightTrigger");
             Command = Add("Command");
         }
-
-        public IList<InputControl> Controls { get { return controls; } }
 
         /// <summary>True if any control of this device went down this frame.</summary>
         public bool AnyButtonWasPressed

@@ -35,7 +35,6 @@ namespace ReordableList
         public void Insert(int index, T item) { array.Insert(index, item); }
         public bool Remove(T item) { return array.Remove(item); }
         public void RemoveAt(int index) { array.RemoveAt(index); }
-        public T[] ToArray() { return array.ToArray(); }
         public IEnumerator<T> GetEnumerator() { return array.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return array.GetEnumerator(); }
     }

@@ -9,8 +9,6 @@ public class SteamManager : MonoBehaviour
 
     static SteamManager() { EngineLoop.Resetting += () => s_instance = null; }
 
-    public static SteamManager Instance { get { return s_instance; } }
-
     public static bool Initialized { get { return s_instance != null && s_instance.m_bInitialized; } }
 
     private void Awake()

@@ -14,8 +14,6 @@ namespace Steamworks
 
         static SteamUserStats() { UnityEngine.EngineLoop.Resetting += Clear; }
 
-        public static bool RequestCurrentStats() { return true; }
-
         public static bool SetAchievement(string pchName)
         {
             bool was;
@@ -41,7 +39,6 @@ namespace Steamworks
         }
 
         public static bool SetStat(string pchName, int nData) { Stats[pchName] = nData; return true; }
-        public static bool SetStat(string pchName, float fData) { Stats[pchName] = fData; return true; }
 
         public static bool GetStat(string pchName, out int pData)
         {

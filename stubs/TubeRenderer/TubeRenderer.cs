@@ -3,8 +3,6 @@ using UnityEngine;
 
 public class TubeRenderer : MonoBehaviour
 {
-    public float radius = 0.1f;
-    public int edgeCount = 12;
     public Vector3[] points = new Vector3[0];
 
     /// <summary>True once MarkDynamic was called (the mesh is rebuilt often).</summary>

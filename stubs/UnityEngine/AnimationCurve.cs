@@ -6,15 +6,12 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Default = 0,
-        Once = 1,
-        Clamp = 1,
         Loop = 2,
         PingPong = 4,
         ClampForever = 8
     }
 
-    public enum WeightedMode { None = 0, In = 1, Out = 2, Both = 3 }
+    public enum WeightedMode { None = 0 }
 
     [Serializable]
     public struct Keyframe
@@ -33,8 +30,6 @@ namespace UnityEngine
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
             inWeight = 1f / 3f; outWeight = 1f / 3f; weightedMode = WeightedMode.None;
         }
-        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
-            : this(time, value, inTangent, outTangent) { this.inWeight = inWeight; this.outWeight = outWeight; }
     }
 
     [Serializable]
@@ -59,7 +54,6 @@ namespace UnityEngine
         }
 
         public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
 
         public float Evaluate(float time)
         {
@@ -99,59 +93,6 @@ namespace UnityEngine
             float a = 2f * t3 - 3f * t2 + 1f, b = t3 - 2f * t2 + t, c = t3 - t2, d = -2f * t3 + 3f * t2;
             return a * k0.value + b * m0 + c * m1 + d * k1.value;
         }
-
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0) SmoothTangents(index, 0f);
-            return index;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++)
-                if (m_Keys[i].time == key.time) return -1;
-            int at = 0;
-            while (at < m_Keys.Count && m_Keys[at].time < key.time) at++;
-            m_Keys.Insert(at, key);
-            return at;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            Keyframe old = m_Keys[index];
-            m_Keys.RemoveAt(index);
-            foreach (Keyframe k in m_Keys)
-                if (k.time == key.time) { key.time = old.time; break; }
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
-        public void SmoothTangents(int index, float weight)
-        {
-            int n = m_Keys.Count;
-            if (n < 2 || index < 0 || index >= n) return;
-            Keyframe k = m_Keys[index];
-            float m;
-            if (index == 0) m = Slope(k, m_Keys[1]);
-            else if (index == n - 1) m = Slope(m_Keys[n - 2], k);
-            else
-            {
-                float m1 = Slope(m_Keys[index - 1], k), m2 = Slope(k, m_Keys[index + 1]);
-                m = (1f + weight) * 0.5f * m1 + (1f - weight) * 0.5f * m2;
-            }
-            k.inTangent = m; k.outTangent = m;
-            m_Keys[index] = k;
-        }
-
-        private static float Slope(Keyframe a, Keyframe b)
-        {
-            float dx = b.time - a.time;
-            return dx != 0f ? (b.value - a.value) / dx : 0f;
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

@@ -5,12 +5,8 @@ namespace UnityEngine
 {
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
-        public PhysicMaterialCombine frictionCombine, bounceCombine;
-        public PhysicMaterial() { }
-        public PhysicMaterial(string name) { this.name = name; }
+        public float dynamicFriction = 0.6f;
     }
-    public enum PhysicMaterialCombine { Average = 0, Multiply = 1, Minimum = 2, Maximum = 3 }
 
     public class Collider : Component
     {
@@ -19,7 +15,6 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public float contactOffset { get; set; } = 0.01f;
         public PhysicMaterial sharedMaterial { get; set; }
-        public PhysicMaterial material { get => sharedMaterial ?? (sharedMaterial = new PhysicMaterial()); set => sharedMaterial = value; }
 
         public Rigidbody attachedRigidbody
         {
@@ -56,21 +51,6 @@ namespace UnityEngine
                 return b;
             }
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-        public Vector3 ClosestPoint(Vector3 position)
-        {
-            LocalBox(out Vector3 c, out Vector3 s);
-            Vector3 l = transform.InverseTransformPoint(position) - c, h = s * 0.5f;
-            l = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
-            return transform.TransformPoint(l + c);
-        }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default;
-            return IsLive && Physics.RayCollider(this, ray.origin, ray.direction, maxDistance, out hitInfo);
-        }
     }
 
     public class BoxCollider : Collider
@@ -103,27 +83,11 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
-        public bool inflateMesh { get; set; }
-        public float skinWidth { get; set; } = 0.01f;
-    }
-
-    public struct JointSpring
-    {
-        public float spring, damper, targetPosition;
-    }
-
-    public struct WheelFrictionCurve
-    {
-        public float extremumSlip, extremumValue, asymptoteSlip, asymptoteValue, stiffness;
     }
 
     public struct WheelHit
     {
-        public Collider collider;
-        public Vector3 point, normal, forwardDir, sidewaysDir;
-        public float force, forwardSlip, sidewaysSlip;
+        public Vector3 point, normal;
     }
 
     // A wheel: a ray down from its center finds the ground within radius + suspensionDistance.
@@ -134,18 +98,10 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
         public float suspensionDistance { get; set; } = 0.3f;
-        public JointSpring suspensionSpring { get; set; } = new JointSpring { spring = 35000f, damper = 4500f, targetPosition = 0.5f };
-        public WheelFrictionCurve forwardFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.4f, extremumValue = 1f, asymptoteSlip = 0.8f, asymptoteValue = 0.5f, stiffness = 1f };
-        public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { extremumSlip = 0.2f, extremumValue = 1f, asymptoteSlip = 0.5f, asymptoteValue = 0.75f, stiffness = 1f };
-        public float mass { get; set; } = 20f;
-        public float wheelDampingRate { get; set; } = 0.25f;
-        public float forceAppPointDistance { get; set; }
         public float motorTorque { get; set; }
         public float brakeTorque { get; set; }
         public float steerAngle { get; set; }
-        public float sprungMass { get; internal set; }
         public float rpm { get; internal set; }
-        public bool isGrounded => m_Grounded;
 
         internal bool m_Grounded;
         internal WheelHit m_Hit;
@@ -154,12 +110,6 @@ namespace UnityEngine
         internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (radius * 2f); }
 
         internal Vector3 WorldCenter => transform.TransformPoint(center);
-
-        public bool GetGroundHit(out WheelHit hit)
-        {
-            hit = m_Hit;
-            return m_Grounded;
-        }
 
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {
@@ -171,8 +121,6 @@ namespace UnityEngine
             quat = t.rotation * Quaternion.Euler(m_SpinAngle, steerAngle, 0f);
         }
 
-        public void ConfigureVehicleSubsteps(float speedThreshold, int stepsBelowThreshold, int stepsAboveThreshold) { }
-
         internal void Step(float dt)
         {
             Rigidbody rb = attachedRigidbody;
@@ -182,7 +130,7 @@ namespace UnityEngine
             Vector3 fwd = Quaternion.AngleAxis(steerAngle, t.up) * t.forward;
             if (m_Grounded)
             {
-                m_Hit = new WheelHit { collider = h.collider, point = h.point, normal = h.normal, forwardDir = fwd, sidewaysDir = Vector3.Cross(h.normal, fwd), force = rb != null ? rb.mass * Physics.gravity.magnitude : 0f };
+                m_Hit = new WheelHit { point = h.point, normal = h.normal };
             }
             else m_Hit = default;
 

@@ -23,11 +23,8 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<Component> s_Deferred = new List<Component>();
         static readonly List<KeyValuePair<Object, double>> s_DestroyQueue = new List<KeyValuePair<Object, double>>();
-        static readonly List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
         static int s_DeferDepth;
         static bool s_QuitSent;
-
-        sealed class InvokeEntry { public MonoBehaviour mb; public string method; public double due; public float repeat; }
 
         // ---- registry ----
         internal static void Register(GameObject go) => s_GameObjects.Add(go);
@@ -104,8 +101,6 @@ namespace UnityEngine
             foreach (Transform t in go.m_Transform.m_Children) CollectBehaviours(t.m_GameObject, list);
         }
 
-        internal static void CallScriptableObjectMessage(ScriptableObject so, string message) => Messages.Invoke(so, message);
-
         // ---- destruction ----
         internal static void QueueDestroy(Object obj, float delay)
         {
@@ -172,7 +167,6 @@ namespace UnityEngine
             {
                 foreach (Coroutine co in mb.m_Coroutines.ToArray()) co.Stop();
                 s_Behaviours.Remove(mb);
-                s_Invokes.RemoveAll(e => e.mb == mb);
             }
             Physics.Unregister(c);
         }
@@ -181,14 +175,6 @@ namespace UnityEngine
             list.Add(go);
             foreach (Transform t in go.m_Transform.m_Children) CollectGameObjects(t.m_GameObject, list);
         }
-
-        // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat)
-        {
-            s_Invokes.Add(new InvokeEntry { mb = mb, method = method, due = Time.s_TimeD + Math.Max(0f, time), repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour mb, string method) => s_Invokes.RemoveAll(e => e.mb == mb && (method == null || e.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => s_Invokes.Exists(e => e.mb == mb && (method == null || e.method == method));
 
         // ---- the frame ----
         public static void RunFrame()
@@ -212,7 +198,6 @@ namespace UnityEngine
 
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && mb.isActiveAndEnabled) CallLoop(mb, "Update");
-            RunInvokes();
             TickCoroutines(Coroutine.Phase.Update);
             foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                 if (mb.m_Started && mb.isActiveAndEnabled) CallLoop(mb, "LateUpdate");
@@ -227,12 +212,6 @@ namespace UnityEngine
             }
             Time.EndFrame();
             FrameEnded?.Invoke();
-        }
-
-        // Runs n frames (or until Application.Quit).
-        public static void RunFrames(int n)
-        {
-            for (int i = 0; i < n && !QuitRequested; i++) RunFrame();
         }
 
         static void CallLoop(MonoBehaviour mb, string name)
@@ -266,17 +245,6 @@ namespace UnityEngine
             }
         }
 
-        static void RunInvokes()
-        {
-            foreach (InvokeEntry e in s_Invokes.ToArray())
-            {
-                if (e.due > Time.s_TimeD || !s_Invokes.Contains(e)) continue;
-                if (e.mb.m_Destroyed) { s_Invokes.Remove(e); continue; }
-                if (e.repeat > 0f) e.due += e.repeat; else s_Invokes.Remove(e);
-                Messages.Invoke(e.mb, e.method);
-            }
-        }
-
         static void RunDestroyQueue()
         {
             if (s_DestroyQueue.Count == 0) return;
@@ -305,7 +273,6 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_Deferred.Clear();
             s_DestroyQueue.Clear();
-            s_Invokes.Clear();
             s_DeferDepth = 0;
             QuitRequested = false;
             s_QuitSent = false;

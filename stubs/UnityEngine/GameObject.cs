@@ -7,7 +7,6 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
     public sealed class GameObject : Object
     {
@@ -18,7 +17,6 @@ namespace UnityEngine
         int m_Layer;
         string m_Tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, null) { }
         public GameObject(string name, params Type[] components)
         {
@@ -30,7 +28,6 @@ namespace UnityEngine
             if (components != null) foreach (Type t in components) AddComponent(t);
         }
 
-        public GameObject gameObject => this;
         public Transform transform => m_Transform;
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy
@@ -43,7 +40,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }
         public int layer { get => m_Layer; set => m_Layer = value; }
         public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
         public bool isStatic { get; set; }
@@ -90,20 +86,11 @@ namespace UnityEngine
             foreach (Component c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && o == null); }
 
         public T[] GetComponents<T>() => ToArray<T>(Collect(typeof(T), 0, true));
-        public void GetComponents<T>(List<T> results) { results.Clear(); foreach (Component c in Collect(typeof(T), 0, true)) results.Add((T)(object)c); }
-        public Component[] GetComponents(Type type) => (Component[])ToArray(type, Collect(type, 0, true));
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var l = Collect(type, 1, includeInactive, true);
@@ -111,38 +98,13 @@ namespace UnityEngine
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => ToArray<T>(Collect(typeof(T), 1, includeInactive));
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); foreach (Component c in Collect(typeof(T), 1, includeInactive)) results.Add((T)(object)c); }
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => (Component[])ToArray(type, Collect(type, 1, includeInactive));
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-        public Component GetComponentInParent(Type type, bool includeInactive)
-        {
-            var l = Collect(type, 2, includeInactive, true);
-            return l.Count > 0 ? l[0] : null;
-        }
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => ToArray<T>(Collect(typeof(T), 2, includeInactive));
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); foreach (Component c in Collect(typeof(T), 2, includeInactive)) results.Add((T)(object)c); }
-        public Component[] GetComponentsInParent(Type type) => GetComponentsInParent(type, false);
-        public Component[] GetComponentsInParent(Type type, bool includeInactive) => (Component[])ToArray(type, Collect(type, 2, includeInactive));
-
-        // mode 0: self, 1: self and children (depth first), 2: self and parents
+        // mode 0: self, 1: self and children (depth first)
         internal List<Component> Collect(Type type, int mode, bool includeInactive, bool firstOnly = false)
         {
             var list = new List<Component>();
             if (mode == 0) { AddMatching(list, type, firstOnly); return list; }
             if (mode == 1) { CollectChildren(this, list, type, includeInactive, firstOnly); return list; }
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                GameObject go = t.m_GameObject;
-                if (!includeInactive && !go.activeInHierarchy) continue;
-                go.AddMatching(list, type, firstOnly);
-                if (firstOnly && list.Count > 0) break;
-            }
             return list;
         }
         static void CollectChildren(GameObject go, List<Component> list, Type type, bool includeInactive, bool firstOnly)
@@ -165,13 +127,6 @@ namespace UnityEngine
         {
             var a = new T[l.Count];
             for (int i = 0; i < a.Length; i++) a[i] = (T)(object)l[i];
-            return a;
-        }
-        static Array ToArray(Type type, List<Component> l)
-        {
-            if (!typeof(Component).IsAssignableFrom(type)) type = typeof(Component);
-            Array a = Array.CreateInstance(type, l.Count);
-            for (int i = 0; i < l.Count; i++) a.SetValue(l[i], i);
             return a;
         }
 
@@ -216,60 +171,14 @@ namespace UnityEngine
                 if (!go.m_Destroyed && go.activeInHierarchy && go.name == name) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in EngineLoop.AllGameObjects())
-                if (!go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.AllGameObjects())
-                if (!go.m_Destroyed && go.activeInHierarchy && go.m_Tag == tag) l.Add(go);
-            return l.ToArray();
-        }
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-            else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
-            else go.AddComponent<BoxCollider>();
-            return go;
-        }
 
         // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy) return;
             bool any = Messages.Send(this, methodName, value, false);
             if (!any && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            for (Transform t = m_Transform; t != null; t = t.m_Parent) any |= Messages.Send(t.m_GameObject, methodName, value, false);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool any = Broadcast(this, methodName, parameter);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        static bool Broadcast(GameObject go, string methodName, object parameter)
-        {
-            if (!go.activeInHierarchy) return false;
-            bool any = Messages.Send(go, methodName, parameter, false);
-            foreach (Transform c in go.m_Transform.m_Children.ToArray()) any |= Broadcast(c.m_GameObject, methodName, parameter);
-            return any;
         }
     }
 }

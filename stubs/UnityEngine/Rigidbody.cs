@@ -4,15 +4,11 @@ using System;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum ForceMode2D { Force = 0, Impulse = 1 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2, ContinuousSpeculative = 3 }
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
     }
 
     public class Rigidbody : Component
@@ -35,19 +31,11 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get => m_IsKinematic; set { m_IsKinematic = value; if (value) { m_MovePosition = null; m_MoveRotation = null; } } }
         public bool detectCollisions { get; set; } = true;
-        public bool freezeRotation { get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
         public RigidbodyConstraints constraints { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
-        public CollisionDetectionMode collisionDetectionMode { get; set; }
         public Vector3 centerOfMass { get; set; } = Vector3.zero;
         public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
         public Vector3 inertiaTensor { get; set; } = Vector3.one;
-        public Quaternion inertiaTensorRotation { get; set; } = Quaternion.identity;
         public float maxAngularVelocity { get; set; } = 7f;
-        public float maxDepenetrationVelocity { get; set; } = 1e10f;
-        public float sleepThreshold { get; set; } = 0.005f;
-        public int solverIterations { get; set; } = 6;
-        public int solverVelocityIterations { get; set; } = 1;
 
         public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
         public Vector3 angularVelocity { get => m_AngularVelocity; set { m_AngularVelocity = value; m_Sleeping = false; } }
@@ -66,9 +54,6 @@ namespace UnityEngine
             m_Sleeping = false;
         }
 
-        public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
-        public void AddForce(float x, float y, float z, ForceMode mode) => AddForce(new Vector3(x, y, z), mode);
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -81,10 +66,6 @@ namespace UnityEngine
             }
             m_Sleeping = false;
         }
-        public void AddRelativeForce(Vector3 force) => AddForce(transform.TransformDirection(force), ForceMode.Force);
-        public void AddRelativeForce(Vector3 force, ForceMode mode) => AddForce(transform.TransformDirection(force), mode);
-        public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
-        public void AddTorque(float x, float y, float z) => AddTorque(new Vector3(x, y, z), ForceMode.Force);
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             if (isKinematic) return;
@@ -98,46 +79,14 @@ namespace UnityEngine
             }
             m_Sleeping = false;
         }
-        public void AddRelativeTorque(Vector3 torque) => AddTorque(transform.TransformDirection(torque), ForceMode.Force);
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) => AddTorque(transform.TransformDirection(torque), mode);
         public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForceAtPosition(force, position, ForceMode.Force);
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
         {
             AddForce(force, mode);
             AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
         }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            Vector3 d = worldCenterOfMass - explosionPosition;
-            float dist = d.magnitude;
-            if (explosionRadius > 0f && dist > explosionRadius) return;
-            float f = explosionRadius > 0f ? explosionForce * (1f - dist / explosionRadius) : explosionForce;
-            Vector3 dir = dist > 1e-5f ? d / dist : Vector3.up;
-            dir = (dir + Vector3.up * upwardsModifier).normalized;
-            AddForce(dir * f, mode);
-        }
 
         public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
-        public Vector3 GetRelativePointVelocity(Vector3 relativePoint) => GetPointVelocity(transform.TransformPoint(relativePoint));
-        public Vector3 ClosestPointOnBounds(Vector3 position)
-        {
-            Vector3 best = position; float bestD = float.MaxValue;
-            foreach (Collider c in GetComponentsInChildren<Collider>())
-            {
-                if (c.attachedRigidbody != this) continue;
-                Vector3 p = c.ClosestPointOnBounds(position);
-                float d = (p - position).sqrMagnitude;
-                if (d < bestD) { bestD = d; best = p; }
-            }
-            return best;
-        }
-
-        public void Sleep() { m_Sleeping = true; m_Velocity = Vector3.zero; m_AngularVelocity = Vector3.zero; }
-        public void WakeUp() => m_Sleeping = false;
-        public bool IsSleeping() => m_Sleeping;
-        public void ResetCenterOfMass() => centerOfMass = Vector3.zero;
-        public void ResetInertiaTensor() => inertiaTensor = Vector3.one;
-        public void SetDensity(float density) { }
 
         internal void ApplyConstraints()
         {
@@ -156,38 +105,17 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity { get; set; }
-        public float angularVelocity { get; set; }
-        public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public float gravityScale { get; set; } = 1f;
-        public bool isKinematic { get => bodyType == RigidbodyType2D.Kinematic; set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        public RigidbodyType2D bodyType { get; set; }
-        public bool simulated { get; set; } = true;
-        public Vector2 position { get => transform.position; set => transform.position = value; }
-        public float rotation { get => transform.eulerAngles.z; set => transform.eulerAngles = new Vector3(0f, 0f, value); }
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) => velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
-        public void MovePosition(Vector2 position) => this.position = position;
     }
-
-    public struct JointMotor { public float targetVelocity, force; public bool freeSpin; }
-    public struct JointLimits { public float min, max, bounciness, bounceMinVelocity, contactDistance; }
 
     public class Joint : Component
     {
         public Rigidbody connectedBody { get; set; }
         public Vector3 anchor { get; set; }
         public Vector3 connectedAnchor { get; set; }
-        public Vector3 axis { get; set; } = Vector3.right;
         public bool autoConfigureConnectedAnchor { get; set; } = true;
         public float breakForce { get; set; } = float.PositiveInfinity;
-        public float breakTorque { get; set; } = float.PositiveInfinity;
         public bool enableCollision { get; set; }
-        public bool enablePreprocessing { get; set; } = true;
-        public float massScale { get; set; } = 1f;
-        public float connectedMassScale { get; set; } = 1f;
         public Vector3 currentForce { get; internal set; }
-        public Vector3 currentTorque => Vector3.zero;
         bool m_Configured;
 
         // Stand-in step: a spring joint pulls its two anchors together; other joints only keep their values.
@@ -234,16 +162,4 @@ namespace UnityEngine
         public float maxDistance { get; set; }
         public float tolerance { get; set; } = 0.025f;
     }
-    public class HingeJoint : Joint
-    {
-        public bool useSpring { get; set; }
-        public JointSpring spring { get; set; }
-        public bool useMotor { get; set; }
-        public JointMotor motor { get; set; }
-        public bool useLimits { get; set; }
-        public JointLimits limits { get; set; }
-        public float angle => 0f;
-        public float velocity => 0f;
-    }
-    public class FixedJoint : Joint { }
 }

@@ -15,13 +15,7 @@ namespace UnityEngine
 
         public bool isDone => m_IsDone;
         public float progress => m_Progress;
-        public int priority { get; set; }
         public bool allowSceneActivation { get => m_Allow; set => m_Allow = value; }
-        public event Action<AsyncOperation> completed
-        {
-            add { if (m_IsDone) value(this); else m_Completed += value; }
-            remove { m_Completed -= value; }
-        }
 
         internal static AsyncOperation Completed() => new AsyncOperation { m_Progress = 1f, m_IsDone = true };
 
@@ -37,7 +31,7 @@ namespace UnityEngine
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
+    public enum UnloadSceneOptions { None = 0 }
 
     internal sealed class SceneData
     {
@@ -56,12 +50,9 @@ namespace UnityEngine.SceneManagement
 
         public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
-        public string path => m_Data == null ? null : "Assets/Scenes/" + m_Data.name + ".unity";
         public int buildIndex => m_Data?.buildIndex ?? -1;
         public bool isLoaded => m_Data != null && m_Data.isLoaded;
-        public bool isDirty => false;
         public bool IsValid() => m_Data != null && !m_Data.isUnloaded;
-        public int rootCount => GetRootGameObjects().Length;
 
         public GameObject[] GetRootGameObjects()
         {
@@ -71,7 +62,6 @@ namespace UnityEngine.SceneManagement
                     if (!go.m_Destroyed && go.m_Scene == m_Data && go.m_Transform.m_Parent == null) l.Add(go);
             return l.ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
 
         public bool Equals(Scene other) => handle == other.handle;
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
@@ -88,7 +78,7 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<int, Entry> s_Registry = new Dictionary<int, Entry>();
         static readonly List<SceneData> s_Loaded = new List<SceneData>();
         static readonly List<AsyncOperation> s_Queue = new List<AsyncOperation>();
-        static SceneData s_Active, s_Building, s_DontDestroy;
+        static SceneData s_Active, s_Building;
         static int s_NextHandle;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
@@ -99,16 +89,6 @@ namespace UnityEngine.SceneManagement
         public static void RegisterScene(int buildIndex, string name, Action build)
         {
             s_Registry[buildIndex] = new Entry { name = name, build = build };
-        }
-        public static int sceneCountInBuildSettings => s_Registry.Count;
-
-        internal static SceneData DontDestroyScene
-        {
-            get
-            {
-                if (s_DontDestroy == null) s_DontDestroy = new SceneData { handle = ++s_NextHandle, name = "DontDestroyOnLoad", buildIndex = -1, isLoaded = true };
-                return s_DontDestroy;
-            }
         }
 
         internal static SceneData SceneForNewObjects()
@@ -123,7 +103,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount => s_Loaded.Count;
-        public static int loadedSceneCount { get { int n = 0; foreach (SceneData s in s_Loaded) if (s.isLoaded) n++; return n; } }
         public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
         public static Scene GetActiveScene() => new Scene(s_Active ?? SceneForNewObjects());
         public static bool SetActiveScene(Scene scene)
@@ -139,17 +118,6 @@ namespace UnityEngine.SceneManagement
             foreach (SceneData s in s_Loaded) if (s.buildIndex == buildIndex) return new Scene(s);
             return default;
         }
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (SceneData s in s_Loaded) if (s.name == name) return new Scene(s);
-            return default;
-        }
-        public static Scene CreateScene(string sceneName)
-        {
-            var s = new SceneData { handle = ++s_NextHandle, name = sceneName, buildIndex = -1, isLoaded = true };
-            s_Loaded.Add(s);
-            return new Scene(s);
-        }
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {
             if (go == null || scene.data == null) return;
@@ -158,16 +126,8 @@ namespace UnityEngine.SceneManagement
         }
 
         // ---- loading ----
-        static int IndexOf(string sceneName)
-        {
-            foreach (var kv in s_Registry) if (kv.Value.name == sceneName) return kv.Key;
-            int.TryParse(sceneName, out int i);
-            return int.TryParse(sceneName, out i) ? i : -1;
-        }
 
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
         // Stand-in: builds the scene at once (Awake/OnEnable of its objects run right after its build action).
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
@@ -180,9 +140,6 @@ namespace UnityEngine.SceneManagement
             s_Loaded.Add(data);
             Build(data, e, mode);
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => LoadSceneAsync(IndexOf(sceneName), mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
             if (!s_Registry.TryGetValue(sceneBuildIndex, out Entry e))
@@ -199,7 +156,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
         public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene, UnloadSceneOptions.None);
         public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options)
         {
@@ -210,7 +166,6 @@ namespace UnityEngine.SceneManagement
             s_Queue.Add(op);
             return op;
         }
-        [Obsolete] public static bool UnloadScene(int sceneBuildIndex) { SceneData d = GetSceneByBuildIndex(sceneBuildIndex).data; if (d == null) return false; Unload(d); return true; }
 
         // Called by EngineLoop at the start of each frame: every queued load advances towards 0.9 (loading runs in
         // the background); operations complete in order, a load only once its activation is allowed.
@@ -251,7 +206,6 @@ namespace UnityEngine.SceneManagement
                 s_Active = data;
                 activeSceneChanged?.Invoke(previous, new Scene(data));
             }
-            Time.s_LevelLoadTime = Time.s_TimeD;
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
 
@@ -270,7 +224,7 @@ namespace UnityEngine.SceneManagement
             s_Registry.Clear();
             s_Loaded.Clear();
             s_Queue.Clear();
-            s_Active = s_Building = s_DontDestroy = null;
+            s_Active = s_Building = null;
             sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
         }
     }

@@ -5,37 +5,27 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static double s_TimeD, s_UnscaledTimeD, s_FixedTimeD, s_RealtimeD, s_LevelLoadTime;
-        static float s_DeltaTime, s_UnscaledDeltaTime, s_SmoothDeltaTime;
+        internal static double s_TimeD, s_FixedTimeD, s_RealtimeD;
+        static float s_DeltaTime, s_UnscaledDeltaTime;
         static bool s_InFixedStep;
         static int s_FrameCount;
         static float s_FixedDeltaTime = 0.02f, s_TimeScale = 1f, s_MaximumDeltaTime = 1f / 3f;
 
         public static float time => (float)(s_InFixedStep ? s_FixedTimeD : s_TimeD);
         public static float deltaTime => s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime;
-        public static float unscaledTime => (float)s_UnscaledTimeD;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float fixedTime => (float)s_FixedTimeD;
-        public static float fixedUnscaledTime => (float)s_FixedTimeD;
-        public static float fixedUnscaledDeltaTime => s_FixedDeltaTime;
         public static float fixedDeltaTime { get => s_FixedDeltaTime; set => s_FixedDeltaTime = value < 0.0001f ? 0.0001f : value; }
-        public static float maximumDeltaTime { get => s_MaximumDeltaTime; set => s_MaximumDeltaTime = value; }
         public static float timeScale { get => s_TimeScale; set => s_TimeScale = value < 0f ? 0f : value; }
-        public static float smoothDeltaTime => s_SmoothDeltaTime;
         public static float realtimeSinceStartup => (float)s_RealtimeD;
-        public static float timeSinceLevelLoad => (float)(s_TimeD - s_LevelLoadTime);
         public static int frameCount => s_FrameCount;
-        public static bool inFixedTimeStep => s_InFixedStep;
-        public static int captureFramerate { get; set; }
 
         internal static void BeginFrame(float frameTime)
         {
             s_UnscaledDeltaTime = frameTime;
-            s_UnscaledTimeD += frameTime;
             s_RealtimeD += frameTime;
             s_DeltaTime = Math.Min(frameTime, s_MaximumDeltaTime) * s_TimeScale;
             s_TimeD += s_DeltaTime;
-            s_SmoothDeltaTime = s_FrameCount == 0 ? s_DeltaTime : s_SmoothDeltaTime + (s_DeltaTime - s_SmoothDeltaTime) * 0.2f;
         }
         internal static bool NextFixedStep()
         {
@@ -49,8 +39,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_TimeD = s_UnscaledTimeD = s_FixedTimeD = s_RealtimeD = s_LevelLoadTime = 0;
-            s_DeltaTime = s_UnscaledDeltaTime = s_SmoothDeltaTime = 0f;
+            s_TimeD = s_FixedTimeD = s_RealtimeD = 0;
+            s_DeltaTime = s_UnscaledDeltaTime = 0f;
             s_InFixedStep = false;
             s_FrameCount = 0;
             s_FixedDeltaTime = 0.02f; s_TimeScale = 1f; s_MaximumDeltaTime = 1f / 3f;

@@ -20,10 +20,8 @@ namespace UnityEngine
         }
         public string url { get; }
         public byte[] bytes { get; }
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public string error { get; }
         public bool isDone => true;
-        public float progress => 1f;
         public override bool keepWaiting => false;
         public void Dispose() { }
     }
