@@ -115,6 +115,11 @@ namespace FarLoneSails.Host
                 Weather w = API.WeatherSystem.GetCurrentWeahter();
                 s.AppendFormat(CultureInfo.InvariantCulture, " | weather {0} wind {1:F2}", w != null ? w.name : "-", API.WeatherSystem.GetWindSpeed());
             }
+            if (API.CameraEngine != null)
+            {
+                Vector3 cam = API.CameraEngine.GetTransform().position;
+                s.AppendFormat(CultureInfo.InvariantCulture, " | camera {0:F1},{1:F1},{2:F1}", cam.x, cam.y, cam.z);
+            }
             return s.ToString();
         }
     }

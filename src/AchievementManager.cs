@@ -31,11 +31,6 @@ namespace Alvitec.FarLoneSails
             currentPlayTime = time;
         }
 
-        public float GetCurrentPlayTime()
-        {
-            return currentPlayTime;
-        }
-
         public void SoundOfSilence()
         {
             Report(soundOfSilence);

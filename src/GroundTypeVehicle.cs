@@ -6,8 +6,6 @@ namespace Alvitec.FarLoneSails
     public enum GroundTypeVehicle
     {
         Asphalt,
-        Sand,
-        Mud,
-        Gravel
+        Sand
     }
 }

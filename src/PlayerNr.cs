@@ -3,7 +3,6 @@ namespace Alvitec.FarLoneSails
     /// <summary>Number of the player controlling a character.</summary>
     public enum PlayerNr
     {
-        Player1,
-        Player2
+        Player1
     }
 }

@@ -239,15 +239,30 @@ namespace Alvitec.FarLoneSails
         // Hit reaction of the speed range the vehicle is in: stop at a wall, brake for a while, rumble, shake and damage
         private IEnumerator OnHit(bool stopWall)
         {
-            VehicleHitState state = Array.Find(hitStates, h => MathTool.Abs(modules.motor.GetSpeed()) >= h.GetSetting().Min() && MathTool.Abs(modules.motor.GetSpeed()) <= h.GetSetting().Max());
-            if (state == null) yield break;
+            float speed = MathTool.Abs(modules.motor.GetSpeed());
+            VehicleHitState state = Array.Find(hitStates, h => speed >= h.GetSetting().Min() && speed <= h.GetSetting().Max());
+            if (state == null)
+            {
+                yield break;
+            }
+
             VehicleHitState.Setting setting = state.GetSetting();
-            if (stopWall) { front.ResetVelocity(); back.ResetVelocity(); }
+            if (stopWall)
+            {
+                front.ResetVelocity();
+                back.ResetVelocity();
+            }
+
             front.rigidbody.AddForce(Vector3.up * setting.GetRumpleForce(), ForceMode.Acceleration);
             setting.GetCameraShake().Apply();
             setting.ApplyDamages();
             state.GetEvents().Invoke();
-            if (state.HasAfterHitEvent()) StartCoroutine(state.InvokeAfterHitEvent());
+
+            if (state.HasAfterHitEvent())
+            {
+                StartCoroutine(state.InvokeAfterHitEvent());
+            }
+
             modules.motor.Break(setting.GetBrakeForce());
             yield return new WaitForSeconds(setting.GetBrakeTime());
             modules.motor.ReleaseBreak();

@@ -27,12 +27,6 @@ namespace Alvitec.AnimationSystem
             this.point = point;
         }
 
-        /// <summary>Plays the rotation.</summary>
-        public void PlayState()
-        {
-            PlayState(0);
-        }
-
         protected override int GetStateCount()
         {
             return 1;
