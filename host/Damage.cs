@@ -17,7 +17,7 @@ namespace FarLoneSails.Host
     {
         /// <summary>Layer of the modules' water hitboxes: solid only for the hydrant's water (every layer collision ignored).</summary>
         public const int WaterHitboxLayer = 17;
-        const int RepairLayer = 12;
+        const int RepairLayer = 12, FireLayer = 11;
 
         static partial void DamageAndRepair(GameObject world)
         {
@@ -43,6 +43,10 @@ namespace FarLoneSails.Host
             {
                 Attract(vehicle.GetControls(from).GetFire(), to, 60f);
             }
+
+            // the items' own flames, which ItemFire plays once enough module flames have hit the item
+            foreach (Item item in world.GetComponentsInChildren<Item>(true))
+                SetField(item, "fire.fireParticle", Obj("Fire", item.transform, 0f, 0f, FireLayer).AddComponent<ParticleSystem>());
 
             // hydrant: take trigger on the back, water spraying from the hose's holder in the character's hands
             VehicleHydrant hydrant = vehicle.modules.hydrant;
@@ -96,6 +100,26 @@ namespace FarLoneSails.Host
             SetField(m, "health.bar", Add<VehicleModuleHealthBar>(bar, "bar", Obj("Bar", bar.transform).transform,
                 "blinkAnimation", Add<AnimationMaterialColor>(bar)));
             AutoFill(go);
+            Flames((ParticleSystem)Get(repair, "fireParticle"));
+            Flames((ParticleSystem)Get(repair, "fireBigParticle"));
+        }
+
+        /// <summary>
+        /// A module's flames on the fire layer: their particle ray (one per physics step) sweeps across the module's box
+        /// just above the floor, setting items lying there alight (Item.OnParticleCollision -> ItemFire.OnFireHit).
+        /// </summary>
+        static void Flames(ParticleSystem ps)
+        {
+            ps.gameObject.layer = FireLayer;
+            ps.transform.localPosition = new Vector3(-ModuleBox.x / 2f, -0.8f, 0f);   // world y 0.7: an item's middle on the floor
+            ps.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);                  // forward along +x
+            var main = ps.main;
+            main.startSpeed = ModuleBox.x;
+            main.startLifetime = 1f;
+            var collision = ps.collision;
+            collision.enabled = true;
+            collision.sendCollisionMessages = true;
+            collision.collidesWith = 1 << ItemLayer;
         }
 
         static void Attract(VehicleModuleFire fire, R to, float limit)

@@ -1,4 +1,4 @@
-// The game scene's ground, the vehicle with its 13 modules, the character and the fuel items (see /work/tools/world-names.md).
+// The game scene's ground, the vehicle with its 13 modules, the character and the fuel items.
 using Alvitec;
 using Alvitec.AnimationSystem;
 using Alvitec.FarLoneSails;

@@ -110,6 +110,24 @@ namespace FarLoneSails.Tests
             Assert.True(oven.GetFire().GetValue() >= 60f);
             Assert.True(oven.GetHealth().GetValue() < 50f);
 
+            // an explosive item lying in the burning oven's flames catches fire, burns down and explodes
+            Item item = GameObject.Find("ItemInside").GetComponent<Item>();
+            ItemFire burn = item.GetFire();
+            var boom = (ItemFire.Explosion)Get(burn, "explosion");
+            Set(burn, "timeToBurn", 1f);
+            Set(boom, "enabled", true, "mode", ItemFire.Explosion.Mode.OnDestroy);
+            item.transform.position = GameObject.Find("OvenRepair").transform.position + new Vector3(0.3f, -0.75f, 0f);
+            var fireStart = (UnityEngine.Events.UnityEvent)Get(Get(burn, "events"), "onFireStart");
+            int started = 0;
+            fireStart.AddListener(() => started++);
+            Assert.True(Game.RunUntil(() => started == 1, 60));
+            Assert.True(((ParticleSystem)Get(burn, "fireParticle")).isPlaying);
+            Assert.False(boom.done);
+            Assert.True(Game.RunUntil(() => boom.done, 90));
+            Assert.False(item.IsTakeable());
+            Assert.True(Game.RunUntil(() => item == null, 150));
+            Assert.Equal(1, started);
+
             oven.GetFire().StopFire();
             Assert.False(water.enabled);
             oven.GetFire().SetFire(); // refused while cooling down
