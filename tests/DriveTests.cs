@@ -52,12 +52,15 @@ namespace FarLoneSails.Tests
             Item barrel = NewItem("Barrel", GameObject.Find("OvenLift").transform.position + Vector3.up * 0.4f);
             Set(barrel, "fire.explosion.enabled", true);
             bool blown = false;
-            ((UnityEngine.Events.UnityEvent)Get(barrel.gameObject.AddComponent<ItemExplosiveBarrel>(), "onBlowUp")).AddListener(() => blown = true);
+            var explosive = barrel.gameObject.AddComponent<ItemExplosiveBarrel>();
+            Set(explosive, "achievementProgress.attributeIdentifier", "BARREL_1");
+            ((UnityEngine.Events.UnityEvent)Get(explosive, "onBlowUp")).AddListener(() => blown = true);
             Game.Input("none 10");
             API.Vehicle.modules.oven.StartOvenProcess(); // as the oven button's event calls it
             Assert.True(Game.RunUntil(() => blown, 300));
             Assert.Equal(VehicleModuleHealth.State.Defect, API.Vehicle.modules.oven.GetHealth().GetState());
             Assert.True(M.GetFire().GetValue() > 0f);
+            Assert.Equal(1f, Steamworks.SteamUserStats.StoredStats["BARREL_1"]); // the barrel's "Fire in the hole" stat
         }
 
         [Fact]
