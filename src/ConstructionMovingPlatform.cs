@@ -1,17 +1,15 @@
-using System.Collections.Generic;
 using Alvitec.RigidbodyParentSystem;
 using Alvitec.Toolset;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace Alvitec.FarLoneSails
 {
     /// <summary>
     /// A platform that moves while its engine runs and carries the rigidbodies on it
-    /// (the ones its trigger proxy reports) with its velocity, as an <see cref="IParent"/>.
+    /// (the ones its trigger proxy reports) with its velocity, as a <see cref="VelocityParent"/>.
     /// </summary>
-    public class ConstructionMovingPlatform : MonoBehaviour, IParent, ITriggerProxyRigidbodyTarget
+    public class ConstructionMovingPlatform : VelocityParent, ITriggerProxyRigidbodyTarget
     {
         [Header("Platform Settings")]
         [SerializeField] protected float moveSpeed = 1f;
@@ -20,9 +18,7 @@ namespace Alvitec.FarLoneSails
         [SerializeField] private UnityEvent onEngineStart;
         [SerializeField] private UnityEvent onEngineStop;
 
-        private readonly List<GameObject> children = new List<GameObject>();
         private bool engineRunning;
-        private Vector3 velocity;
 
         /// <summary>
         /// Moves the platform one step and returns its velocity (local to its parent).
@@ -54,45 +50,14 @@ namespace Alvitec.FarLoneSails
                 return;
             }
 
-            velocity = MoveAction(moveSpeed, 0f);
+            Vector3 velocity = MoveAction(moveSpeed, 0f);
 
             if (transform.parent != null)
             {
                 velocity = transform.parent.TransformDirection(velocity);
             }
 
-            for (int i = children.Count - 1; i >= 0; i--)
-            {
-                if (children[i] == null)
-                {
-                    children.RemoveAt(i);
-                    continue;
-                }
-
-                ExecuteEvents.Execute<IChild>
-                (
-                    target: children[i],
-                    eventData: null,
-                    functor: (x, y) => x.OnParentForce(velocity, Vector3.zero, ForceType.Velocity)
-                );
-            }
-        }
-
-        public void AddChild(GameObject child)
-        {
-            if (!children.Contains(child))
-            {
-                children.Add(child);
-                ExecuteEvents.Execute<IChild>(child, null, (x, y) => x.OnParentActive(true, this));
-            }
-        }
-
-        public void RemoveChild(GameObject child)
-        {
-            if (children.Remove(child))
-            {
-                ExecuteEvents.Execute<IChild>(child, null, (x, y) => x.OnParentActive(false, this));
-            }
+            PassVelocity(velocity);
         }
 
         public void OnRigidbodyEnterProxy(Rigidbody rigidbody)

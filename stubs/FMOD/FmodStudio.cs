@@ -7,7 +7,7 @@ namespace FMOD.Studio
 {
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
     public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED }
-    public enum LOADING_STATE { UNLOADING, UNLOADED, LOADING, LOADED, ERROR }
+    public enum LOADING_STATE { UNLOADED, LOADING, LOADED, ERROR }
     public enum EVENT_PROPERTY { MINIMUM_DISTANCE, MAXIMUM_DISTANCE }
 
     /// <summary>The Studio system; always valid here.</summary>

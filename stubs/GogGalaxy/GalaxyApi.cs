@@ -152,7 +152,7 @@ namespace Galaxy.Api
 
     public abstract class IUserStatsAndAchievementsRetrieveListener : GalaxyListener
     {
-        public enum FailureReason { FAILURE_REASON_UNDEFINED, FAILURE_REASON_CONNECTION_FAILURE }
+        public enum FailureReason { FAILURE_REASON_CONNECTION_FAILURE }
 
         public abstract void OnUserStatsAndAchievementsRetrieveSuccess(GalaxyID userID);
         public abstract void OnUserStatsAndAchievementsRetrieveFailure(GalaxyID userID, FailureReason failureReason);

@@ -138,7 +138,6 @@ namespace UnityEngine
                 rb.m_Rot = rb.transform.rotation;
                 if (rb.isKinematic)
                 {
-                    Vector3 from = rb.m_Pos;
                     rb.m_KinematicMoved = rb.m_MovePosition.HasValue || rb.m_MoveRotation.HasValue;
                     if (rb.m_MovePosition.HasValue) { rb.m_Pos = rb.m_MovePosition.Value; rb.m_MovePosition = null; }
                     if (rb.m_MoveRotation.HasValue) { rb.m_Rot = rb.m_MoveRotation.Value; rb.m_MoveRotation = null; }

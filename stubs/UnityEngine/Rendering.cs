@@ -150,11 +150,6 @@ namespace UnityEngine
             => new Sprite { texture = texture, name = texture != null ? texture.name : "" };
     }
 
-    public sealed class Mesh : Object
-    {
-        public Mesh() { }
-    }
-
     public class Renderer : Component
     {
         Material[] m_Shared;

@@ -19,7 +19,6 @@ namespace UnityEngine.UI
 {
     public class Graphic : UIBehaviour
     {
-        public virtual Texture mainTexture => null;
     }
 
     public class MaskableGraphic : Graphic
@@ -36,17 +35,9 @@ namespace UnityEngine.UI
     {
         float m_FillAmount = 1f;
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get => m_Override != null ? m_Override : sprite; set => m_Override = value; }
-        Sprite m_Override;
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : null;
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture { get; set; }
-        public override Texture mainTexture => texture;
-    }
 
     [Serializable]
     public struct Navigation : IEquatable<Navigation>
@@ -164,7 +155,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, ISubmitHandler
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
@@ -176,11 +167,10 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             m_OnClick.Invoke();
         }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Press(); }
         public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, ISubmitHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
@@ -201,7 +191,6 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             isOn = !isOn;
         }
-        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) InternalToggle(); }
         public virtual void OnSubmit(BaseEventData eventData) => InternalToggle();
     }
 
@@ -265,7 +254,7 @@ namespace UnityEngine.UI
     }
 
     // Submit opens the list; while open, up/down move the highlight, submit picks it, cancel closes (as the item toggles do in Unity).
-    public class Dropdown : Selectable, IPointerClickHandler, ISubmitHandler, ICancelHandler
+    public class Dropdown : Selectable, ISubmitHandler, ICancelHandler
     {
         [Serializable]
         public class OptionData
@@ -313,7 +302,6 @@ namespace UnityEngine.UI
         public void Show() { if (IsActive() && IsInteractable() && options.Count > 0) m_Highlight = m_Value; }
         public void Hide() => m_Highlight = -1;
 
-        public virtual void OnPointerClick(PointerEventData eventData) => Show();
         public virtual void OnSubmit(BaseEventData eventData)
         {
             if (!IsExpanded) { Show(); return; }

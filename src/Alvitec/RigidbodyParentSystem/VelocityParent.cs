@@ -7,24 +7,23 @@ namespace Alvitec.RigidbodyParentSystem
     /// <summary>
     /// A parent without rigidbody: passes the velocity of its moving transform to its children.
     /// </summary>
-    public sealed class VelocityParent : MonoBehaviour, IParent
+    public class VelocityParent : MonoBehaviour, IParent
     {
         private readonly List<GameObject> children = new List<GameObject>();
-        private Vector3 lastPosition;
-        private Vector3 velocity;
 
-        private void OnEnable()
+        /// <summary>
+        /// Passes the velocity (world space) to the children; destroyed children are dropped.
+        /// </summary>
+        protected void PassVelocity(Vector3 velocity)
         {
-            lastPosition = transform.position;
-        }
-
-        private void FixedUpdate()
-        {
-            velocity = (transform.position - lastPosition) / Time.fixedDeltaTime;
-            lastPosition = transform.position;
-
-            for (int i = 0; i < children.Count; i++)
+            for (int i = children.Count - 1; i >= 0; i--)
             {
+                if (children[i] == null)
+                {
+                    children.RemoveAt(i);
+                    continue;
+                }
+
                 ExecuteEvents.Execute<IChild>(children[i], null, (x, y) => x.OnParentForce(velocity, Vector3.zero, ForceType.Velocity));
             }
         }
