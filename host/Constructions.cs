@@ -75,8 +75,8 @@ namespace FarLoneSails.Host
             hinge.spring = 20000f; hinge.damper = 2000f; hinge.maxDistance = 0.05f;
             GameObject near = Box("RampNear", bt, -2.7f, 1.2f, 1.4f, 2f, LeverLayer, true);
             var sw = Add<ButtonSwitch>(near, "actors", character, "checkColliders", false, "checkTriggers", true);
-            ((UnityEvent)Get(sw, "enterEvents")).AddListener(ramp.PlayerEnter);
-            ((UnityEvent)Get(sw, "exitEvents")).AddListener(ramp.PlayerExit);
+            On(sw, "enterEvents", ramp.PlayerEnter);
+            On(sw, "exitEvents", ramp.PlayerExit);
 
             // The raft (deck x 15.5..38.5, track 15 m to the right) a short drive ahead with its winch at the far end; the cord past the winch starts it
             GameObject raftGo = Obj("Raft", w, 27f, 0f);

@@ -16,7 +16,7 @@ namespace FarLoneSails.Host
     public static partial class Scenes
     {
         /// <summary>Layer of the modules' water hitboxes: solid only for the hydrant's water (every layer collision ignored).</summary>
-        public const int WaterHitboxLayer = 17;
+        const int WaterHitboxLayer = 17;
         const int RepairLayer = 12, FireLayer = 11;
 
         static partial void DamageAndRepair(GameObject world)
@@ -41,7 +41,7 @@ namespace FarLoneSails.Host
             foreach (var (from, to) in new[] { (R.Motor, R.RepairStation), (R.RepairStation, R.Motor), (R.Hydrant, R.Cabine),
                 (R.Cabine, R.Hydrant), (R.Oven, R.Lift), (R.Lift, R.Oven), (R.Sail, R.Motor) })
             {
-                Attract(vehicle.GetControls(from).GetFire(), to, 60f);
+                Attract(vehicle.GetControls(from).GetFire(), to);
             }
 
             // the items' own flames, which ItemFire plays once enough module flames have hit the item
@@ -73,7 +73,7 @@ namespace FarLoneSails.Host
 
             // a fake station on the ground behind the vehicle: repairs without energy
             GameObject fake = Obj("RepairStationFake", world.transform, -8f, 1f, LeverLayer);
-            Trigger(fake, 2f);
+            Trigger(fake);
             var fakeRope = Add<Rope>(Obj("FakeRope", fake.transform, 0f, 0.5f));
             AutoFill(fakeRope.gameObject);
             Collider fakeArea = Hitbox("RepairArea", fake.transform, new Vector3(1f, 1f, 2f), RepairLayer, true);
@@ -122,13 +122,13 @@ namespace FarLoneSails.Host
             collision.collidesWith = 1 << ItemLayer;
         }
 
-        static void Attract(VehicleModuleFire fire, R to, float limit)
+        static void Attract(VehicleModuleFire fire, R to)
         {
             Type t = typeof(VehicleModuleFire).GetNestedType("FireAttractor", BindingFlags.NonPublic);
             var old = (Array)Get(fire, "attractors") ?? Array.CreateInstance(t, 0);
             Array all = Array.CreateInstance(t, old.Length + 1);
             old.CopyTo(all, 0);
-            all.SetValue(Set(Activator.CreateInstance(t), "module", to, "attractorLimit", limit), old.Length);
+            all.SetValue(Set(Activator.CreateInstance(t), "module", to, "attractorLimit", 60f), old.Length);
             SetField(fire, "attractors", all);
         }
 
@@ -138,13 +138,13 @@ namespace FarLoneSails.Host
             module.transform.SetParent(part, false);
             module.transform.localPosition = new Vector3(x - part.position.x, 1f, 0f);
             module.gameObject.layer = LeverLayer;
-            Trigger(module.gameObject, 2f);
+            Trigger(module.gameObject);
         }
 
-        static void Trigger(GameObject go, float size)
+        static void Trigger(GameObject go)
         {
             var box = go.AddComponent<BoxCollider>();
-            box.size = new Vector3(size, size, 2f);
+            box.size = new Vector3(2f, 2f, 2f);
             box.isTrigger = true;
         }
 

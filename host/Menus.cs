@@ -219,8 +219,8 @@ namespace FarLoneSails.Host
             UIScreenUX ux = ui.transform.Find("UX").GetComponent<UIScreenUX>();
             GameObject uxPanel = Panel("panel", ux.transform), saving = Panel("saving", ux.transform);
             Set(ux, "panel", uxPanel);
-            ((UnityEvent)Get(ux, "onSaveStart")).AddListener(() => saving.SetActive(true));
-            ((UnityEvent)Get(ux, "onSaveEnd")).AddListener(() => saving.SetActive(false));
+            On(ux, "onSaveStart", () => saving.SetActive(true));
+            On(ux, "onSaveEnd", () => saving.SetActive(false));
 
             // Intro (the world's start trigger calls it), then the walk help; credits' sub-screens, then the end fade and restart
             UIControl help = Add<UIControl>(Obj("Control", ui.transform));
@@ -233,7 +233,7 @@ namespace FarLoneSails.Host
             GameObject creditsPanel = Panel("panel", credits.transform);
             Set(credits, "panel", creditsPanel, "subScreens", new[] { "Thanks", "Credits" }.Select(s =>
                 Add<UIScreenElement>(Panel(s, creditsPanel.transform), "timeFadeIn", 1f, "timeShow", 3f, "timeFadeOut", 1f)).ToArray());
-            ((UnityEvent)Get(credits, "onScreenEnd")).AddListener(end.End);
+            On(credits, "onScreenEnd", end.End);
             GameObject endPanel = (GameObject)Get(end, "panel");
             Add<MenuWorldStart>(help.gameObject, "hideOnLoad", new[] { creditsPanel, endPanel });
 

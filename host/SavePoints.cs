@@ -4,7 +4,6 @@ using Alvitec.FarLoneSails;
 using Alvitec.FarLoneSails.SaveGame;
 using Alvitec.Toolset;
 using UnityEngine;
-using UnityEngine.Events;
 using static FarLoneSails.Host.SceneKit;
 
 namespace FarLoneSails.Host
@@ -22,11 +21,9 @@ namespace FarLoneSails.Host
         static partial void SavePoints(GameObject world)
         {
             Transform w = world.transform;
-            GameObject point = Obj("SavePoint", w, 14f, 1f);
-            point.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
-            point.GetComponent<BoxCollider>().isTrigger = true;
+            GameObject point = Box("SavePoint", w, 14f, 1f, 2f, 2f, GroundLayer, true);
             Add<TriggerProxy>(point, "layers", 1 << FloorLayer);
-            ((UnityEvent)Get(Add<TriggerVehicle>(point, "triggerOnce", true), "onEnterVehicle")).AddListener(() => API.SaveManager.SaveGame());
+            On(Add<TriggerVehicle>(point, "triggerOnce", true), "onEnterVehicle", () => API.SaveManager.SaveGame());
 
             // Savable items: the fuel inside is a prefab instance (burned items come back), the one outside a scene object
             Item[] items = world.GetComponentsInChildren<Item>(true);
@@ -46,7 +43,7 @@ namespace FarLoneSails.Host
 
             // After loading the character wakes up in the cabin (the vehicle's post-loading event)
             Vehicle vehicle = world.GetComponentInChildren<Vehicle>(true);
-            ((UnityEvent)Get(vehicle, "onPostLoading")).AddListener(world.GetComponentInChildren<CharacterControl>(true).WakeUpAfterLoading);
+            On(vehicle, "onPostLoading", world.GetComponentInChildren<CharacterControl>(true).WakeUpAfterLoading);
         }
     }
 }

@@ -62,24 +62,17 @@ namespace FarLoneSails.Host
         static object Convert(object value, Type type)
         {
             if (value == null || type.IsInstanceOfType(value)) return value;
-            if (type.IsArray && value is Array a)
-            {
-                Array arr = Array.CreateInstance(type.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) arr.SetValue(Convert(a.GetValue(i), type.GetElementType()), i);
-                return arr;
-            }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) && value is Array src)
             {
                 var list = (System.Collections.IList)Activator.CreateInstance(type);
-                foreach (object o in src) list.Add(Convert(o, type.GetGenericArguments()[0]));
+                foreach (object o in src) list.Add(o);
                 return list;
             }
             if (type == typeof(LayerMask)) return (LayerMask)System.Convert.ToInt32(value);
-            if (type.IsEnum) return Enum.ToObject(type, value);
             if (value is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
             if (value is Component c && type == typeof(GameObject)) return c.gameObject;
             if (value is Component c2 && type == typeof(Transform)) return c2.transform;
-            return System.Convert.ChangeType(value, type);
+            return value;
         }
 
         /// <summary>

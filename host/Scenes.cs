@@ -35,7 +35,7 @@ namespace FarLoneSails.Host
             var gog = Add<PlatformHandlerGoG>(Obj("GoG", logic.transform), "gogManager", Add<GogGalaxyManager>(Obj("GogGalaxyManager", logic.transform)));
             var standalone = Add<PlatformHandlerStandalone>(Obj("Standalone", logic.transform));
             Add<Logic>(logic, "shaderCollection", new ShaderVariantCollection(), "handlerStandalone", standalone,
-                "handlerSteam", steam, "handlerGoG", gog, "handlerXboxOne", standalone, "handlerPlaystation", standalone);
+                "handlerSteam", steam, "handlerGoG", gog);
             Add<Settings>(Obj("Settings", root.transform));
             Add<SceneManager>(Obj("SceneManager", root.transform));
             Add<SaveManager>(Obj("SaveManager", root.transform));
@@ -46,13 +46,15 @@ namespace FarLoneSails.Host
             Add<AchievementManager>(Obj("AchievementManager", root.transform));
             Add<Debugger>(Obj("Debugger", root.transform));
             GameObject camera = Obj("Camera", root.transform);
-            Add<CameraEngine>(camera, "cameraTransform", Add<Camera>(camera).transform);
+            camera.tag = "MainCamera";
+            var cameraEngine = Add<CameraEngine>(camera, "cameraTransform", Add<Camera>(camera).transform);
             Add<EventSystem>(Obj("EventSystem", root.transform));
             GameObject ui = Obj("UI", root.transform);
             UserInterface(ui);
             Menus(ui);
             SoundAndTexts(root);
             AutoFill(root);
+            Set(cameraEngine, "vehiclePivot", null);    // the vehicle's pivot is in the world scene: the engine finds it there
             PostProcess();
         }
 
@@ -83,7 +85,6 @@ namespace FarLoneSails.Host
             WeatherZones(world);
             SavePoints(world);
             WorldPieces(world);
-            SoundWorld(world);
             PostProcess();
         }
 

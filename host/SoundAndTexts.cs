@@ -2,7 +2,6 @@
 using System.Reflection;
 using Alvitec;
 using Alvitec.FarLoneSails;
-using Alvitec.Toolset;
 using UnityEngine;
 using UnityEngine.UI;
 using static FarLoneSails.Host.SceneKit;
@@ -12,7 +11,7 @@ namespace FarLoneSails.Host
     public static partial class Scenes
     {
         /// <summary>The languages of lang.csv's columns, as the settings row steps through them.</summary>
-        public static readonly SystemLanguage[] LocLanguages =
+        static readonly SystemLanguage[] LocLanguages =
         {
             SystemLanguage.English, SystemLanguage.German, SystemLanguage.French, SystemLanguage.Italian,
             SystemLanguage.Spanish, SystemLanguage.Portuguese, SystemLanguage.Russian, SystemLanguage.Polish,
@@ -27,13 +26,13 @@ namespace FarLoneSails.Host
 
             Transform ui = c.Find("UI");
             var intro = ui.Find("Intro").GetComponent<UIScreenIntro>();
-            Set(intro, "textPressAnyKey", LocText(LocPart(intro, "panel", intro.transform), "TextPressAnyKey", "{0}").gameObject.AddComponent<CanvasGroup>());
+            Set(intro, "textPressAnyKey", LocText(LocPart(intro, "panel"), "TextPressAnyKey", "{0}").gameObject.AddComponent<CanvasGroup>());
             var over = ui.Find("GameOver").GetComponent<UIScreenGameOver>();
             Set(over, "textGameOver", LocText(over.transform, "TextGameOver", "{39}").gameObject.AddComponent<CanvasGroup>());
             var end = ui.GetComponentInChildren<UIScreenEnd>(true);
-            if (end != null) Set(end, "endText", LocText(LocPart(end, "panel", end.transform), "TextEnd", "{40}\\n{41}").gameObject.AddComponent<CanvasGroup>());
+            Set(end, "endText", LocText(LocPart(end, "panel"), "TextEnd", "{40}\\n{41}").gameObject.AddComponent<CanvasGroup>());
             var pause = ui.Find("Pause").GetComponent<UIScreenPause>();
-            Transform pp = LocPart(pause, "panelPause", pause.transform);
+            Transform pp = LocPart(pause, "panelPause");
             LocText(pp, "Title", "{1}");
             foreach (string label in new[] { "Navigation/Resume:2", "Navigation/Load:3", "Navigation/Settings:4", "Navigation/Controls:5",
                 "Navigation/Restart:6", "Navigation/Exit:7", "Navigation/DevSettings:8", "Settings/Volume:11", "Settings/Brightness:12",
@@ -41,31 +40,14 @@ namespace FarLoneSails.Host
                 "Settings/Language:18", "Settings/Default:19", "Settings/Back:10" })
             {
                 string[] l = label.Split(':');
-                Transform row = pp.Find("panel" + l[0]);
-                if (row != null) LocText(row, "Label", "{" + l[1] + "}");
+                LocText(pp.Find("panel" + l[0]), "Label", "{" + l[1] + "}");
             }
-            var settings = ui.GetComponentInChildren<UIScreenSettings>(true);
-            if (settings != null && Get(settings, "languageSlots") is CanvasGroup[] slots)
-            {
-                for (int i = 0; i < slots.Length; i++) LocText(slots[i].transform, "Name", "{" + (52 + i) + "}");
-            }
+            var slots = (CanvasGroup[])Get(ui.GetComponentInChildren<UIScreenSettings>(true), "languageSlots");
+            for (int i = 0; i < slots.Length; i++) LocText(slots[i].transform, "Name", "{" + (52 + i) + "}");
         }
 
-        /// <summary>The vehicle's motor sound on the Motor module, its steam boost heard from the steam's big push (end of World()).</summary>
-        static void SoundWorld(GameObject world)
-        {
-            var motor = world.transform.Find("Vehicle/Modules/Motor")?.GetComponent<VehicleMotor>();
-            if (motor == null || motor.GetComponent<VehicleMotorSound>() != null) return;
-            var sound = motor.gameObject.AddComponent<VehicleMotorSound>();
-            FmodParts(sound, "Vehicle");
-            ((UnityEventFloat)Get(motor.GetSteam(), "onSteamBig")).AddListener(sound.OnSteamBoost);
-        }
-
-        static Transform LocPart(Component owner, string field, Transform fallback)
-        {
-            object part = Get(owner, field);
-            return part is GameObject go ? go.transform : part is Component p ? p.transform : fallback;
-        }
+        /// <summary>The panel (a GameObject field set in host/Menus.cs) the screen's text goes on.</summary>
+        static Transform LocPart(Component owner, string field) => ((GameObject)Get(owner, field)).transform;
 
         /// <summary>A Text filled by a LocalizationText from its format's {id} fields.</summary>
         static Text LocText(Transform parent, string name, string format)
@@ -80,7 +62,7 @@ namespace FarLoneSails.Host
         /// Gives every FmodEvent field of m an event "event:/folder/Name" and every FmodEventParameter field a parameter
         /// of the event field declared before it (or of one event "event:/folder" when none is), named without its prefix.
         /// </summary>
-        public static void FmodParts(Component m, string folder)
+        static void FmodParts(Component m, string folder)
         {
             FmodEvent current = null;
             foreach (FieldInfo f in m.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public))

@@ -2,7 +2,6 @@
 using Alvitec.FarLoneSails;
 using Alvitec.Toolset;
 using UnityEngine;
-using UnityEngine.Events;
 using static FarLoneSails.Host.SceneKit;
 
 namespace FarLoneSails.Host
@@ -23,13 +22,11 @@ namespace FarLoneSails.Host
             Add<WeatherSystemControl>(sys);
 
             GameObject sun = Obj("Sun", root.transform, 0, 50);
-            Light light = Add<Light>(sun);
-            light.type = LightType.Directional;
-            Add<WeatherLightEngine>(sun, "transform", sun.transform, "light", light);
+            Add<Light>(sun).type = LightType.Directional;
+            Add<WeatherLightEngine>(sun);   // its transform and light filled by its build step (OnPostProcess)
 
             GameObject bg = Obj("Background", root.transform, 0, 10);
-            GameObject cam = GameObject.Find("Camera");
-            Add<WeatherBackgroundEngine>(bg, "cam", cam != null ? cam.transform : bg.transform, "spriteBackground", Add<SpriteRenderer>(bg),
+            Add<WeatherBackgroundEngine>(bg, "cam", GameObject.Find("Camera"), "spriteBackground", Add<SpriteRenderer>(bg),
                 "rendererParallax1", Add<MeshRenderer>(Obj("Parallax1", bg.transform)), "rendererParallax2", Add<MeshRenderer>(Obj("Parallax2", bg.transform)));
             bg.GetComponent<SpriteRenderer>().sprite = WeatherSprite("Sky");
 
@@ -53,16 +50,9 @@ namespace FarLoneSails.Host
             GameObject cloud = Obj("Cloud", sand.transform, -60f, -100f);
             var sandstorm = Add<WeatherSandstorm>(sand, "speed", 60f, "cloud", cloud, "track", track,
                 "damageFront", new[] { WeatherDamage(VehicleModuleReference.Sail, 0.02f) }, "damageBack", new[] { WeatherDamage(VehicleModuleReference.Cabine, 0.01f) });
-            WeatherOn(WeatherBox(sand.transform, "Start", 0f, 2f, vehicleMask), sandstorm.Trigger, null);
-            WeatherOn(WeatherBox(cloud.transform, "Front", 0f, 10f, vehicleMask), () => sandstorm.OnTriggerFrontEnter(true), () => sandstorm.OnTriggerFrontEnter(false));
-            WeatherOn(WeatherBox(cloud.transform, "Back", -20f, 20f, vehicleMask), () => sandstorm.OnTriggerBackEnter(true), () => sandstorm.OnTriggerBackEnter(false));
-        }
-
-        static void WeatherOn(GameObject trigger, UnityAction enter, UnityAction exit)
-        {
-            TriggerVehicle t = Add<TriggerVehicle>(trigger);
-            ((UnityEvent)Get(t, "onEnterVehicle")).AddListener(enter);
-            if (exit != null) ((UnityEvent)Get(t, "onExitVehicle")).AddListener(exit);
+            OnVehicle(WeatherBox(sand.transform, "Start", 0f, 2f, vehicleMask), sandstorm.Trigger);
+            OnVehicle(WeatherBox(cloud.transform, "Front", 0f, 10f, vehicleMask), () => sandstorm.OnTriggerFrontEnter(true), () => sandstorm.OnTriggerFrontEnter(false));
+            OnVehicle(WeatherBox(cloud.transform, "Back", -20f, 20f, vehicleMask), () => sandstorm.OnTriggerBackEnter(true), () => sandstorm.OnTriggerBackEnter(false));
         }
 
         static Weather WeatherZone(GameObject root, string name, float x, int vehicleMask, float wind, float noise, float sun,
@@ -70,7 +60,7 @@ namespace FarLoneSails.Host
         {
             GameObject go = Obj(name, root.transform, x, 0);
             Weather weather = Add<Weather>(go);
-            WeatherOn(WeatherBox(go.transform, "Trigger", 0f, 2f, vehicleMask), weather.Load, null);
+            OnVehicle(WeatherBox(go.transform, "Trigger", 0f, 2f, vehicleMask), weather.Load);
             // a 3 s transition sampled per physics step, then (storm) noise around the target every 2 s
             object[] transition = { "transitionTimeMin", 3f, "transitionSampling", TransitionFrequency.FixedUpdate };
             Set(weather, "properties", new WeatherProperty[]
@@ -81,7 +71,7 @@ namespace FarLoneSails.Host
                 Set(Add<WeatherPropertyWind>(Obj("Wind", go.transform), "forceMin", wind, "noise", noise, "noiseSampling", TransitionFrequency.FixedUpdate,
                     "noiseTime", 1f, "loopFrequency", noise > 0f ? LoopFrequency.Seconds : LoopFrequency.None, "waitForSeconds", 2f), transition),
                 // rain sets no transition config: sampled per physics step its (null) transition is skipped
-                Add<WeatherPropertyRain>(Obj("Rain", go.transform), "rain", noise > 0f, "rainDensity", 0.5f, "transitionSampling", TransitionFrequency.FixedUpdate),
+                Add<WeatherPropertyRain>(Obj("Rain", go.transform), "transitionSampling", TransitionFrequency.FixedUpdate),
                 Set(Add<WeatherPropertyBackground>(Obj("Background", go.transform), "sprite", WeatherSprite(name), "color", sky), transition),
             });
             return weather;

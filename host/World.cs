@@ -38,6 +38,14 @@ namespace FarLoneSails.Host
 
         static void On(object owner, string field, UnityAction call) => ((UnityEvent)Get(owner, field)).AddListener(call);
 
+        /// <summary>A TriggerVehicle on the trigger: a rigidbody entering calls enter, leaving calls exit.</summary>
+        static void OnVehicle(GameObject trigger, UnityAction enter, UnityAction exit = null)
+        {
+            TriggerVehicle t = Add<TriggerVehicle>(trigger);
+            On(t, "onEnterVehicle", enter);
+            if (exit != null) On(t, "onExitVehicle", exit);
+        }
+
         static partial void VehicleAndCharacter(GameObject world)
         {
             Physics.IgnoreLayerCollision(FakeVehicleLayer, FloorLayer);
@@ -66,7 +74,7 @@ namespace FarLoneSails.Host
             VehiclePartFront front = Part<VehiclePartFront>(vehicle.transform, "Front", 3f);
             Transform bt = back.gameObject.transform, ft = front.gameObject.transform;
             Set(front, "backPart", back.GetComponent<Rigidbody>());
-            SpringJoint Spring(string name, float y)
+            SpringJoint Spring(float y)
             {
                 var s = back.gameObject.AddComponent<SpringJoint>();
                 s.anchor = new Vector3(2.9f, y, 0f);
@@ -74,7 +82,7 @@ namespace FarLoneSails.Host
                 s.spring = 200000f; s.damper = 20000f; s.maxDistance = 0.02f;
                 return s;
             }
-            Set(back, "upperSpring", Spring("UpperSpring", 1f), "lowerSpring", Spring("LowerSpring", 0f), "relaxedSpringForce", 50000f, "relaxedMaxDistance", 0.5f);
+            Set(back, "upperSpring", Spring(1f), "lowerSpring", Spring(0f), "relaxedMaxDistance", 0.5f);
 
             // Wheels
             VehicleWheel Wheel(Component part, string name, float x)
@@ -128,13 +136,12 @@ namespace FarLoneSails.Host
             var upgrade = Module<VehicleMotorUpgrade>(modules, "MotorUpgrade", "deactivateOnStart", true, "motor", motor, "leftWheel", wheels.GetFrontLeft(), "rightWheel", wheels.GetFrontRight(),
                 "motorSetting", Get(motor, "setting"), "motorSteamSetting", motor.GetSteam().GetSetting());
             var repair = Module<VehicleRepairStation>(modules, "RepairStation", "rope", Add<Rope>(Obj("RepairRope", ft, -1f, 1.5f)), "hydrant", hydrant,
-                "repairCollider", Box("RepairArea", ft, -1f, 1f, 1f, 1f, 12, true).GetComponent<Collider>(), "actors", 1 << CharacterLayer);
-            Set(vehicle.AddComponent<Vehicle>(), "front", front, "back", back, "pivot", Obj("Pivot", ft, -3f, 1f),
+                "repairCollider", Box("RepairArea", ft, -1f, 1f, 1f, 1f, RepairLayer, true).GetComponent<Collider>(), "actors", 1 << CharacterLayer);
+            Vehicle v = Set(vehicle.AddComponent<Vehicle>(), "front", front, "back", back, "pivot", Obj("Pivot", ft, -3f, 1f),
                 "modules.motor", motor, "modules.sail", sail, "modules.lift", lift, "modules.oven", oven, "modules.hydrant", hydrant,
                 "modules.leashBack", leashBack, "modules.leashFront", leashFront, "modules.ramp", ramp, "modules.frontLight", frontLight,
                 "modules.cabin", cabin, "modules.itemCollector", collector, "modules.motorUpgrade", upgrade, "modules.repairStation", repair,
                 "health", Add<VehicleHealth>(Obj("Health", vehicle.transform)));
-            Vehicle v = vehicle.GetComponent<Vehicle>();
             // hit reactions: a slow bump brakes a moment; a fast hit brakes hard, rumbles and damages the motor
             Set(v, "hitStates", new[] { HitState(0f, 10f, 3000f, 0.5f, 0f, 0f), HitState(10f, 500f, 30000f, 1f, 20f, 25f) });
             Add<TestUnitVehicleMove>(front.gameObject).enabled = false;
@@ -226,7 +233,7 @@ namespace FarLoneSails.Host
             Add<Character>(go, "meshCharacter", mesh.AddComponent<MeshRenderer>(), "animator", Add<Animator>(mesh),
                 "itemPosTransform", ItemPosition(go.transform), "characterSound", Add<CharacterSound>(go),
                 "itemLayer.layerIndex", ItemLayer, "vehicleLayer", (1 << FloorLayer) | (1 << FakeVehicleLayer),
-                "ignoreLayer", (1 << ItemLayer) | (1 << LeverLayer), "ghostLayer", 1 << GhostLayer);
+                "ignoreLayer", (1 << ItemLayer) | (1 << LeverLayer));
             Add<CharacterControl>(go);
         }
 

@@ -16,18 +16,14 @@ namespace FarLoneSails.Host
 {
     public static partial class Scenes
     {
-        static UnityEvent PieceEvent(object owner, string field) => (UnityEvent)Get(owner, field);
-
-        static void PieceLog(object owner, string field, string text) => PieceEvent(owner, field).AddListener(() => Debug.Log(text));
+        static void PieceLog(object owner, string field, string text) => On(owner, field, () => Debug.Log(text));
 
         /// <summary>A trigger for the character's body (a TriggerVehicle counting its rigidbody): enter/exit call the scene's events.</summary>
         static void PieceArea(string name, Transform parent, float x, float w, UnityAction enter, UnityAction exit = null)
         {
             GameObject go = Box(name, parent, x, 1f, w, 2f, LeverLayer, true);
             Add<TriggerProxy>(go, "layers", 1 << CharacterLayer);
-            var t = Add<TriggerVehicle>(go);
-            PieceEvent(t, "onEnterVehicle").AddListener(enter);
-            if (exit != null) PieceEvent(t, "onExitVehicle").AddListener(exit);
+            OnVehicle(go, enter, exit);
         }
 
         /// <summary>A wheel station animation's state: logged when it starts, the station usable again when it ends.</summary>
@@ -59,9 +55,9 @@ namespace FarLoneSails.Host
                 "noiseSound", Add<FmodEvent>(Obj("Noise", radioItem.transform), "eventPath", "event:/Radio/Noise"));
             Add<TriggerProxy>(radioItem.gameObject, "target", radio, "layers", 1 << GroundLayer);
             Transform shadow = Add<ItemMimic>(Obj("RadioShadow", p), "targetItem", radioItem).transform; // follows the radio
-            PieceEvent(radio, "onTurnOn").AddListener(() => Debug.Log("Radio: on, its shadow at x " + shadow.position.x.ToString("F1")));
+            On(radio, "onTurnOn", () => Debug.Log("Radio: on, its shadow at x " + shadow.position.x.ToString("F1")));
             PieceLog(radio, "onTurnOff", "Radio: off");
-            PieceEvent(radio, "onTurnOn").AddListener(radio.TriggerAchievement);
+            On(radio, "onTurnOn", radio.TriggerAchievement);
             GameObject source = Box("RadioSource", p, -23f, 1f, 4f, 2f, GroundLayer, true);
             Add<TriggerRadioSource>(source, "musicSource", Add<FmodEvent>(Obj("Music", source.transform), "eventPath", "event:/Music/Radio"),
                 "playFadeTime", 1f, "stopFadeTime", 1f);
@@ -90,7 +86,7 @@ namespace FarLoneSails.Host
             collision.enabled = true;
             collision.sendCollisionMessages = true;
             Add<ParticleCollisionForwarder>(paddles);
-            PieceEvent(Add<ParticleListener>(paddles, "ps", water, "relevantGO", paddles), "onCollision").AddListener(ww.OnWaterHitInDirection);
+            On(Add<ParticleListener>(paddles, "ps", water, "relevantGO", paddles), "onCollision", ww.OnWaterHitInDirection);
             PieceArea("WaterWheelArea", p, -29f, 1f, water.Play);
 
             // Radio station (x -34): the character's arrival starts the signal check and zooms the camera; each arrival turns
@@ -157,7 +153,7 @@ namespace FarLoneSails.Host
             var obstacle = Add<ConstructionObstacle>(gate);
             var mover = Add<AnimationMoveTowards>(gate, "endPos", new Vector3(-44f, 4.5f, 0f), "speed", 3f);
             PieceLog(mover, "onMoveStart", "Gate: opening");
-            PieceEvent(mover, "onEndPos").AddListener(() => { obstacle.SetActive(false); Debug.Log("Gate: open, obstacle active " + obstacle.IsActive()); });
+            On(mover, "onEndPos", () => { obstacle.SetActive(false); Debug.Log("Gate: open, obstacle active " + obstacle.IsActive()); });
             PieceArea("GateArea", p, -42f, 1f, mover.Move);
 
             // On the vehicle: a ladder behind the back part carries the character standing at it with the back's velocity (ParentProxy),
@@ -178,7 +174,7 @@ namespace FarLoneSails.Host
             var listener = Add<LogicQualityListener>(quality);
             foreach (var (field, mode) in new[] { ("onQualityLow", 0), ("onQualityMedium", 2), ("onQualityHigh", 3) })
             {
-                PieceEvent(listener, field).AddListener(() =>
+                On(listener, field, () =>
                 {
                     wrapper.SetAntiAliasingMode(mode);
                     Debug.Log("Quality: " + field.Substring(9) + ", antialiasing " + quality.GetComponent<PostProcessLayer>().antialiasingMode);

@@ -19,10 +19,6 @@ namespace Alvitec.FarLoneSails
         private int currentProgress = 0;
         private bool unlocked = false;
 
-        public Achievement()
-        {
-        }
-
         public Achievement(string identifier, string attributeIdentifier = "", int requiredProgress = 0)
         {
             this.identifier = identifier;

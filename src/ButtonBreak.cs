@@ -1,6 +1,4 @@
-using System.Collections;
 using UnityEngine;
-using UnityEngine.Events;
 using Alvitec.Toolset;
 
 namespace Alvitec.FarLoneSails
@@ -15,10 +13,6 @@ namespace Alvitec.FarLoneSails
         [SerializeField] private float breakForce = 5000f;
         [SerializeField] private Transform trigger;
         [SerializeField] private Vector3 triggerEndPos;
-
-        [Header("Events")]
-        [SerializeField] private UnityEvent onBreak;
-        [SerializeField] private UnityEvent onRelease;
 
         private Vector3 triggerStartPos;
         private Character pusher;
@@ -70,7 +64,6 @@ namespace Alvitec.FarLoneSails
             isOn = true;
             API.Vehicle.modules.motor.Break(GetForce());
             MoveLever(triggerEndPos, inTime, easeInCurve);
-            onBreak.Invoke();
         }
 
         private void Release()
@@ -79,7 +72,6 @@ namespace Alvitec.FarLoneSails
             tempForce = 0f;
             API.Vehicle.modules.motor.ReleaseBreak();
             MoveLever(triggerStartPos, outTime, easeOutCurve);
-            onRelease.Invoke();
         }
 
         private void MoveLever(Vector3 target, float time, AnimationCurve curve)
@@ -94,21 +86,8 @@ namespace Alvitec.FarLoneSails
                 StopCoroutine(leverRoutine);
             }
 
-            leverRoutine = StartCoroutine(IMoveLever(target, time, curve));
-        }
-
-        private IEnumerator IMoveLever(Vector3 target, float time, AnimationCurve curve)
-        {
             Vector3 start = trigger.localPosition;
-
-            for (float t = 0f; t < 1f && time > 0f; t += Time.deltaTime / time)
-            {
-                trigger.localPosition = Vector3.Lerp(start, target, curve.Evaluate(t));
-                yield return Waiter.waitForFixedUpdate;
-            }
-
-            trigger.localPosition = target;
-            leverRoutine = null;
+            leverRoutine = Waiter.WaitForFixedUpdate(this, time, t => trigger.localPosition = Vector3.Lerp(start, target, curve.Evaluate(t)));
         }
 
         #endregion

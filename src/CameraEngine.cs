@@ -126,8 +126,7 @@ namespace Alvitec.FarLoneSails
         /// </summary>
         public void SetVehiclePivot()
         {
-            SetVehiclePivot(API.Vehicle != null ? API.Vehicle.GetPivot() : null);
-            vehicleFocus = true;
+            SetVehiclePivot(API.Vehicle.GetPivot());
         }
 
         /// <summary>

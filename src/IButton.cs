@@ -5,10 +5,8 @@ namespace Alvitec.FarLoneSails
     /// </summary>
     public interface IButton
     {
-        bool IsActive();
         void SetActive(bool state);
         void EnterAction();
         void ExitAction();
-        void StayAction();
     }
 }

@@ -135,16 +135,11 @@ namespace Alvitec.FarLoneSails
         #region Physics and transform
 
         /// <summary>
-        /// Turns the rigidbody's simulation on or off; when turned on it takes the velocity of the given source.
+        /// Turns the rigidbody's simulation on or off (the game passes no velocity source).
         /// </summary>
         public void EnablePhysics(bool state, Rigidbody velocitySource = null)
         {
             body.isKinematic = !state;
-
-            if (state && velocitySource != null)
-            {
-                body.velocity = velocitySource.velocity;
-            }
         }
 
         /// <summary>

@@ -3,23 +3,15 @@ using UnityEngine;
 namespace Alvitec.FarLoneSails
 {
     /// <summary>
-    /// Colliders the character walks on. They are off on the vehicle itself and switched on
+    /// Colliders the character walks on (the ones on this object). They are off on the vehicle itself and switched on
     /// in its visual copy (<see cref="VehiclePartCopy"/>), which the character collides with.
     /// </summary>
     public sealed class PlatformEffector : MonoBehaviour
     {
-        [Tooltip("platform colliders; empty: the colliders on this object")]
-        [SerializeField] private Collider[] colliders;
-
         private bool isActive;
 
         private void Awake()
         {
-            if (colliders == null || colliders.Length == 0)
-            {
-                colliders = GetComponents<Collider>();
-            }
-
             SetActive(isActive);
         }
 
@@ -27,17 +19,10 @@ namespace Alvitec.FarLoneSails
         {
             isActive = state;
 
-            if (colliders == null)
-            {
-                return;
-            }
-
+            Collider[] colliders = GetComponents<Collider>();
             for (int i = 0; i < colliders.Length; i++)
             {
-                if (colliders[i] != null)
-                {
-                    colliders[i].enabled = state;
-                }
+                colliders[i].enabled = state;
             }
         }
     }

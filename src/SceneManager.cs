@@ -15,8 +15,6 @@ namespace Alvitec.FarLoneSails
         [Header("Build Indices")]
         [SerializeField]
         private int[] gameScenes = { 2 };
-        [SerializeField]
-        private int labScene = -1;
 
         private bool dontActivateAdditiveScenes = false;
         private bool lastSavePointLoadedFromStartup = false;
@@ -150,27 +148,11 @@ namespace Alvitec.FarLoneSails
         }
 
         /// <summary>
-        /// Replaces the game's scenes with the lab scene (a test level, when the build has one).
+        /// The pause menu's lab (a test level): this build has none.
         /// </summary>
         public void LoadLab()
         {
-            if (labScene < 0)
-            {
-                Debug.LogWarning("SceneManager: no lab scene in this build");
-                return;
-            }
-            StartCoroutine(ILoadLab());
-        }
-
-        private IEnumerator ILoadLab()
-        {
-            yield return UnloadScenes();
-
-            AsyncOperation op = UnitySceneManager.LoadSceneAsync(labScene, LoadSceneMode.Additive);
-            while (!op.isDone)
-            {
-                yield return null;
-            }
+            Debug.LogWarning("SceneManager: no lab scene in this build");
         }
 
         public bool IsLastSavePointLoadedFromStartup()
@@ -217,7 +199,7 @@ namespace Alvitec.FarLoneSails
         }
 
         /// <summary>
-        /// Unloads the game's and the lab's scenes that are loaded.
+        /// Unloads the game's scenes that are loaded.
         /// </summary>
         private IEnumerator UnloadScenes()
         {
@@ -225,7 +207,7 @@ namespace Alvitec.FarLoneSails
             for (int i = 0; i < UnitySceneManager.sceneCount; i++)
             {
                 int index = UnitySceneManager.GetSceneAt(i).buildIndex;
-                if ((labScene >= 0 && index == labScene) || System.Array.IndexOf(gameScenes, index) >= 0)
+                if (System.Array.IndexOf(gameScenes, index) >= 0)
                 {
                     loaded.Add(index);
                 }

@@ -53,7 +53,7 @@ namespace Alvitec.FarLoneSails
         /// <summary>
         /// The file the changed settings are kept in.
         /// </summary>
-        public string GetFilePath()
+        private string GetFilePath()
         {
             return Path.Combine(Application.persistentDataPath, fileName);
         }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace Alvitec.FarLoneSails
 {
@@ -18,10 +17,6 @@ namespace Alvitec.FarLoneSails
         [SerializeField] private float timeFadeIn = 1f;
         [SerializeField] private float timeShow = 3f;
         [SerializeField] private float timeFadeOut = 1f;
-
-        [Header("Events")]
-        [SerializeField] private UnityEvent onActivate;
-        [SerializeField] private UnityEvent onFinished;
 
         private readonly List<UIScreenElementListener> listeners = new List<UIScreenElementListener>();
 
@@ -45,13 +40,9 @@ namespace Alvitec.FarLoneSails
 
         private IEnumerator IProcess()
         {
-            onActivate.Invoke();
-
             yield return Fade(0f, 1f, timeFadeIn);
             yield return new WaitForSecondsRealtime(timeShow);
             yield return Fade(1f, 0f, timeFadeOut);
-
-            onFinished.Invoke();
 
             for (int i = 0; i < listeners.Count; i++)
             {

@@ -17,8 +17,7 @@ namespace FarLoneSails.Tests
 
         internal static void StartInVehicle()
         {
-            Game.Start();
-            Assert.True(Game.RunUntil(() => API.Vehicle != null && API.Vehicle.IsReady() && API.Character != null, 1500));
+            Game.StartInVehicle();
             Game.Input("none 30");
         }
 
@@ -79,7 +78,7 @@ namespace FarLoneSails.Tests
             Assert.Equal(ahead, C.GetHoldingItem()); // the one behind is closer
             Game.Input("take", "none 2");
 
- // an item noticed and then carried beyond reach (4) is dropped from the list; the nearer one is taken
+            // an item noticed and then carried beyond reach (4) is dropped from the list; the nearer one is taken
             ahead.transform.position += new Vector3(6f, 0f, 0f);
             var near = (System.Collections.Generic.List<Item>)Get(C, "nearbyItems");
             Assert.Contains(ahead, near);
@@ -88,7 +87,7 @@ namespace FarLoneSails.Tests
             Assert.Equal(behind, C.GetHoldingItem());
             Game.Input("take", "none 2");
 
- // while the character holds a rope, take takes nothing
+            // while the character holds a rope, take takes nothing
             C.SetRope(new GameObject("Rope").AddComponent<Rope>());
             Game.Input("take", "none 2");
             Assert.Null(C.GetHoldingItem());

@@ -12,12 +12,6 @@ namespace FarLoneSails.Tests
     {
         static Vehicle V => API.Vehicle;
 
-        static void StartInVehicle()
-        {
-            Game.Start();
-            Assert.True(Game.RunUntil(() => V != null && V.IsReady() && API.Character != null, 1500));
-        }
-
         static void Place(Component c, float x, float y)
         {
             c.transform.position = new Vector3(x, y, 0f);
@@ -27,7 +21,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void TheLeashRopeTakenOutOfTheVehiclePullsItAlong()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             Rope rope = V.modules.leashBack.GetRope();
             float X() => API.Character.transform.position.x;
             while (X() > -3.4f) Game.Input("left");                // onto the lift, pull its cord, ride up over the sail lever
@@ -49,7 +43,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void TheWinchPullsTheVehicleOntoTheRaftWhichCarriesItToItsEnd()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             var raft = Object.FindObjectOfType<ConstructionRaft>();
             var winch = (ConstructionWinch)Get(raft, "winch");
             float wx = winch.transform.position.x;
@@ -71,7 +65,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void TheRopePushesBackPastItsLengthAndBreaksPastTheOffset()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             Rope rope = V.modules.leashFront.GetRope();
             float max = rope.GetMaxDistance(), offset = (float)Get(rope, "breakOffset");
             var marker = new GameObject("Marker").transform;
@@ -101,7 +95,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void TheCollectorFillsItsSlotsWhileDownAndRefusesWithoutEnergy()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             VehicleItemCollector collector = V.modules.itemCollector;
             VehicleMotorEnergy energy = V.modules.motor.GetEnergy();
             var slots = (CollectorSlot[])Get(collector, "slots");
@@ -136,7 +130,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void TheRampAnchorsAtRestAndOpensOrClosesWhileMoving()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             VehicleRamp ramp = V.modules.ramp;
             object State() => Get(ramp, "state");
             Rigidbody rampCase = ((Transform)Get(ramp, "rampCase")).GetComponent<Rigidbody>();

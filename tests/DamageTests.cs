@@ -21,12 +21,6 @@ namespace FarLoneSails.Tests
         static T Part<T>(R r, string field) => (T)Get(GameObject.Find(r + "Repair").GetComponent<VehicleModuleRepair>(), field);
         static T Cabin<T>(string f) => Part<T>(R.Cabine, f);
 
-        static void StartInVehicle()
-        {
-            Game.Start();
-            Assert.True(Game.RunUntil(() => API.Vehicle?.IsReady() == true && API.Character != null, 1500));
-        }
-
         static void Walk(string dir, Func<bool> until)
         {
             for (int i = 0; i < 400 && !until(); i++) Game.Input(dir);
@@ -36,7 +30,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void ABurningModuleIsPutOutWithTheHoseThenRepairedAtTheStation()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             VehicleModule motor = M(R.Motor);
             new D { module = R.Motor, damageAmount = 50f, damageMode = D.DamgeMode.ReduceHealth, fireMode = D.FireMode.StartBigFire }.ApplyDamage();
             Assert.Equal(F.FireBig, motor.GetFire().GetState());
@@ -59,7 +53,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void HealthStatesChangeAtTheirLimitsAndTheRepairHitboxOpensBelowFull()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             VehicleModuleHealth h = M(R.Cabine).GetHealth();
             Collider hitbox = Cabin<Collider[]>("hitboxesRepair")[0];
             var seen = new List<string>();
@@ -92,7 +86,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void FireGrowsBigBurnsSpreadsToItsAttractorAndCoolsDown()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             VehicleModule oven = M(R.Oven), lift = M(R.Lift);
             Set(oven.GetFire(), "growSpeed", 20f);
             oven.GetHealth().SetChanceOfFire(100f);
@@ -137,7 +131,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void WithoutEnergyHoseAndStationRefuseButTheFakeRepairs()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             VehicleModule motor = M(R.Motor);
             VehicleHydrant hose = API.Vehicle.modules.hydrant;
             Energy.SetValue(0f);
@@ -169,7 +163,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void EmptyHealthEndsTheGameAndReloadsTheLatestSaveEachTime()
         {
-            StartInVehicle();
+            Game.StartInVehicle();
             UIScreenGameOver screen = API.UIManager.GetDeathScreen();
             Set(screen, "timeGameOverText", 0.2f, "timeGameOverBackground", 0.2f, "timeGameOverAfterBackground", 0.2f);
             var panel = (GameObject)Get(screen, "panel");

@@ -79,7 +79,7 @@ namespace FarLoneSails.Tests
             Assert.True(noEnergy >= 1);
             Assert.True(Math.Abs(M.GetSpeed()) < 1f);
 
- // the development mover pushes through VehicleMotor.Move without energy
+            // the development mover pushes through VehicleMotor.Move without energy
             float x = VX;
             API.Vehicle.GetFront().GetComponent<TestUnitVehicleMove>().enabled = true;
             Game.Input("none 120");

@@ -26,7 +26,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void SettingsChangedInThePauseMenuAreKeptForTheNextStart()
         {
-            string path = Path.Combine(Path.GetTempPath(), "fls-menus-" + System.Guid.NewGuid().ToString("N"));
+            string path = Game.TempPath("menus");
             Start(path, "Quality");
             Assert.True(API.UIManager.GetPauseScreen().IsPaused());
             Assert.Equal(0f, Time.timeScale);

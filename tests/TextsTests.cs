@@ -27,7 +27,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void OffSteamTheSavedLanguageShowsAndTheSettingsRowSwitchesIt()
         {
-            string data = Path.Combine(Path.GetTempPath(), "fls-lang-" + System.Guid.NewGuid().ToString("N"));
+            string data = Game.TempPath("lang");
             Directory.CreateDirectory(data);
             File.WriteAllLines(Path.Combine(data, "settings.cfg"), new[] { "language=German" });
             Game.Start(data);
@@ -48,7 +48,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void LangCsvColumnsGoByLanguageNumberRowsByIdAndEmptyFieldsShowNoTOnlyWithoutShowEmpty()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "fls-lang-" + System.Guid.NewGuid().ToString("N"));
+            string dir = Game.TempPath("lang");
             Directory.CreateDirectory(dir);
             File.WriteAllLines(Path.Combine(dir, "lang.csv"), new[] { "-1,-1,15,10", "id,key,German,English", "0,a,Ja,Yes", "1,b,,No" });
             EngineLoop.Reset();
@@ -73,7 +73,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void SoundManagerAppliesSavedVolumeAndMusicAndPausesMusicAndEffectsWithThePauseScreen()
         {
-            string data = Path.Combine(Path.GetTempPath(), "fls-sound-" + System.Guid.NewGuid().ToString("N"));
+            string data = Game.TempPath("sound");
             Directory.CreateDirectory(data);
             File.WriteAllLines(Path.Combine(data, "settings.cfg"), new[] { "volume=0.5", "musicOn=False" });
             Game.Start(data);

@@ -5,13 +5,11 @@ namespace Alvitec.FarLoneSails.SaveGame
     /// <summary>Save table ItemData {pos: Vec3; parent: int; isTaken: bool}, root of an item's own buffer (identifier "ITEM").</summary>
     public sealed class ItemData : Table
     {
-        public static ItemData GetRootAsItemData(ByteBuffer _bb) { return GetRootAsItemData(_bb, new ItemData()); }
-        public static ItemData GetRootAsItemData(ByteBuffer _bb, ItemData obj) { return obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb); }
+        public static ItemData GetRootAsItemData(ByteBuffer _bb) { return new ItemData().__assign(_bb.GetInt(0), _bb); }
         public static bool ItemDataBufferHasIdentifier(ByteBuffer _bb) { return __has_identifier(_bb, "ITEM"); }
         public ItemData __assign(int _i, ByteBuffer _bb) { bb_pos = _i; bb = _bb; return this; }
 
-        public Vec3 Pos { get { return GetPos(new Vec3()); } }
-        public Vec3 GetPos(Vec3 obj) { int o = __offset(4); return o != 0 ? obj.__assign(o + bb_pos, bb) : null; }
+        public Vec3 Pos { get { int o = __offset(4); return o != 0 ? new Vec3().__assign(o + bb_pos, bb) : null; } }
         public int Parent { get { int o = __offset(6); return o != 0 ? bb.GetInt(o + bb_pos) : 0; } }
         public bool IsTaken { get { int o = __offset(8); return o != 0 && bb.Get(o + bb_pos) != 0; } }
 

@@ -8,16 +8,14 @@ namespace Alvitec.FarLoneSails.SaveGame
     /// </summary>
     public sealed class SaveData : Table
     {
-        public static SaveData GetRootAsSaveData(ByteBuffer _bb) { return GetRootAsSaveData(_bb, new SaveData()); }
-        public static SaveData GetRootAsSaveData(ByteBuffer _bb, SaveData obj) { return obj.__assign(_bb.GetInt(_bb.Position) + _bb.Position, _bb); }
+        public static SaveData GetRootAsSaveData(ByteBuffer _bb) { return new SaveData().__assign(_bb.GetInt(0), _bb); }
         public static bool SaveDataBufferHasIdentifier(ByteBuffer _bb) { return __has_identifier(_bb, "FLSV"); }
         public SaveData __assign(int _i, ByteBuffer _bb) { bb_pos = _i; bb = _bb; return this; }
 
         public long Date { get { int o = __offset(4); return o != 0 ? bb.GetLong(o + bb_pos) : 0L; } }
         public byte GetScreenshot(int j) { int o = __offset(6); return o != 0 ? bb.Get(__vector(o) + j * 1) : (byte)0; }
         public int ScreenshotLength { get { int o = __offset(6); return o != 0 ? __vector_len(o) : 0; } }
-        public SavableData GetSavables(int j) { return GetSavables(new SavableData(), j); }
-        public SavableData GetSavables(SavableData obj, int j) { int o = __offset(8); return o != 0 ? obj.__assign(__indirect(__vector(o) + j * 4), bb) : null; }
+        public SavableData GetSavables(int j) { int o = __offset(8); return o != 0 ? new SavableData().__assign(__indirect(__vector(o) + j * 4), bb) : null; }
         public int SavablesLength { get { int o = __offset(8); return o != 0 ? __vector_len(o) : 0; } }
         public CharacterData GetCharacter(CharacterData obj) { int o = __offset(10); return o != 0 ? obj.__assign(__indirect(o + bb_pos), bb) : null; }
         public VehicleData GetVehicle(VehicleData obj) { int o = __offset(12); return o != 0 ? obj.__assign(__indirect(o + bb_pos), bb) : null; }

@@ -1,4 +1,5 @@
-// Stand-in for the BezierCurve asset: a cubic Bezier path through points with handles, measured and sampled by arc length.
+// Stand-in for the BezierCurve asset: a path through points, measured and sampled by arc length.
+// No caller sets handles, so each segment is the straight line that a cubic Bezier without handles traces.
 using System;
 using UnityEngine;
 
@@ -7,21 +8,11 @@ public class BezierPoint
 {
     /// <summary>Position local to the curve's transform.</summary>
     public Vector3 position;
-    /// <summary>Handle towards the previous point, relative to position.</summary>
-    public Vector3 handle1;
-    /// <summary>Handle towards the next point, relative to position.</summary>
-    public Vector3 handle2;
 }
 
 public class BezierCurve : MonoBehaviour
 {
     public BezierPoint[] points = new BezierPoint[0];
-    public bool close;
-    /// <summary>Steps per segment used to measure the curve.</summary>
-    public int resolution = 30;
-
-    private int Segments { get { return points.Length < 2 ? 0 : (close ? points.Length : points.Length - 1); } }
-    private int Steps { get { return Math.Max(1, resolution); } }
 
     /// <summary>World length of the whole curve.</summary>
     public float length
@@ -29,15 +20,9 @@ public class BezierCurve : MonoBehaviour
         get
         {
             float l = 0f;
-            for (int s = 0; s < Segments; s++)
+            for (int i = 1; i < points.Length; i++)
             {
-                Vector3 prev = Evaluate(s, 0f);
-                for (int k = 1; k <= Steps; k++)
-                {
-                    Vector3 p = Evaluate(s, (float)k / Steps);
-                    l += Vector3.Distance(prev, p);
-                    prev = p;
-                }
+                l += Vector3.Distance(WorldPoint(i - 1), WorldPoint(i));
             }
             return l;
         }
@@ -47,38 +32,23 @@ public class BezierCurve : MonoBehaviour
     public Vector3 GetPointAt(float t)
     {
         if (points.Length == 0) return transform.position;
-        if (Segments == 0) return transform.TransformPoint(points[0].position);
         float target = Mathf.Clamp01(t) * length;
-        float acc = 0f;
-        for (int s = 0; s < Segments; s++)
+        for (int i = 1; i < points.Length; i++)
         {
-            Vector3 prev = Evaluate(s, 0f);
-            for (int k = 1; k <= Steps; k++)
+            Vector3 a = WorldPoint(i - 1);
+            Vector3 b = WorldPoint(i);
+            float step = Vector3.Distance(a, b);
+            if (step > 0f && target <= step)
             {
-                Vector3 p = Evaluate(s, (float)k / Steps);
-                float step = Vector3.Distance(prev, p);
-                if (step > 0f && acc + step >= target)
-                {
-                    return Evaluate(s, (k - 1 + (target - acc) / step) / Steps);
-                }
-                acc += step;
-                prev = p;
+                return Vector3.Lerp(a, b, target / step);
             }
+            target -= step;
         }
-        return Evaluate(Segments - 1, 1f);
+        return WorldPoint(points.Length - 1);
     }
 
-    /// <summary>Cubic Bezier between p0 and p3 with control points p1 and p2.</summary>
-    public static Vector3 GetCubicCurvePoint(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
+    private Vector3 WorldPoint(int i)
     {
-        float u = 1f - t;
-        return u * u * u * p0 + 3f * u * u * t * p1 + 3f * u * t * t * p2 + t * t * t * p3;
-    }
-
-    private Vector3 Evaluate(int segment, float t)
-    {
-        BezierPoint a = points[segment];
-        BezierPoint b = points[(segment + 1) % points.Length];
-        return transform.TransformPoint(GetCubicCurvePoint(a.position, a.position + a.handle2, b.position + b.handle1, b.position, t));
+        return transform.TransformPoint(points[i].position);
     }
 }

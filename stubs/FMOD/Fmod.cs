@@ -1,15 +1,10 @@
-// Stand-in for FMOD's core namespace (FMOD): result codes and 3D attribute values.
+// Stand-in for FMOD's core namespace (FMOD): result codes and the 3D attributes type.
 namespace FMOD
 {
     public enum RESULT { OK, ERR_INVALID_HANDLE, ERR_INVALID_PARAM }
 
-    public struct VECTOR
-    {
-        public float x, y, z;
-    }
-
+    /// <summary>Position and motion of a 3D event; the stand-in keeps none of it.</summary>
     public struct ATTRIBUTES_3D
     {
-        public VECTOR position, velocity, forward, up;
     }
 }

@@ -13,8 +13,7 @@ namespace FMOD.Studio
     /// <summary>The Studio system; always valid here.</summary>
     public struct System
     {
-        public IntPtr handle;
-        public bool isValid() { return handle != IntPtr.Zero; }
+        public bool isValid() { return true; }
         public RESULT update() { return RESULT.OK; }
     }
 
@@ -34,11 +33,7 @@ namespace FMOD.Studio
             public PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
             public bool released;
             public float volume = 1f, pitch = 1f;
-            public int timelinePosition;
-            public ATTRIBUTES_3D attributes;
-            public object attachedTo;
             public readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
-            public readonly Dictionary<EVENT_PROPERTY, float> properties = new Dictionary<EVENT_PROPERTY, float>();
         }
 
         internal sealed class BusState
@@ -241,46 +236,23 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getParameterValue(string name, out float value, out float finalvalue)
-        {
-            var i = I;
-            value = 0f;
-            if (i != null) i.parameters.TryGetValue(name, out value);
-            finalvalue = value;
-            return StandInTable.Result(i);
-        }
-
-        public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
+        public RESULT setParameterByName(string name, float value)
         {
             return setParameterValue(name, value);
         }
 
         public RESULT getParameterByName(string name, out float value)
         {
-            float f;
-            return getParameterValue(name, out value, out f);
-        }
-
-        public RESULT setProperty(EVENT_PROPERTY index, float value)
-        {
             var i = I;
-            if (i != null) i.properties[index] = value;
+            value = 0f;
+            if (i != null) i.parameters.TryGetValue(name, out value);
             return StandInTable.Result(i);
         }
 
-        public RESULT setTimelinePosition(int position)
-        {
-            var i = I;
-            if (i != null) i.timelinePosition = position;
-            return StandInTable.Result(i);
-        }
-
-        public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
-        {
-            var i = I;
-            if (i != null) i.attributes = attributes;
-            return StandInTable.Result(i);
-        }
+        /// <summary>Nothing is heard, so properties, timeline position and 3D attributes are not kept.</summary>
+        public RESULT setProperty(EVENT_PROPERTY index, float value) { return StandInTable.Result(I); }
+        public RESULT setTimelinePosition(int position) { return StandInTable.Result(I); }
+        public RESULT set3DAttributes(ATTRIBUTES_3D attributes) { return StandInTable.Result(I); }
     }
 
     public struct Bus

@@ -23,7 +23,7 @@ namespace FMODUnity
     {
         public static FMOD.Studio.System StudioSystem
         {
-            get { return new FMOD.Studio.System { handle = new IntPtr(1) }; }
+            get { return new FMOD.Studio.System(); }
         }
 
         public static Bus GetBus(string path)
@@ -43,29 +43,17 @@ namespace FMODUnity
             return instance;
         }
 
+        /// <summary>Nothing is heard, so instances do not follow objects.</summary>
         public static void AttachInstanceToGameObject(EventInstance instance, Transform transform, Rigidbody rigidBody)
         {
-            Attach(instance, transform);
         }
 
         public static void AttachInstanceToGameObject(EventInstance instance, Transform transform, Rigidbody2D rigidBody2D)
         {
-            Attach(instance, transform);
         }
 
         public static void DetachInstanceFromGameObject(EventInstance instance)
         {
-            Attach(instance, null);
-        }
-
-        private static void Attach(EventInstance instance, Transform transform)
-        {
-            var state = StandInTable.Get<StandInTable.Instance>(instance.handle);
-            if (state != null)
-            {
-                state.attachedTo = transform;
-                if (transform != null) instance.set3DAttributes(RuntimeUtils.To3DAttributes(transform));
-            }
         }
     }
 
@@ -75,28 +63,15 @@ namespace FMODUnity
         {
         }
 
-        public static VECTOR ToFMODVector(this Vector3 vec)
+        /// <summary>Empty attributes: set3DAttributes does not keep them.</summary>
+        public static ATTRIBUTES_3D To3DAttributes(GameObject go, Rigidbody rigidbody)
         {
-            return new VECTOR { x = vec.x, y = vec.y, z = vec.z };
-        }
-
-        public static ATTRIBUTES_3D To3DAttributes(this Transform transform)
-        {
-            return new ATTRIBUTES_3D { position = transform.position.ToFMODVector(), forward = transform.forward.ToFMODVector(), up = transform.up.ToFMODVector() };
-        }
-
-        public static ATTRIBUTES_3D To3DAttributes(GameObject go, Rigidbody rigidbody = null)
-        {
-            var attributes = go.transform.To3DAttributes();
-            if (rigidbody) attributes.velocity = rigidbody.velocity.ToFMODVector();
-            return attributes;
+            return new ATTRIBUTES_3D();
         }
 
         public static ATTRIBUTES_3D To3DAttributes(GameObject go, Rigidbody2D rigidbody)
         {
-            var attributes = go.transform.To3DAttributes();
-            if (rigidbody) attributes.velocity = ((Vector3)rigidbody.velocity).ToFMODVector();
-            return attributes;
+            return new ATTRIBUTES_3D();
         }
     }
 }

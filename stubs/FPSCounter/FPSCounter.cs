@@ -6,7 +6,7 @@ using UnityEngine;
 public class FPSCounter : MonoBehaviour
 {
     /// <summary>Seconds of frames averaged.</summary>
-    public float averagingTime = 1f;
+    private const float averagingTime = 1f;
 
     private readonly Queue<float> frames = new Queue<float>();
     private float sum;

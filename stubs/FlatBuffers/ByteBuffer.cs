@@ -6,15 +6,10 @@ namespace FlatBuffers
     {
         internal readonly Google.FlatBuffers.ByteBuffer inner;
 
-        public ByteBuffer(byte[] buffer) : this(new Google.FlatBuffers.ByteBuffer(buffer)) { }
-
-        internal ByteBuffer(Google.FlatBuffers.ByteBuffer inner)
+        public ByteBuffer(byte[] buffer)
         {
-            this.inner = inner;
+            inner = new Google.FlatBuffers.ByteBuffer(buffer);
         }
-
-        /// <summary>Start of the data (a finished builder's buffer starts past its free space).</summary>
-        public int Position { get { return inner.Position; } }
 
         public byte Get(int index) { return inner.Get(index); }
         public int GetInt(int index) { return inner.GetInt(index); }

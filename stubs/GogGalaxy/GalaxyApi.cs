@@ -1,28 +1,16 @@
 // Stand-in for the GOG Galaxy SDK (namespace Galaxy.Api): sign-in, achievements and stats kept in memory for the run.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Galaxy.Api
 {
     public class GalaxyID
     {
-        private readonly ulong id;
-        public GalaxyID(ulong id) { this.id = id; }
-        public override string ToString() { return id.ToString(); }
-    }
-
-    public class InitParams
-    {
-        public string clientID;
-        public string clientSecret;
-        public InitParams(string clientID, string clientSecret) { this.clientID = clientID; this.clientSecret = clientSecret; }
     }
 
     public static class GalaxyInstance
     {
-        /// <summary>Stand-in switch: false makes sign-in fail (no Galaxy client running).</summary>
-        public static bool SignInSucceeds = true;
-
         static GalaxyInstance() { UnityEngine.EngineLoop.Resetting += Clear; }
 
         private static IUser user;
@@ -30,9 +18,7 @@ namespace Galaxy.Api
 
         public static bool Initialized { get; private set; }
 
-        public static void Init(InitParams initParams) { Initialized = true; }
-
-        public static void ProcessData() { }
+        public static void Init() { Initialized = true; }
 
         public static void Shutdown()
         {
@@ -48,46 +34,43 @@ namespace Galaxy.Api
         public static void Clear()
         {
             Shutdown();
-            SignInSucceeds = true;
-            ListenerRegistry.listeners.Clear();
+            GalaxyListener.registered.Clear();
         }
     }
 
     public class IUser
     {
         private bool signedIn;
-        private readonly GalaxyID id = new GalaxyID(1);
 
-        public void SignIn(bool requireOnline = false, uint timeout = 0)
+        /// <summary>Succeeds once the SDK is initialized.</summary>
+        public void SignIn()
         {
-            signedIn = GalaxyInstance.Initialized && GalaxyInstance.SignInSucceeds;
+            signedIn = GalaxyInstance.Initialized;
             Console.WriteLine(signedIn ? "GOG: signed in" : "GOG: sign-in failed");
         }
 
         public bool SignedIn() { return signedIn; }
-        public GalaxyID GetGalaxyID() { return id; }
     }
 
     public class IStats
     {
-        /// <summary>Stand-in state: achievements (name -> unlock time, 0 = locked) and stats.</summary>
+        /// <summary>Stand-in state: achievements (name -> unlock time, 0 = locked).</summary>
         public readonly Dictionary<string, uint> Achievements = new Dictionary<string, uint>();
-        public readonly Dictionary<string, int> IntStats = new Dictionary<string, int>();
-        public readonly Dictionary<string, float> FloatStats = new Dictionary<string, float>();
+        private readonly Dictionary<string, int> intStats = new Dictionary<string, int>();
 
         /// <summary>Calls the registered retrieve listeners: success when signed in, else failure.</summary>
-        public void RequestUserStatsAndAchievements(GalaxyID userID = null)
+        public void RequestUserStatsAndAchievements()
         {
-            userID = userID ?? GalaxyInstance.User().GetGalaxyID();
+            var userID = new GalaxyID();
             bool ok = GalaxyInstance.User().SignedIn();
-            foreach (var l in ListenerRegistry.Of<GlobalUserStatsAndAchievementsRetrieveListener>())
+            foreach (var l in GalaxyListener.registered.OfType<GlobalUserStatsAndAchievementsRetrieveListener>().ToList())
             {
                 if (ok) l.OnUserStatsAndAchievementsRetrieveSuccess(userID);
                 else l.OnUserStatsAndAchievementsRetrieveFailure(userID, IUserStatsAndAchievementsRetrieveListener.FailureReason.FAILURE_REASON_CONNECTION_FAILURE);
             }
         }
 
-        public void GetAchievement(string name, ref bool unlocked, ref uint unlockTime, GalaxyID userID = null)
+        public void GetAchievement(string name, ref bool unlocked, ref uint unlockTime)
         {
             uint time;
             unlocked = Achievements.TryGetValue(name, out time) && time != 0;
@@ -100,54 +83,36 @@ namespace Galaxy.Api
             if (Achievements.TryGetValue(name, out time) && time != 0) return;
             Achievements[name] = (uint)Math.Max(1, DateTimeOffset.UtcNow.ToUnixTimeSeconds());
             Console.WriteLine("GOG: achievement set " + name);
-            foreach (var l in ListenerRegistry.Of<GlobalAchievementChangeListener>()) l.OnAchievementUnlocked(name);
         }
 
-        public int GetStatInt(string name, GalaxyID userID = null)
+        public int GetStatInt(string name)
         {
             int value;
-            IntStats.TryGetValue(name, out value);
+            intStats.TryGetValue(name, out value);
             return value;
         }
 
-        public void SetStatInt(string name, int value) { IntStats[name] = value; }
+        public void SetStatInt(string name, int value) { intStats[name] = value; }
 
         public void StoreStatsAndAchievements()
         {
             Console.WriteLine("GOG: stats and achievements stored");
-            foreach (var l in ListenerRegistry.Of<GlobalStatsAndAchievementsStoreListener>()) l.OnUserStatsAndAchievementsStoreSuccess();
         }
 
         public void ResetStatsAndAchievements()
         {
             Achievements.Clear();
-            IntStats.Clear();
-            FloatStats.Clear();
+            intStats.Clear();
             Console.WriteLine("GOG: stats and achievements reset");
         }
     }
 
-    /// <summary>Global listeners register themselves when made and leave on Dispose, as in the SDK.</summary>
-    public abstract class GalaxyListener : IDisposable
+    /// <summary>Global listeners register themselves when made, as in the SDK.</summary>
+    public abstract class GalaxyListener
     {
-        protected GalaxyListener() { ListenerRegistry.listeners.Add(this); }
-        public virtual void Dispose() { ListenerRegistry.listeners.Remove(this); }
-    }
+        internal static readonly List<GalaxyListener> registered = new List<GalaxyListener>();
 
-    internal static class ListenerRegistry
-    {
-        internal static readonly List<GalaxyListener> listeners = new List<GalaxyListener>();
-
-        internal static List<T> Of<T>() where T : class
-        {
-            var list = new List<T>();
-            foreach (var l in listeners)
-            {
-                var t = l as T;
-                if (t != null) list.Add(t);
-            }
-            return list;
-        }
+        protected GalaxyListener() { registered.Add(this); }
     }
 
     public abstract class IUserStatsAndAchievementsRetrieveListener : GalaxyListener
@@ -159,24 +124,6 @@ namespace Galaxy.Api
     }
 
     public abstract class GlobalUserStatsAndAchievementsRetrieveListener : IUserStatsAndAchievementsRetrieveListener
-    {
-    }
-
-    public abstract class IStatsAndAchievementsStoreListener : GalaxyListener
-    {
-        public abstract void OnUserStatsAndAchievementsStoreSuccess();
-    }
-
-    public abstract class GlobalStatsAndAchievementsStoreListener : IStatsAndAchievementsStoreListener
-    {
-    }
-
-    public abstract class IAchievementChangeListener : GalaxyListener
-    {
-        public abstract void OnAchievementUnlocked(string name);
-    }
-
-    public abstract class GlobalAchievementChangeListener : IAchievementChangeListener
     {
     }
 }

@@ -4,17 +4,9 @@ using UnityEngine;
 
 public class GogGalaxyManager : MonoBehaviour
 {
-    public string clientID = string.Empty;
-    public string clientSecret = string.Empty;
-
     public void Init()
     {
-        GalaxyInstance.Init(new InitParams(clientID, clientSecret));
-    }
-
-    private void Update()
-    {
-        if (GalaxyInstance.Initialized) GalaxyInstance.ProcessData();
+        GalaxyInstance.Init();
     }
 
     private void OnDestroy()

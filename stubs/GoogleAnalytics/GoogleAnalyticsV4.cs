@@ -1,6 +1,5 @@
-// Stand-in for Google Analytics for Unity (GoogleAnalyticsV4 and its hit builders): keeps the hits it was sent, sends nothing.
+// Stand-in for Google Analytics for Unity (GoogleAnalyticsV4 and its hit builders): prints the hits it was sent, sends nothing.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class EventHitBuilder
@@ -32,8 +31,6 @@ public class GoogleAnalyticsV4 : MonoBehaviour
     public string bundleVersion = string.Empty;
     public bool dryRun = false;
 
-    /// <summary>Stand-in: every hit sent, as "screen NAME" or "event CATEGORY/ACTION/LABEL/VALUE".</summary>
-    public readonly List<string> hits = new List<string>();
     public bool sessionRunning { get; private set; }
 
     public void StartSession()
@@ -51,22 +48,16 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
     public void Dispose() { sessionRunning = false; }
 
-    public void LogScreen(string title) { Send("screen " + title); }
-    public void LogScreen(AppViewHitBuilder builder) { LogScreen(builder.GetScreenName()); }
-
-    public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
-    {
-        Send("event " + eventCategory + "/" + eventAction + "/" + eventLabel + "/" + value);
-    }
+    public void LogScreen(AppViewHitBuilder builder) { Send("screen " + builder.GetScreenName()); }
 
     public void LogEvent(EventHitBuilder builder)
     {
-        LogEvent(builder.GetEventCategory(), builder.GetEventAction(), builder.GetEventLabel(), builder.GetEventValue());
+        Send("event " + builder.GetEventCategory() + "/" + builder.GetEventAction() + "/" + builder.GetEventLabel() + "/" + builder.GetEventValue());
     }
 
+    /// <summary>Prints the hit, as "screen NAME" or "event CATEGORY/ACTION/LABEL/VALUE".</summary>
     private void Send(string hit)
     {
-        hits.Add(hit);
         Console.WriteLine("GoogleAnalytics: " + (dryRun ? "dry-run " : "") + "hit " + hit);
     }
 }

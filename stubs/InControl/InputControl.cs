@@ -17,13 +17,6 @@ namespace InControl
         private bool isPressed;
         private bool wasPressed;
 
-        public string Name { get; private set; }
-
-        public InputControl(string name)
-        {
-            Name = name;
-        }
-
         /// <summary>Stand-in entry: the raw value the player gives (buttons 0 or 1, axes -1..1).</summary>
         public void SetStandIn(float rawValue)
         {

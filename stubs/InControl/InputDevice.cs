@@ -14,14 +14,8 @@ namespace InControl
     {
         private readonly List<InputControl> controls = new List<InputControl>();
 
-        public string Name { get; set; }
-        public InputDeviceStyle DeviceStyle { get; set; }
-
-        /// <summary>Stand-in: true while the device counts as a plugged-in gamepad (it is then in InputManager.Devices).</summary>
-        public bool IsAttached { get; set; }
-
-        /// <summary>Current rumble intensity (0 when stopped).</summary>
-        public float Vibration { get; private set; }
+        /// <summary>Stand-in: an Xbox One pad.</summary>
+        public InputDeviceStyle DeviceStyle { get { return InputDeviceStyle.XboxOne; } }
 
         public InputControl LeftStickX { get; private set; }
         public InputControl LeftStickY { get; private set; }
@@ -32,32 +26,26 @@ namespace InControl
         public InputControl Action1 { get; private set; }
         public InputControl Action2 { get; private set; }
         public InputControl Action3 { get; private set; }
-        public InputControl Action4 { get; private set; }
         public InputControl LeftBumper { get; private set; }
         public InputControl RightBumper { get; private set; }
         public InputControl LeftTrigger { get; private set; }
-        public InputControl RightTrigger { get; private set; }
         public InputControl Command { get; private set; }
 
-        public InputDevice(string name, InputDeviceStyle style)
+        public InputDevice()
         {
-            Name = name;
-            DeviceStyle = style;
-            LeftStickX = Add("LeftStickX");
-            LeftStickY = Add("LeftStickY");
-            DPadLeft = Add("DPadLeft");
-            DPadRight = Add("DPadRight");
-            DPadUp = Add("DPadUp");
-            DPadDown = Add("DPadDown");
-            Action1 = Add("Action1");
-            Action2 = Add("Action2");
-            Action3 = Add("Action3");
-            Action4 = Add("Action4");
-            LeftBumper = Add("LeftBumper");
-            RightBumper = Add("RightBumper");
-            LeftTrigger = Add("LeftTrigger");
-            RightTrigger = Add("RightTrigger");
-            Command = Add("Command");
+            LeftStickX = Add();
+            LeftStickY = Add();
+            DPadLeft = Add();
+            DPadRight = Add();
+            DPadUp = Add();
+            DPadDown = Add();
+            Action1 = Add();
+            Action2 = Add();
+            Action3 = Add();
+            LeftBumper = Add();
+            RightBumper = Add();
+            LeftTrigger = Add();
+            Command = Add();
         }
 
         /// <summary>True if any control of this device went down this frame.</summary>
@@ -73,14 +61,13 @@ namespace InControl
             }
         }
 
+        /// <summary>Nothing rumbles here.</summary>
         public void Vibrate(float intensity)
         {
-            Vibration = intensity;
         }
 
         public void StopVibration()
         {
-            Vibration = 0f;
         }
 
         internal void Sample()
@@ -91,9 +78,9 @@ namespace InControl
             }
         }
 
-        private InputControl Add(string name)
+        private InputControl Add()
         {
-            var control = new InputControl(name);
+            var control = new InputControl();
             controls.Add(control);
             return control;
         }

@@ -7,8 +7,8 @@ namespace InControl
 {
     public static class InputManager
     {
-        private static readonly List<InputDevice> devices = new List<InputDevice>();
-        private static InputDevice standInDevice = new InputDevice("Stand-in Gamepad", InputDeviceStyle.XboxOne);
+        private static readonly ReadOnlyCollection<InputDevice> noDevices = new List<InputDevice>().AsReadOnly();
+        private static InputDevice standInDevice = new InputDevice();
         private static int sampledFrame = -1;
 
         static InputManager()
@@ -22,22 +22,11 @@ namespace InControl
         /// <summary>The device last used; here always the stand-in device.</summary>
         public static InputDevice ActiveDevice { get { return standInDevice; } }
 
-        /// <summary>The attached gamepads: the stand-in device while its IsAttached is set.</summary>
-        public static ReadOnlyCollection<InputDevice> Devices
-        {
-            get
-            {
-                devices.Clear();
-                if (standInDevice.IsAttached)
-                {
-                    devices.Add(standInDevice);
-                }
-                return devices.AsReadOnly();
-            }
-        }
+        /// <summary>The attached gamepads: none (the stand-in device does not count as plugged in).</summary>
+        public static ReadOnlyCollection<InputDevice> Devices { get { return noDevices; } }
 
         /// <summary>Samples every control once per frame (Time.frameCount); later calls in the same frame do nothing.</summary>
-        public static void Update()
+        internal static void Update()
         {
             if (sampledFrame == Time.frameCount)
             {
@@ -47,10 +36,10 @@ namespace InControl
             standInDevice.Sample();
         }
 
-        /// <summary>Stand-in: replaces the device with a fresh one (nothing held, not attached).</summary>
-        public static void ResetStandIn()
+        /// <summary>Stand-in: replaces the device with a fresh one (nothing held).</summary>
+        private static void ResetStandIn()
         {
-            standInDevice = new InputDevice("Stand-in Gamepad", InputDeviceStyle.XboxOne);
+            standInDevice = new InputDevice();
             sampledFrame = -1;
         }
     }

@@ -5,11 +5,8 @@ public class TubeRenderer : MonoBehaviour
 {
     public Vector3[] points = new Vector3[0];
 
-    /// <summary>True once MarkDynamic was called (the mesh is rebuilt often).</summary>
-    public bool isDynamic { get; private set; }
-
+    /// <summary>Marks the mesh as rebuilt often; nothing to do here.</summary>
     public void MarkDynamic()
     {
-        isDynamic = true;
     }
 }

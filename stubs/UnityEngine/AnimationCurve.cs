@@ -1,18 +1,9 @@
-// Stand-in for the Unity engine: AnimationCurve, Keyframe, WrapMode (Hermite evaluation between keys, wrap modes at the ends).
+// Stand-in for the Unity engine: AnimationCurve, Keyframe (Hermite evaluation between keys, clamped at the ends).
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode
-    {
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
-    }
-
-    public enum WeightedMode { None = 0 }
-
     [Serializable]
     public struct Keyframe
     {
@@ -20,15 +11,11 @@ namespace UnityEngine
         public float value;
         public float inTangent;
         public float outTangent;
-        public float inWeight;
-        public float outWeight;
-        public WeightedMode weightedMode;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-            inWeight = 1f / 3f; outWeight = 1f / 3f; weightedMode = WeightedMode.None;
         }
     }
 
@@ -39,9 +26,6 @@ namespace UnityEngine
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
-        public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;
 
         public Keyframe[] keys
         {
@@ -60,26 +44,11 @@ namespace UnityEngine
             int n = m_Keys.Count;
             if (n == 0) return 0f;
             if (n == 1) return m_Keys[0].value;
-            float first = m_Keys[0].time, last = m_Keys[n - 1].time;
-            if (time < first) time = Wrap(time, first, last, preWrapMode);
-            else if (time > last) time = Wrap(time, first, last, postWrapMode);
-            if (time <= first) return m_Keys[0].value;
-            if (time >= last) return m_Keys[n - 1].value;
+            if (time <= m_Keys[0].time) return m_Keys[0].value;
+            if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
             int i = 1;
             while (i < n - 1 && m_Keys[i].time < time) i++;
             return Interpolate(m_Keys[i - 1], m_Keys[i], time);
-        }
-
-        private static float Wrap(float time, float first, float last, WrapMode mode)
-        {
-            float len = last - first;
-            if (len <= 0f) return first;
-            switch (mode)
-            {
-                case WrapMode.Loop: return first + Mathf.Repeat(time - first, len);
-                case WrapMode.PingPong: return first + Mathf.PingPong(time - first, len);
-                default: return Mathf.Clamp(time, first, last);
-            }
         }
 
         private static float Interpolate(Keyframe k0, Keyframe k1, float time)
@@ -111,7 +80,7 @@ namespace UnityEngine
         {
             if (other is null) return false;
             if (ReferenceEquals(this, other)) return true;
-            if (m_Keys.Count != other.m_Keys.Count || preWrapMode != other.preWrapMode || postWrapMode != other.postWrapMode) return false;
+            if (m_Keys.Count != other.m_Keys.Count) return false;
             for (int i = 0; i < m_Keys.Count; i++)
             {
                 Keyframe a = m_Keys[i], b = other.m_Keys[i];

@@ -1,22 +1,13 @@
-// Stand-in for the Unity engine: Animator, RuntimeAnimatorController, Cloth (plain: they keep the values set on them; no state machine runs).
-using System;
+// Stand-in for the Unity engine: Animator, Cloth (plain: they keep the values set on them; no state machine runs).
 using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
 {
-    public class RuntimeAnimatorController : Object
-    {
-        // The controller's layer names (what the editor's AnimatorController holds); index 0 is the base layer.
-        public string[] layerNamesStandIn { get; set; } = { "Base Layer" };
-    }
-
     public class Animator : Behaviour
     {
         readonly Dictionary<int, float> m_Floats = new Dictionary<int, float>();
         readonly Dictionary<int, bool> m_Bools = new Dictionary<int, bool>();
-
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         static uint[] s_Crc;
         // Unity's hash of a state or parameter name: CRC-32 of its UTF-8 bytes.
@@ -38,8 +29,8 @@ namespace UnityEngine
         // A trigger stays set (no state machine consumes it here).
         public void SetTrigger(int id) => m_Bools[id] = true;
 
-        string[] Layers() => runtimeAnimatorController != null ? runtimeAnimatorController.layerNamesStandIn ?? new string[0] : new string[0];
-        public int GetLayerIndex(string layerName) => Array.IndexOf(Layers(), layerName);
+        // No controller is assigned: no layer is found.
+        public int GetLayerIndex(string layerName) => -1;
     }
 
     public sealed class Cloth : Component

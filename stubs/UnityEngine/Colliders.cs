@@ -3,18 +3,11 @@ using System;
 
 namespace UnityEngine
 {
-    public class PhysicMaterial : Object
-    {
-        public float dynamicFriction = 0.6f;
-    }
-
     public class Collider : Component
     {
         bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
-        public PhysicMaterial sharedMaterial { get; set; }
 
         public Rigidbody attachedRigidbody
         {
@@ -62,9 +55,8 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
-        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (radius * 2f); }
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = Vector3.one * (radius * 2f); }
     }
 
     public class CapsuleCollider : Collider
@@ -72,12 +64,12 @@ namespace UnityEngine
         public Vector3 center { get; set; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
+        // along the Y axis (Unity's default direction)
         internal override void LocalBox(out Vector3 c, out Vector3 s)
         {
             c = center;
-            float d = radius * 2f, h = Math.Max(height, d);
-            s = direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d);
+            float d = radius * 2f;
+            s = new Vector3(d, Math.Max(height, d), d);
         }
     }
 

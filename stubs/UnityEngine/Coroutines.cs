@@ -26,14 +26,14 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
+        readonly float m_WaitTime;
         float m_WaitUntil = -1f;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public WaitForSecondsRealtime(float time) { m_WaitTime = time; }
         public override bool keepWaiting
         {
             get
             {
-                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
+                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + m_WaitTime;
                 bool wait = Time.realtimeSinceStartup < m_WaitUntil;
                 if (!wait) m_WaitUntil = -1f;
                 return wait;

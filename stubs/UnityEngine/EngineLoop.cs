@@ -189,7 +189,7 @@ namespace UnityEngine
             {
                 foreach (MonoBehaviour mb in s_Behaviours.ToArray())
                     if (mb.m_Started && mb.isActiveAndEnabled) CallLoop(mb, "FixedUpdate");
-                if (Physics.autoSimulation) Physics.Simulate(Time.fixedDeltaTime);
+                Physics.Simulate(Time.fixedDeltaTime);
                 ParticleSystem.PhysicsStepStandIn();
                 TickCoroutines(Coroutine.Phase.Fixed);
                 Time.EndFixedStep();

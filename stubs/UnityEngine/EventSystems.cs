@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
+    public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3 }
 
     public interface IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
@@ -14,11 +14,7 @@ namespace UnityEngine.EventSystems
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
     public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
 
-    public abstract class AbstractEventData
-    {
-    }
-
-    public class BaseEventData : AbstractEventData
+    public class BaseEventData
     {
         private readonly EventSystem m_EventSystem;
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
@@ -32,7 +28,6 @@ namespace UnityEngine.EventSystems
     public class AxisEventData : BaseEventData
     {
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 moveVector { get; set; }
         public MoveDirection moveDir { get; set; }
     }
 
@@ -45,17 +40,11 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static T ValidateEventData<T>(BaseEventData data) where T : class
-        {
-            if (!(data is T t)) throw new ArgumentException("Invalid type: " + data?.GetType() + " passed to event expecting " + typeof(T));
-            return t;
-        }
-
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
         public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
+        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove((AxisEventData)d);
 
         // Components of target that implement T and are active and enabled (as Unity sends them).
         static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
@@ -95,20 +84,13 @@ namespace UnityEngine.EventSystems
                 s_EventSystems.RemoveAll(e => e == null);
                 return s_EventSystems.Count > 0 ? s_EventSystems[0] : null;
             }
-            set
-            {
-                int i = s_EventSystems.IndexOf(value);
-                if (i > 0) { s_EventSystems.RemoveAt(i); s_EventSystems.Insert(0, value); }
-            }
         }
 
         [SerializeField] private GameObject m_FirstSelected;
-        [SerializeField] private bool m_sendNavigationEvents = true;
         private GameObject m_CurrentSelected;
+        private bool m_AlreadySelecting;
 
-        public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
         public GameObject currentSelectedGameObject => m_CurrentSelected;
-        public bool alreadySelecting { get; private set; }
 
         protected virtual void OnEnable() { if (!s_EventSystems.Contains(this)) s_EventSystems.Add(this); }
         protected virtual void OnDisable() { s_EventSystems.Remove(this); }
@@ -122,12 +104,12 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected) => SetSelectedGameObject(selected, new BaseEventData(this));
         public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
         {
-            if (alreadySelecting)
+            if (m_AlreadySelecting)
             {
                 Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
                 return;
             }
-            alreadySelecting = true;
+            m_AlreadySelecting = true;
             try
             {
                 if (selected == m_CurrentSelected) return;
@@ -135,7 +117,7 @@ namespace UnityEngine.EventSystems
                 m_CurrentSelected = selected;
                 ExecuteEvents.Execute(m_CurrentSelected, pointer, ExecuteEvents.selectHandler);
             }
-            finally { alreadySelecting = false; }
+            finally { m_AlreadySelecting = false; }
         }
 
         // ---- stand-in entries for the host (what Unity's standalone input module does with move/submit/cancel) ----
@@ -147,24 +129,18 @@ namespace UnityEngine.EventSystems
 
         public bool MoveStandIn(MoveDirection direction)
         {
-            if (!sendNavigationEvents || direction == MoveDirection.None) return false;
             GameObject selected = SelectedOrFirst();
-            if (selected == null) return false;
-            Vector2 v = direction == MoveDirection.Left ? Vector2.left : direction == MoveDirection.Right ? Vector2.right : direction == MoveDirection.Up ? Vector2.up : Vector2.down;
-            var data = new AxisEventData(this) { moveVector = v, moveDir = direction };
-            return ExecuteEvents.Execute(selected, data, ExecuteEvents.moveHandler);
+            return selected != null && ExecuteEvents.Execute(selected, new AxisEventData(this) { moveDir = direction }, ExecuteEvents.moveHandler);
         }
 
         public bool SubmitStandIn()
         {
-            if (!sendNavigationEvents) return false;
             GameObject selected = SelectedOrFirst();
             return selected != null && ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.submitHandler);
         }
 
         public bool CancelStandIn()
         {
-            if (!sendNavigationEvents) return false;
             GameObject selected = SelectedOrFirst();
             return selected != null && ExecuteEvents.Execute(selected, new BaseEventData(this), ExecuteEvents.cancelHandler);
         }

@@ -25,7 +25,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public UnityEvent() { }
         public void AddListener(UnityAction call) => AddCall(call);
         public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
@@ -34,7 +33,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public UnityEvent() { }
         public void AddListener(UnityAction<T0> call) => AddCall(call);
         public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: GameObject (components, activation, layer, tag, scene, messages).
+// Stand-in for the Unity engine: GameObject (components, activation, layer, tag, scene).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -6,8 +6,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> m_Components = new List<Component>();
@@ -42,9 +40,7 @@ namespace UnityEngine
         }
         public int layer { get => m_Layer; set => m_Layer = value; }
         public string tag { get => m_Tag; set => m_Tag = value ?? "Untagged"; }
-        public bool isStatic { get; set; }
         public Scene scene => new Scene(m_Scene);
-        public bool CompareTag(string tag) => m_Tag == tag;
 
         public void SetActive(bool value)
         {
@@ -71,8 +67,7 @@ namespace UnityEngine
             if (componentType.IsAbstract || !typeof(Component).IsAssignableFrom(componentType))
                 throw new ArgumentException("AddComponent: cannot add " + componentType);
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && !t.IsAbstract && GetComponent(t) == null) AddComponent(t);
+                if (!rc.m_Type0.IsAbstract && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(componentType, true);
             SerializationDefaults.Apply(c);
             AttachComponent(c);
@@ -170,15 +165,6 @@ namespace UnityEngine
             foreach (GameObject go in EngineLoop.AllGameObjects())
                 if (!go.m_Destroyed && go.activeInHierarchy && go.name == name) return go;
             return null;
-        }
-
-        // ---- messages ----
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            if (!activeInHierarchy) return;
-            bool any = Messages.Send(this, methodName, value, false);
-            if (!any && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
     }
 }

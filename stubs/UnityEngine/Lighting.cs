@@ -30,7 +30,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera c in Object.FindObjectsOfType<Camera>())
-                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
+                    if (c.isActiveAndEnabled && c.gameObject.tag == "MainCamera") return c;
                 return null;
             }
         }
@@ -69,15 +69,14 @@ namespace UnityEngine
 
         static void Reset()
         {
-            s_Level = names.Length - 1;
+            s_Level = HighestLevel;
             vSyncCount = 1;
         }
 
-        // The game's quality levels (SettingsQualityMode: Low, Medium, High).
-        public static string[] names { get; } = { "Low", "Medium", "High" };
+        // The game's quality levels (SettingsQualityMode): 0 Low, 1 Medium, 2 High.
+        const int HighestLevel = 2;
         public static int GetQualityLevel() => s_Level;
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => s_Level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index) => s_Level = Mathf.Clamp(index, 0, HighestLevel);
 
         public static int vSyncCount { get; set; }
     }

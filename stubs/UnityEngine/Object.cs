@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { }
-
     public class Object
     {
         static int s_NextId;
@@ -13,8 +11,6 @@ namespace UnityEngine
         internal bool m_Destroyed, m_Dying;
         internal static int NewInstanceId() => --s_NextId;
         string m_Name = "";
-
-        public HideFlags hideFlags { get; set; }
 
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => m_Name;
@@ -53,8 +49,7 @@ namespace UnityEngine
             if (!IsAlive(obj)) return;
             EngineLoop.QueueDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) => DestroyImmediate(obj, false);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+        public static void DestroyImmediate(Object obj)
         {
             if (!IsAlive(obj)) return;
             EngineLoop.DestroyNow(obj);

@@ -10,9 +10,7 @@ namespace UnityEngine
 {
     public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
     public enum ParticleSystemGradientMode { Color = 0 }
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
     public enum ParticleSystemCollisionQuality { }
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
 
     public struct ParticleCollisionEvent
     {
@@ -39,10 +37,10 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             [SerializeField] ParticleSystemCurveMode m_Mode;
-            [SerializeField] float m_CurveMultiplier, m_ConstantMin, m_ConstantMax;
+            [SerializeField] float m_ConstantMin, m_ConstantMax;
             [SerializeField] AnimationCurve m_CurveMin, m_CurveMax;
 
-            public MinMaxCurve(float constant) { m_Mode = ParticleSystemCurveMode.Constant; m_CurveMultiplier = 0f; m_ConstantMin = 0f; m_ConstantMax = constant; m_CurveMin = null; m_CurveMax = null; }
+            public MinMaxCurve(float constant) { m_Mode = ParticleSystemCurveMode.Constant; m_ConstantMin = 0f; m_ConstantMax = constant; m_CurveMin = null; m_CurveMax = null; }
 
             public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
@@ -52,15 +50,14 @@ namespace UnityEngine
             public AnimationCurve curveMin { get => m_CurveMin; set => m_CurveMin = value; }
             public AnimationCurve curveMax { get => m_CurveMax; set => m_CurveMax = value; }
 
-            public float Evaluate(float time, float lerpFactor)
+            // The curve modes give 0: nothing here sets a curve multiplier (0 by default).
+            internal float Evaluate(float lerpFactor)
             {
                 switch (m_Mode)
                 {
                     case ParticleSystemCurveMode.Constant: return m_ConstantMax;
                     case ParticleSystemCurveMode.TwoConstants: return Mathf.Lerp(m_ConstantMin, m_ConstantMax, lerpFactor);
-                    case ParticleSystemCurveMode.Curve: return (m_CurveMax != null ? m_CurveMax.Evaluate(time) : 0f) * m_CurveMultiplier;
-                    default:
-                        return Mathf.Lerp(m_CurveMin != null ? m_CurveMin.Evaluate(time) : 0f, m_CurveMax != null ? m_CurveMax.Evaluate(time) : 0f, lerpFactor) * m_CurveMultiplier;
+                    default: return 0f;
                 }
             }
 
@@ -88,25 +85,19 @@ namespace UnityEngine
         }
 
         // ---- module data (held by the system; the module structs write through to it) ----
+        // Unity's defaults of what no module here sets: looping, simulation speed 1, shape at the transform.
         internal sealed class MainData
         {
-            public float duration = 5f, simulationSpeed = 1f;
-            public bool loop = true, playOnAwake = true;
+            public bool playOnAwake = true;
             public MinMaxCurve startLifetime = 5f, startSpeed = 5f, startSize = 1f, gravityModifier = 0f;
             public MinMaxGradient startColor = Color.white;
             public int maxParticles = 1000;
         }
-        internal sealed class EmissionData { public bool enabled = true; public MinMaxCurve rateOverTime = 10f; }
-        internal sealed class ShapeData
-        {
-            public bool enabled = true;
-            public Vector3 position, rotation;
-        }
-        internal sealed class XyzData
+        internal sealed class EmissionData { public MinMaxCurve rateOverTime = 10f; }
+        internal sealed class VelocityData
         {
             public bool enabled;
-            public MinMaxCurve x = 0f, y = 0f, z = 0f;
-            public ParticleSystemSimulationSpace space = ParticleSystemSimulationSpace.Local;
+            public MinMaxCurve z = 0f;
         }
         internal sealed class CollisionData
         {
@@ -118,8 +109,7 @@ namespace UnityEngine
 
         internal readonly MainData m_Main = new MainData();
         internal readonly EmissionData m_Emission = new EmissionData();
-        internal readonly ShapeData m_Shape = new ShapeData();
-        internal readonly XyzData m_Velocity = new XyzData();
+        internal readonly VelocityData m_Velocity = new VelocityData();
         internal readonly CollisionData m_Collision = new CollisionData();
 
         public struct MainModule
@@ -148,7 +138,7 @@ namespace UnityEngine
         {
             internal ParticleSystem m_ParticleSystem;
             internal VelocityOverLifetimeModule(ParticleSystem ps) { m_ParticleSystem = ps; }
-            XyzData D => m_ParticleSystem.m_Velocity;
+            VelocityData D => m_ParticleSystem.m_Velocity;
             public bool enabled { get => D.enabled; set => D.enabled = value; }
             public MinMaxCurve z { get => D.z; set => D.z = value; }
         }
@@ -172,52 +162,48 @@ namespace UnityEngine
 
         // ---- state ----
         // run state: not copied by Instantiate (a copy starts stopped; nothing plays on its own, Play() starts it)
-        [NonSerialized] bool m_Playing, m_Paused, m_Emitting;
+        [NonSerialized] bool m_Playing, m_Emitting;
         [NonSerialized] float m_Time, m_EmitAccumulator;
         [NonSerialized] readonly List<float> m_Deaths = new List<float>();   // death time of each live particle (system time)
         [NonSerialized] int m_PendingEmits;
         [NonSerialized] internal readonly List<ParticleCollisionEvent> m_CollisionEvents = new List<ParticleCollisionEvent>();
 
-        public bool isPlaying => m_Playing && !m_Paused;
-        public bool isEmitting => m_Playing && !m_Paused && m_Emitting;
+        public bool isPlaying => m_Playing;
+        public bool isEmitting => m_Playing && m_Emitting;
 
-        IEnumerable<ParticleSystem> Family(bool withChildren)
+        // Play and Stop act on the system and its children (as Unity's default withChildren).
+        IEnumerable<ParticleSystem> Family()
         {
-            if (!withChildren || gameObject == null) return new[] { this };
+            if (gameObject == null) return new[] { this };
             return gameObject.GetComponentsInChildren<ParticleSystem>(true);
         }
 
-        public void Play() => Play(true);
-        public void Play(bool withChildren)
+        public void Play()
         {
-            foreach (ParticleSystem ps in Family(withChildren))
+            foreach (ParticleSystem ps in Family())
             {
                 if (!ps.m_Playing) { ps.m_Time = 0f; ps.m_EmitAccumulator = 0f; }
-                ps.m_Playing = true; ps.m_Paused = false; ps.m_Emitting = true;
+                ps.m_Playing = true; ps.m_Emitting = true;
                 s_Active.Add(ps);
             }
         }
-        public void Stop() => Stop(true, ParticleSystemStopBehavior.StopEmitting);
-        public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior)
+        // Stops emitting; live particles run to the end of their lifetime.
+        public void Stop()
         {
-            foreach (ParticleSystem ps in Family(withChildren))
-            {
-                ps.m_Playing = false; ps.m_Paused = false; ps.m_Emitting = false;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) ps.m_Deaths.Clear();
-            }
+            foreach (ParticleSystem ps in Family()) { ps.m_Playing = false; ps.m_Emitting = false; }
         }
 
         public void Emit(int count)
         {
             if (count <= 0) return;
-            AddParticles(count, m_Main.startLifetime.Evaluate(0f, UnityEngine.Random.value));
+            AddParticles(count, m_Main.startLifetime.Evaluate(UnityEngine.Random.value));
             m_PendingEmits += count;
             s_Active.Add(this);
         }
         public void Emit(EmitParams emitParams, int count)
         {
             if (count <= 0) return;
-            AddParticles(count, emitParams.HasLifetime ? emitParams.startLifetime : m_Main.startLifetime.Evaluate(0f, UnityEngine.Random.value));
+            AddParticles(count, emitParams.HasLifetime ? emitParams.startLifetime : m_Main.startLifetime.Evaluate(UnityEngine.Random.value));
             m_PendingEmits += count;
             s_Active.Add(this);
         }
@@ -227,44 +213,29 @@ namespace UnityEngine
             for (int i = 0; i < count && m_Deaths.Count < m_Main.maxParticles; i++) m_Deaths.Add(m_Time + Math.Max(0f, lifetime));
         }
 
-        // Advances the system's clock: emission by rate, particles dying at the end of their lifetime, the end of a non-looping run.
+        // Advances the system's clock: emission by rate, particles dying at the end of their lifetime.
         void Advance(float dt)
         {
-            dt *= m_Main.simulationSpeed;
             if (dt <= 0f) return;
-            if (m_Playing && !m_Paused && m_Emitting)
+            if (m_Playing && m_Emitting)
             {
-                float t = m_Main.duration > 0f ? (m_Time % m_Main.duration) / m_Main.duration : 0f;
-                if (m_Emission.enabled)
-                {
-                    m_EmitAccumulator += m_Emission.rateOverTime.Evaluate(t, UnityEngine.Random.value) * dt;
-                    int n = (int)m_EmitAccumulator;
-                    if (n > 0) { m_EmitAccumulator -= n; AddParticles(n, m_Main.startLifetime.Evaluate(t, UnityEngine.Random.value)); }
-                }
+                m_EmitAccumulator += m_Emission.rateOverTime.Evaluate(UnityEngine.Random.value) * dt;
+                int n = (int)m_EmitAccumulator;
+                if (n > 0) { m_EmitAccumulator -= n; AddParticles(n, m_Main.startLifetime.Evaluate(UnityEngine.Random.value)); }
             }
-            if (!m_Paused) m_Time += dt;
+            m_Time += dt;
             m_Deaths.RemoveAll(d => d <= m_Time);
-            if (m_Playing && !m_Main.loop && m_Time >= m_Main.duration)
-            {
-                m_Emitting = false;
-                if (m_Deaths.Count == 0) m_Playing = false;
-            }
         }
 
         // Direction and length of the ray that stands for this system's particles.
         void ParticleRay(out Vector3 origin, out Vector3 direction, out float range, out float speed)
         {
             Transform t = transform;
-            Quaternion rot = t.rotation * Quaternion.Euler(m_Shape.enabled ? m_Shape.rotation : Vector3.zero);
-            origin = t.TransformPoint(m_Shape.enabled ? m_Shape.position : Vector3.zero);
-            Vector3 v = rot * new Vector3(0f, 0f, m_Main.startSpeed.Evaluate(0f, 0.5f));
-            if (m_Velocity.enabled)
-            {
-                var extra = new Vector3(m_Velocity.x.Evaluate(0f, 0.5f), m_Velocity.y.Evaluate(0f, 0.5f), m_Velocity.z.Evaluate(0f, 0.5f));
-                v += m_Velocity.space == ParticleSystemSimulationSpace.World ? extra : t.rotation * extra;
-            }
+            origin = t.position;
+            Vector3 v = t.rotation * new Vector3(0f, 0f, m_Main.startSpeed.Evaluate(0.5f));
+            if (m_Velocity.enabled) v += t.rotation * new Vector3(0f, 0f, m_Velocity.z.Evaluate(0.5f));
             speed = v.magnitude;
-            float lifetime = m_Main.startLifetime.Evaluate(0f, 0.5f);
+            float lifetime = m_Main.startLifetime.Evaluate(0.5f);
             direction = speed > 1e-5f ? v / speed : t.forward;
             range = speed > 1e-5f && lifetime > 0f ? speed * lifetime : 10f;
         }
@@ -290,7 +261,7 @@ namespace UnityEngine
                 if (ps == null) { s_Active.Remove(ps); continue; }
                 if (ps.gameObject == null || !ps.gameObject.activeInHierarchy) continue;
                 ps.Advance(dt);
-                bool emitting = ps.isEmitting && ps.m_Emission.enabled || ps.m_PendingEmits > 0;
+                bool emitting = ps.isEmitting || ps.m_PendingEmits > 0;
                 ps.m_PendingEmits = 0;
                 ps.m_CollisionEvents.Clear();
                 if (emitting && ps.m_Collision.enabled && ps.m_Collision.sendCollisionMessages) ps.CastCollision();
@@ -306,8 +277,8 @@ namespace UnityEngine
             if (c == null) return;
             m_CollisionEvents.Add(new ParticleCollisionEvent { m_Intersection = hit.point, m_ColliderComponent = c });
             GameObject self = gameObject, other = c.gameObject;
-            other.SendMessage("OnParticleCollision", self, SendMessageOptions.DontRequireReceiver);
-            if (this != null && self != null && other != null) self.SendMessage("OnParticleCollision", other, SendMessageOptions.DontRequireReceiver);
+            if (other.activeInHierarchy) Messages.Send(other, "OnParticleCollision", self, false);
+            if (this != null && self != null && other != null && self.activeInHierarchy) Messages.Send(self, "OnParticleCollision", other, false);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+    public enum QueryTriggerInteraction { Ignore = 1, Collide = 2 }
 
     public struct Ray
     {
@@ -27,17 +27,13 @@ namespace UnityEngine
         Vector3 m_Center, m_Extents;
         public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
-        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
-        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+        public Vector3 min => m_Center - m_Extents;
+        public Vector3 max => m_Center + m_Extents;
         public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
         public void Expand(float amount) => m_Extents += Vector3.one * (amount * 0.5f);
         public bool Intersects(Bounds o) { Vector3 a = min, b = max, c = o.min, d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
         public Vector3 ClosestPoint(Vector3 p) { Vector3 a = min, b = max; return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z)); }
         public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
-        public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
-        public override bool Equals(object o) => o is Bounds b && this == b;
-        public override int GetHashCode() => m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
     }
 
     public struct LayerMask
@@ -48,29 +44,16 @@ namespace UnityEngine
         public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
     }
 
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
-    }
-
     public class Collision
     {
-        internal ContactPoint[] m_Contacts = new ContactPoint[0];
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider?.gameObject;
-        public Vector3 relativeVelocity { get; internal set; }
     }
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
-        public static bool queriesHitTriggers { get; set; } = true;
-        public static bool autoSimulation { get; set; } = true;
+        static readonly Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
 
         static readonly List<Collider> s_Colliders = new List<Collider>();
         static readonly List<Rigidbody> s_Bodies = new List<Rigidbody>();
@@ -79,7 +62,7 @@ namespace UnityEngine
         static readonly bool[,] s_IgnoredLayers = new bool[32, 32];
         static Dictionary<(int, int), Pair> s_Pairs = new Dictionary<(int, int), Pair>();
 
-        sealed class Pair { public Collider a, b; public bool trigger; public Vector3 normal, point, relVel; }
+        sealed class Pair { public Collider a, b; public bool trigger; }
 
         internal static void Register(Component c)
         {
@@ -97,21 +80,15 @@ namespace UnityEngine
         {
             s_Colliders.Clear(); s_Bodies.Clear(); s_Joints.Clear(); s_IgnoredPairs.Clear(); s_Pairs.Clear();
             Array.Clear(s_IgnoredLayers, 0, s_IgnoredLayers.Length);
-            gravity = new Vector3(0f, -9.81f, 0f);
-            queriesHitTriggers = true;
-            autoSimulation = true;
         }
 
         static (int, int) Key(Collider a, Collider b) { int x = a.GetInstanceID(), y = b.GetInstanceID(); return x < y ? (x, y) : (y, x); }
 
-        public static void IgnoreCollision(Collider collider1, Collider collider2) => IgnoreCollision(collider1, collider2, true);
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
+        public static void IgnoreCollision(Collider collider1, Collider collider2)
         {
-            if (collider1 == null || collider2 == null) return;
-            if (ignore) s_IgnoredPairs.Add(Key(collider1, collider2)); else s_IgnoredPairs.Remove(Key(collider1, collider2));
+            if (collider1 != null && collider2 != null) s_IgnoredPairs.Add(Key(collider1, collider2));
         }
-        public static void IgnoreLayerCollision(int layer1, int layer2) => IgnoreLayerCollision(layer1, layer2, true);
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { s_IgnoredLayers[layer1, layer2] = ignore; s_IgnoredLayers[layer2, layer1] = ignore; }
+        public static void IgnoreLayerCollision(int layer1, int layer2) { s_IgnoredLayers[layer1, layer2] = true; s_IgnoredLayers[layer2, layer1] = true; }
 
         static bool Ignored(Collider a, Collider b) =>
             s_IgnoredLayers[a.gameObject.layer & 31, b.gameObject.layer & 31] || (s_IgnoredPairs.Count > 0 && s_IgnoredPairs.Contains(Key(a, b)));
@@ -145,13 +122,13 @@ namespace UnityEngine
                     continue;
                 }
                 if (rb.m_Sleeping) { rb.m_Force = rb.m_Torque = Vector3.zero; continue; }
-                Vector3 acc = rb.m_Force + (rb.useGravity ? gravity : Vector3.zero);
+                Vector3 acc = rb.m_Force + (rb.useGravity ? s_Gravity : Vector3.zero);
                 rb.m_Velocity += acc * step + rb.m_VelocityChange;
                 rb.m_AngularVelocity += rb.m_Torque * step + rb.m_AngularChange;
                 rb.m_Force = rb.m_Torque = rb.m_VelocityChange = rb.m_AngularChange = Vector3.zero;
                 rb.m_Velocity *= Math.Max(0f, 1f - rb.drag * step);
-                rb.m_AngularVelocity *= Math.Max(0f, 1f - rb.angularDrag * step);
-                if (rb.m_AngularVelocity.magnitude > rb.maxAngularVelocity) rb.m_AngularVelocity = rb.m_AngularVelocity.normalized * rb.maxAngularVelocity;
+                rb.m_AngularVelocity *= Math.Max(0f, 1f - Rigidbody.AngularDrag * step);
+                if (rb.m_AngularVelocity.magnitude > Rigidbody.MaxAngularVelocity) rb.m_AngularVelocity = rb.m_AngularVelocity.normalized * Rigidbody.MaxAngularVelocity;
                 rb.ApplyConstraints();
             }
 
@@ -183,13 +160,13 @@ namespace UnityEngine
 
         static int Depth(Transform t) { int d = 0; while (t.m_Parent != null) { t = t.m_Parent; d++; } return d; }
 
-        // bodies joined by a joint without enableCollision do not collide with each other
+        // bodies joined by a joint do not collide with each other (Unity's default enableCollision = false)
         static HashSet<(Rigidbody, Rigidbody)> JoinedBodies()
         {
             var joined = new HashSet<(Rigidbody, Rigidbody)>();
             foreach (Joint jt in s_Joints)
             {
-                if (jt.m_Destroyed || jt.enableCollision || jt.connectedBody == null) continue;
+                if (jt.m_Destroyed || jt.connectedBody == null) continue;
                 Rigidbody own = jt.GetComponent<Rigidbody>();
                 if (own == null) continue;
                 joined.Add((own, jt.connectedBody)); joined.Add((jt.connectedBody, own));
@@ -245,7 +222,7 @@ namespace UnityEngine
                                 float vtm = vt.magnitude;
                                 if (vtm > 1e-6f)
                                 {
-                                    float mu = Friction(a, b);
+                                    const float mu = 0.6f; // PhysicMaterial's default dynamic friction
                                     float dv = Math.Min(vtm, mu * j2 * invA);
                                     rb.m_Velocity -= vt / vtm * dv;
                                     if (otherDyn) other.m_Velocity += vt / vtm * (mu * j2 * invB > vtm ? vtm : mu * j2 * invB);
@@ -255,7 +232,7 @@ namespace UnityEngine
                             }
                             var key = Key(a, b);
                             if (!contacts.ContainsKey(key))
-                                contacts[key] = new Pair { a = a, b = b, normal = n, point = ContactPointOf(bounds[i], bounds[j]), relVel = rel };
+                                contacts[key] = new Pair { a = a, b = b };
                             for (int k = 0; k < solids.Count; k++)
                             {
                                 Rigidbody ok = owner[solids[k]];
@@ -267,13 +244,6 @@ namespace UnityEngine
                 }
                 if (!moved) break;
             }
-        }
-
-        static float Friction(Collider a, Collider b)
-        {
-            float fa = a.sharedMaterial != null ? a.sharedMaterial.dynamicFriction : 0.6f;
-            float fb = b.sharedMaterial != null ? b.sharedMaterial.dynamicFriction : 0.6f;
-            return (fa + fb) * 0.5f;
         }
 
         // Smallest axis of overlap; n points from b towards a.
@@ -292,12 +262,6 @@ namespace UnityEngine
             return pen > 1e-6f;
         }
 
-        static Vector3 ContactPointOf(Bounds a, Bounds b)
-        {
-            Vector3 mn = Vector3.Max(a.min, b.min), mx = Vector3.Min(a.max, b.max);
-            return (mn + mx) * 0.5f;
-        }
-
         // Trigger and collision messages from overlapping bounds (Enter, Stay, Exit).
         static void Dispatch(List<Collider> colliders, Dictionary<(int, int), Pair> contacts, HashSet<(Rigidbody, Rigidbody)> joined)
         {
@@ -309,7 +273,7 @@ namespace UnityEngine
             for (int i = 0; i < live.Count; i++)
             {
                 b[i] = live[i].bounds;
-                b[i].Expand(live[i].contactOffset * 2f);
+                b[i].Expand(0.02f); // twice Unity's default contact offset
                 rbs[i] = live[i].attachedRigidbody;
             }
             for (int i = 0; i < live.Count; i++)
@@ -323,20 +287,7 @@ namespace UnityEngine
                     bool trigger = x.isTrigger || y.isTrigger;
                     if (!trigger && ((!Dynamic(rbs[i]) && !Dynamic(rbs[j])) || (rbs[j] != null && joined.Contains((rbs[i], rbs[j]))))) continue;
                     var key = Key(x, y);
-                    contacts.TryGetValue(key, out Pair p);
-                    if (p == null)
-                    {
-                        p = new Pair { a = x, b = y };
-                        if (!trigger)
-                        {
-                            Vector3 d = b[i].center - b[j].center;
-                            Penetration(b[i], b[j], out Vector3 n, out _);
-                            p.normal = n == Vector3.zero ? d.normalized : n;
-                            p.point = ContactPointOf(b[i], b[j]);
-                            Vector3 vx = rbs[i] != null ? rbs[i].m_Velocity : Vector3.zero, vy = rbs[j] != null ? rbs[j].m_Velocity : Vector3.zero;
-                            p.relVel = vx - vy;
-                        }
-                    }
+                    if (!contacts.TryGetValue(key, out Pair p)) p = new Pair { a = x, b = y };
                     p.trigger = trigger;
                     now[key] = p;
                 }
@@ -368,17 +319,10 @@ namespace UnityEngine
             }
             else
             {
-                SendTo(p.a, "OnCollision" + phase, MakeCollision(p.a, p.b, p.normal, p.point, p.relVel));
-                SendTo(p.b, "OnCollision" + phase, MakeCollision(p.b, p.a, -p.normal, p.point, -p.relVel));
+                SendTo(p.a, "OnCollision" + phase, new Collision { collider = p.b });
+                SendTo(p.b, "OnCollision" + phase, new Collision { collider = p.a });
             }
         }
-
-        static Collision MakeCollision(Collider self, Collider other, Vector3 normal, Vector3 point, Vector3 relVel) => new Collision
-        {
-            collider = other,
-            relativeVelocity = relVel,
-            m_Contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
-        };
 
         static void SendTo(Collider self, string message, object arg)
         {
@@ -416,21 +360,6 @@ namespace UnityEngine
         {
             hit = default;
             Transform t = c.transform;
-            if (c is SphereCollider sc)
-            {
-                Vector3 s = t.lossyScale;
-                float r = sc.radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-                Vector3 center = t.TransformPoint(sc.center), oc = origin - center;
-                float b = Vector3.Dot(oc, dir), cc = oc.sqrMagnitude - r * r;
-                if (cc <= 0f) return false;
-                float disc = b * b - cc;
-                if (disc < 0f) return false;
-                float dist = -b - (float)Math.Sqrt(disc);
-                if (dist < 0f || dist > maxDistance) return false;
-                Vector3 p = origin + dir * dist;
-                hit = new RaycastHit { point = p, normal = (p - center).normalized, distance = dist, collider = c };
-                return true;
-            }
             c.LocalBox(out Vector3 lc, out Vector3 ls);
             Vector3 lo = t.InverseTransformPoint(origin), ld = t.InverseTransformVector(dir);
             Vector3 min = lc - ls * 0.5f, max = lc + ls * 0.5f;
@@ -446,7 +375,7 @@ namespace UnityEngine
         {
             if (!c.IsLive || c is WheelCollider) return false;
             if ((layerMask & (1 << c.gameObject.layer)) == 0) return false;
-            if (c.isTrigger && (q == QueryTriggerInteraction.Ignore || (q == QueryTriggerInteraction.UseGlobal && !queriesHitTriggers))) return false;
+            if (c.isTrigger && q == QueryTriggerInteraction.Ignore) return false;
             return true;
         }
 
@@ -475,26 +404,26 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
             => CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction).Count > 0;
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
             var hits = CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
             hitInfo = hits.Count > 0 ? hits[0] : default;
             return hits.Count > 0;
         }
 
-        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
         {
             var hits = CastAll(origin, direction, maxDistance, layerMask, queryTriggerInteraction);
             int n = Math.Min(hits.Count, results.Length);
             for (int i = 0; i < n; i++) results[i] = hits[i];
             return n;
         }
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
             => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
 
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
             => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
     }
 }

@@ -27,15 +27,12 @@ namespace UnityEngine
 
         public float mass { get => m_Mass; set => m_Mass = Math.Max(1e-7f, value); }
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get => m_IsKinematic; set { m_IsKinematic = value; if (value) { m_MovePosition = null; m_MoveRotation = null; } } }
         public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
-        public Vector3 centerOfMass { get; set; } = Vector3.zero;
-        public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
-        public Vector3 inertiaTensor { get; set; } = Vector3.one;
-        public float maxAngularVelocity { get; set; } = 7f;
+        // Unity's defaults: angular drag 0.05, max angular velocity 7 rad/s; the center of mass is the transform's position, the inertia tensor one.
+        internal const float AngularDrag = 0.05f, MaxAngularVelocity = 7f;
 
         public Vector3 velocity { get => m_Velocity; set { m_Velocity = value; m_Sleeping = false; } }
         public Vector3 angularVelocity { get => m_AngularVelocity; set { m_AngularVelocity = value; m_Sleeping = false; } }
@@ -69,24 +66,22 @@ namespace UnityEngine
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
             if (isKinematic) return;
-            Vector3 inv = new Vector3(1f / Math.Max(inertiaTensor.x, 1e-7f), 1f / Math.Max(inertiaTensor.y, 1e-7f), 1f / Math.Max(inertiaTensor.z, 1e-7f));
             switch (mode)
             {
-                case ForceMode.Force: m_Torque += Vector3.Scale(torque, inv) / mass; break;
+                case ForceMode.Force: m_Torque += torque / mass; break;
                 case ForceMode.Acceleration: m_Torque += torque; break;
-                case ForceMode.Impulse: m_AngularChange += Vector3.Scale(torque, inv) / mass; break;
+                case ForceMode.Impulse: m_AngularChange += torque / mass; break;
                 case ForceMode.VelocityChange: m_AngularChange += torque; break;
             }
             m_Sleeping = false;
         }
-        public void AddForceAtPosition(Vector3 force, Vector3 position) => AddForceAtPosition(force, position, ForceMode.Force);
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+        public void AddForceAtPosition(Vector3 force, Vector3 position)
         {
-            AddForce(force, mode);
-            AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
+            AddForce(force, ForceMode.Force);
+            AddTorque(Vector3.Cross(position - transform.position, force), ForceMode.Force);
         }
 
-        public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
+        public Vector3 GetPointVelocity(Vector3 worldPoint) => m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - transform.position);
 
         internal void ApplyConstraints()
         {
@@ -111,14 +106,11 @@ namespace UnityEngine
     {
         public Rigidbody connectedBody { get; set; }
         public Vector3 anchor { get; set; }
-        public Vector3 connectedAnchor { get; set; }
-        public bool autoConfigureConnectedAnchor { get; set; } = true;
-        public float breakForce { get; set; } = float.PositiveInfinity;
-        public bool enableCollision { get; set; }
-        public Vector3 currentForce { get; internal set; }
+        Vector3 m_ConnectedAnchor;
         bool m_Configured;
 
-        // Stand-in step: a spring joint pulls its two anchors together; other joints only keep their values.
+        // Stand-in step (Unity's defaults: the connected anchor configured automatically, unbreakable, no collision between the two bodies):
+        // a spring joint pulls its two anchors together; other joints only keep their values.
         internal void Apply(float dt)
         {
             Rigidbody self = GetComponent<Rigidbody>();
@@ -126,40 +118,29 @@ namespace UnityEngine
             if (!m_Configured)
             {
                 m_Configured = true;
-                if (autoConfigureConnectedAnchor)
-                {
-                    Vector3 w = transform.TransformPoint(anchor);
-                    connectedAnchor = connectedBody != null ? connectedBody.transform.InverseTransformPoint(w) : w;
-                }
+                Vector3 w = transform.TransformPoint(anchor);
+                m_ConnectedAnchor = connectedBody != null ? connectedBody.transform.InverseTransformPoint(w) : w;
             }
             if (!(this is SpringJoint sj)) return;
             Vector3 pa = transform.TransformPoint(anchor);
-            Vector3 pb = connectedBody != null ? connectedBody.transform.TransformPoint(connectedAnchor) : connectedAnchor;
+            Vector3 pb = connectedBody != null ? connectedBody.transform.TransformPoint(m_ConnectedAnchor) : m_ConnectedAnchor;
             Vector3 d = pb - pa;
             float dist = d.magnitude;
-            float excess = dist > sj.maxDistance ? dist - sj.maxDistance : dist < sj.minDistance ? dist - sj.minDistance : 0f;
-            if (Math.Abs(excess) <= sj.tolerance * 0.5f) excess = 0f;
+            float excess = dist > sj.maxDistance ? dist - sj.maxDistance : 0f;
+            if (Math.Abs(excess) <= SpringJoint.Tolerance * 0.5f) excess = 0f;
             Vector3 dir = dist > 1e-6f ? d / dist : Vector3.zero;
             Vector3 vb = connectedBody != null ? connectedBody.GetPointVelocity(pb) : Vector3.zero;
             float relv = Vector3.Dot(vb - self.GetPointVelocity(pa), dir);
             Vector3 f = dir * (sj.spring * excess + (excess != 0f ? sj.damper * relv : 0f));
-            currentForce = f;
-            if (f.magnitude > breakForce)
-            {
-                Messages.Send(gameObject, "OnJointBreak", f.magnitude, false);
-                Object.Destroy(this);
-                return;
-            }
             self.AddForceAtPosition(f, pa);
             if (connectedBody != null) connectedBody.AddForceAtPosition(-f, pb);
         }
     }
     public class SpringJoint : Joint
     {
+        internal const float Tolerance = 0.025f;
         public float spring { get; set; } = 10f;
         public float damper { get; set; } = 0.2f;
-        public float minDistance { get; set; }
         public float maxDistance { get; set; }
-        public float tolerance { get; set; } = 0.025f;
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         bool m_Allow = true;
         internal Action m_Run;      // does the work once progress reached 0.9 and activation is allowed
         internal bool m_IsLoad;
-        event Action<AsyncOperation> m_Completed;
 
         public bool isDone => m_IsDone;
         public float progress => m_Progress;
@@ -23,7 +22,6 @@ namespace UnityEngine
         {
             m_Progress = 1f;
             m_IsDone = true;
-            m_Completed?.Invoke(this);
         }
     }
 }
@@ -31,7 +29,6 @@ namespace UnityEngine
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-    public enum UnloadSceneOptions { None = 0 }
 
     internal sealed class SceneData
     {
@@ -83,7 +80,6 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         // ---- stand-in registry: the host (or a test) registers how to build each scene ----
         public static void RegisterScene(int buildIndex, string name, Action build)
@@ -108,9 +104,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (scene.data == null || !scene.isLoaded || !s_Loaded.Contains(scene.data)) return false;
-            Scene previous = GetActiveScene();
             s_Active = scene.data;
-            activeSceneChanged?.Invoke(previous, scene);
             return true;
         }
         public static Scene GetSceneByBuildIndex(int buildIndex)
@@ -127,9 +121,8 @@ namespace UnityEngine.SceneManagement
 
         // ---- loading ----
 
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         // Stand-in: builds the scene at once (Awake/OnEnable of its objects run right after its build action).
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
+        public static void LoadScene(int sceneBuildIndex)
         {
             if (!s_Registry.TryGetValue(sceneBuildIndex, out Entry e))
             {
@@ -138,7 +131,7 @@ namespace UnityEngine.SceneManagement
             }
             var data = new SceneData { handle = ++s_NextHandle, name = e.name, buildIndex = sceneBuildIndex };
             s_Loaded.Add(data);
-            Build(data, e, mode);
+            Build(data, e, LoadSceneMode.Single);
         }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
@@ -155,11 +148,9 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene, UnloadSceneOptions.None);
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options)
+        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
         {
-            SceneData data = scene.data;
+            SceneData data = GetSceneByBuildIndex(sceneBuildIndex).data;
             if (data == null || !s_Loaded.Contains(data) || data.isUnloaded) return null;
             var op = new AsyncOperation();
             op.m_Run = () => Unload(data);
@@ -201,11 +192,7 @@ namespace UnityEngine.SceneManagement
             }
             data.isLoaded = true;
             if (mode == LoadSceneMode.Single || s_Active == null || !s_Loaded.Contains(s_Active))
-            {
-                Scene previous = new Scene(s_Active);
                 s_Active = data;
-                activeSceneChanged?.Invoke(previous, new Scene(data));
-            }
             sceneLoaded?.Invoke(new Scene(data), mode);
         }
 
@@ -225,7 +212,7 @@ namespace UnityEngine.SceneManagement
             s_Loaded.Clear();
             s_Queue.Clear();
             s_Active = s_Building = null;
-            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
+            sceneLoaded = null; sceneUnloaded = null;
         }
     }
 }

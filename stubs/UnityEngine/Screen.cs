@@ -1,8 +1,6 @@
-// Stand-in for the Unity engine: Screen, Resolution, FullScreenMode, SystemLanguage (a 1920x1080 display; SetResolution is remembered).
+// Stand-in for the Unity engine: Screen, Resolution, SystemLanguage (a 1920x1080 display; SetResolution is remembered).
 namespace UnityEngine
 {
-    public enum FullScreenMode { FullScreenWindow = 1, Windowed = 3 }
-
     public struct Resolution
     {
         public int width;
@@ -19,17 +17,12 @@ namespace UnityEngine
         {
             width = 1920;
             height = 1080;
-            fullScreenMode = FullScreenMode.FullScreenWindow;
+            fullScreen = true;
         }
 
         public static int width { get; private set; }
         public static int height { get; private set; }
-        public static FullScreenMode fullScreenMode { get; set; }
-        public static bool fullScreen
-        {
-            get => fullScreenMode != FullScreenMode.Windowed;
-            set => fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed;
-        }
+        public static bool fullScreen { get; set; }
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
         // The display's modes, ascending as Unity lists them.
@@ -44,13 +37,12 @@ namespace UnityEngine
             }
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen) => SetResolution(width, height, fullscreen ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed);
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode, int preferredRefreshRate = 0)
+        public static void SetResolution(int width, int height, bool fullscreen)
         {
             if (width <= 0 || height <= 0) return;
             Screen.width = width;
             Screen.height = height;
-            fullScreenMode = fullscreenMode;
+            fullScreen = fullscreen;
         }
     }
 

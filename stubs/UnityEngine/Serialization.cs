@@ -126,9 +126,6 @@ namespace UnityEngine
             map[src] = go;
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.layer = src.layer;
-            go.tag = src.tag;
-            go.isStatic = src.isStatic;
-            go.hideFlags = src.hideFlags;
             Transform st = src.transform, ct = go.transform;
             map[st] = ct;
             ct.localPosition = st.localPosition;

@@ -9,7 +9,8 @@ namespace UnityEngine
         static float s_DeltaTime, s_UnscaledDeltaTime;
         static bool s_InFixedStep;
         static int s_FrameCount;
-        static float s_FixedDeltaTime = 0.02f, s_TimeScale = 1f, s_MaximumDeltaTime = 1f / 3f;
+        static float s_FixedDeltaTime = 0.02f, s_TimeScale = 1f;
+        const float MaximumDeltaTime = 1f / 3f;
 
         public static float time => (float)(s_InFixedStep ? s_FixedTimeD : s_TimeD);
         public static float deltaTime => s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime;
@@ -24,7 +25,7 @@ namespace UnityEngine
         {
             s_UnscaledDeltaTime = frameTime;
             s_RealtimeD += frameTime;
-            s_DeltaTime = Math.Min(frameTime, s_MaximumDeltaTime) * s_TimeScale;
+            s_DeltaTime = Math.Min(frameTime, MaximumDeltaTime) * s_TimeScale;
             s_TimeD += s_DeltaTime;
         }
         internal static bool NextFixedStep()
@@ -43,7 +44,7 @@ namespace UnityEngine
             s_DeltaTime = s_UnscaledDeltaTime = 0f;
             s_InFixedStep = false;
             s_FrameCount = 0;
-            s_FixedDeltaTime = 0.02f; s_TimeScale = 1f; s_MaximumDeltaTime = 1f / 3f;
+            s_FixedDeltaTime = 0.02f; s_TimeScale = 1f;
         }
     }
 }

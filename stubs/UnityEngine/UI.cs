@@ -1,4 +1,4 @@
-// Stand-in for the Unity UI: CanvasGroup and UnityEngine.UI (Graphic, Text, Image, RawImage, Selectable with
+// Stand-in for the Unity UI: CanvasGroup and UnityEngine.UI (Graphic, Text, Image, Selectable with
 // navigation, Button, Toggle, Slider, Dropdown). Nothing is drawn; values, selection, navigation and the UI events work.
 using System;
 using System.Collections.Generic;
@@ -10,8 +10,6 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 }
 
@@ -40,10 +38,11 @@ namespace UnityEngine.UI
 
 
     [Serializable]
-    public struct Navigation : IEquatable<Navigation>
+    public struct Navigation
     {
+        // Explicit navigation (the selectOn... targets) is not set by anything here: they are kept only.
         [Flags]
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3 }
 
         [SerializeField] Mode m_Mode;
         [SerializeField] Selectable m_SelectOnUp, m_SelectOnDown, m_SelectOnLeft, m_SelectOnRight;
@@ -54,45 +53,23 @@ namespace UnityEngine.UI
         public Selectable selectOnLeft { get => m_SelectOnLeft; set => m_SelectOnLeft = value; }
         public Selectable selectOnRight { get => m_SelectOnRight; set => m_SelectOnRight = value; }
         public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
-
-        public bool Equals(Navigation other) => mode == other.mode && selectOnUp == other.selectOnUp && selectOnDown == other.selectOnDown && selectOnLeft == other.selectOnLeft && selectOnRight == other.selectOnRight;
     }
 
-    public class Selectable : UIBehaviour, IMoveHandler, ISelectHandler, IDeselectHandler
+    // Every selectable is interactable (nothing here turns interaction off).
+    public class Selectable : UIBehaviour, IMoveHandler, IDeselectHandler
     {
         static readonly List<Selectable> s_List = new List<Selectable>();
         static Selectable() { EngineLoop.Resetting += () => s_List.Clear(); }
         public static List<Selectable> allSelectables { get { s_List.RemoveAll(s => s == null); return new List<Selectable>(s_List); } }
 
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
-        [SerializeField] private bool m_Interactable = true;
 
         public Navigation navigation { get => m_Navigation; set => m_Navigation = value; }
-        public bool hasSelection { get; private set; }
-
-        // Unity: interactable and every CanvasGroup above allows interaction (up to one that ignores its parents).
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                bool stop = false;
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-                {
-                    if (!g.enabled) continue;
-                    if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) stop = true;
-                }
-                if (stop) break;
-            }
-            return true;
-        }
 
         protected virtual void OnEnable() { if (!s_List.Contains(this)) s_List.Add(this); }
-        protected virtual void OnDisable() { s_List.Remove(this); hasSelection = false; }
+        protected virtual void OnDisable() { s_List.Remove(this); }
 
-        public virtual void OnSelect(BaseEventData eventData) => hasSelection = true;
-        public virtual void OnDeselect(BaseEventData eventData) => hasSelection = false;
+        public virtual void OnDeselect(BaseEventData eventData) { }
 
         public virtual void OnMove(AxisEventData eventData)
         {
@@ -110,32 +87,12 @@ namespace UnityEngine.UI
             if (sel != null && sel.IsActive()) eventData.selectedObject = sel.gameObject;
         }
 
-        public virtual Selectable FindSelectableOnLeft()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnLeft;
-            if ((m_Navigation.mode & Navigation.Mode.Horizontal) != 0) return FindSelectable(transform.rotation * Vector3.left);
-            return null;
-        }
-        public virtual Selectable FindSelectableOnRight()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnRight;
-            if ((m_Navigation.mode & Navigation.Mode.Horizontal) != 0) return FindSelectable(transform.rotation * Vector3.right);
-            return null;
-        }
-        public virtual Selectable FindSelectableOnUp()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnUp;
-            if ((m_Navigation.mode & Navigation.Mode.Vertical) != 0) return FindSelectable(transform.rotation * Vector3.up);
-            return null;
-        }
-        public virtual Selectable FindSelectableOnDown()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnDown;
-            if ((m_Navigation.mode & Navigation.Mode.Vertical) != 0) return FindSelectable(transform.rotation * Vector3.down);
-            return null;
-        }
+        public virtual Selectable FindSelectableOnLeft() => (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(transform.rotation * Vector3.left) : null;
+        public virtual Selectable FindSelectableOnRight() => (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(transform.rotation * Vector3.right) : null;
+        public Selectable FindSelectableOnUp() => (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(transform.rotation * Vector3.up) : null;
+        public Selectable FindSelectableOnDown() => (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(transform.rotation * Vector3.down) : null;
 
-        // Automatic navigation: the enabled, interactable selectable that lies most nearly in dir (Unity's scoring).
+        // Automatic navigation: the enabled selectable that lies most nearly in dir (Unity's scoring).
         public Selectable FindSelectable(Vector3 dir)
         {
             dir = dir.normalized;
@@ -144,7 +101,7 @@ namespace UnityEngine.UI
             Selectable best = null;
             foreach (Selectable sel in allSelectables)
             {
-                if (sel == this || !sel.IsInteractable() || sel.navigation.mode == Navigation.Mode.None) continue;
+                if (sel == this || sel.navigation.mode == Navigation.Mode.None) continue;
                 Vector3 v = sel.transform.position - pos;
                 float dot = Vector3.Dot(dir, v);
                 if (dot <= 0f) continue;
@@ -162,12 +119,10 @@ namespace UnityEngine.UI
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
 
-        void Press()
+        public virtual void OnSubmit(BaseEventData eventData)
         {
-            if (!IsActive() || !IsInteractable()) return;
-            m_OnClick.Invoke();
+            if (IsActive()) m_OnClick.Invoke();
         }
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
     public class Toggle : Selectable, ISubmitHandler
@@ -178,79 +133,66 @@ namespace UnityEngine.UI
         [SerializeField] private ToggleEvent m_OnValueChanged = new ToggleEvent();
         public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
-        public bool isOn { get => m_IsOn; set => Set(value, true); }
-        void Set(bool value, bool send)
+        public bool isOn
         {
-            if (m_IsOn == value) return;
-            m_IsOn = value;
-            if (send) m_OnValueChanged.Invoke(m_IsOn);
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                m_OnValueChanged.Invoke(m_IsOn);
+            }
         }
 
-        void InternalToggle()
+        public virtual void OnSubmit(BaseEventData eventData)
         {
-            if (!IsActive() || !IsInteractable()) return;
-            isOn = !isOn;
+            if (IsActive()) isOn = !isOn;
         }
-        public virtual void OnSubmit(BaseEventData eventData) => InternalToggle();
     }
 
+    // A left-to-right slider from 0 to 1 (Unity's defaults); left and right step it by a tenth (or by 1 with whole numbers).
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight = 0, RightToLeft = 1, TopToBottom = 3 }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] private float m_MinValue;
-        [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
-        [SerializeField] private Direction m_Direction;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
-        public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
-
-        float ClampValue(float input)
+        public virtual float value
         {
-            float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-            return m_WholeNumbers ? Mathf.Round(v) : v;
-        }
-        protected virtual void Set(float input, bool sendCallback)
-        {
-            float v = ClampValue(input);
-            if (m_Value == v) return;
-            m_Value = v;
-            if (sendCallback) m_OnValueChanged.Invoke(v);
+            get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (m_WholeNumbers) v = Mathf.Round(v);
+                if (m_Value == v) return;
+                m_Value = v;
+                m_OnValueChanged.Invoke(v);
+            }
         }
 
-        bool Horizontal => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft;
-        bool Reverse => m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
-        float StepSize => m_WholeNumbers ? 1f : (maxValue - minValue) * 0.1f;
+        float StepSize => m_WholeNumbers ? 1f : 0.1f;
 
         public override void OnMove(AxisEventData eventData)
         {
-            if (!IsActive() || !IsInteractable()) { base.OnMove(eventData); return; }
+            if (!IsActive()) { base.OnMove(eventData); return; }
             switch (eventData.moveDir)
             {
                 case MoveDirection.Left:
-                    if (Horizontal && FindSelectableOnLeft() == null) Set(Reverse ? value + StepSize : value - StepSize, true); else base.OnMove(eventData);
+                    if (FindSelectableOnLeft() == null) value -= StepSize; else base.OnMove(eventData);
                     break;
                 case MoveDirection.Right:
-                    if (Horizontal && FindSelectableOnRight() == null) Set(Reverse ? value - StepSize : value + StepSize, true); else base.OnMove(eventData);
+                    if (FindSelectableOnRight() == null) value += StepSize; else base.OnMove(eventData);
                     break;
-                case MoveDirection.Up:
-                    if (!Horizontal && FindSelectableOnUp() == null) Set(Reverse ? value - StepSize : value + StepSize, true); else base.OnMove(eventData);
-                    break;
-                case MoveDirection.Down:
-                    if (!Horizontal && FindSelectableOnDown() == null) Set(Reverse ? value + StepSize : value - StepSize, true); else base.OnMove(eventData);
+                default:
+                    base.OnMove(eventData);
                     break;
             }
         }
-        public override Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Automatic && Horizontal ? null : base.FindSelectableOnLeft();
-        public override Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Automatic && Horizontal ? null : base.FindSelectableOnRight();
-        public override Selectable FindSelectableOnUp() => navigation.mode == Navigation.Mode.Automatic && !Horizontal ? null : base.FindSelectableOnUp();
-        public override Selectable FindSelectableOnDown() => navigation.mode == Navigation.Mode.Automatic && !Horizontal ? null : base.FindSelectableOnDown();
+        public override Selectable FindSelectableOnLeft() => navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnLeft();
+        public override Selectable FindSelectableOnRight() => navigation.mode == Navigation.Mode.Automatic ? null : base.FindSelectableOnRight();
     }
 
     // Submit opens the list; while open, up/down move the highlight, submit picks it, cancel closes (as the item toggles do in Unity).
@@ -260,46 +202,36 @@ namespace UnityEngine.UI
         public class OptionData
         {
             [SerializeField] private string m_Text;
-            [SerializeField] private Sprite m_Image;
             public OptionData() { }
             public OptionData(string text) { m_Text = text; }
             public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
         }
         [Serializable] public class OptionDataList { [SerializeField] private List<OptionData> m_Options = new List<OptionData>(); public List<OptionData> options { get => m_Options; set => m_Options = value; } }
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] private Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
         [SerializeField] private int m_Value;
         [SerializeField] private OptionDataList m_Options = new OptionDataList();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
         int m_Highlight = -1;
 
-        public List<OptionData> options { get => m_Options.options; set { m_Options.options = value; RefreshShownValue(); } }
+        public List<OptionData> options { get => m_Options.options; set => m_Options.options = value; }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public int value { get => m_Value; set => Set(value, true); }
+        public int value
+        {
+            get => m_Value;
+            set
+            {
+                int v = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1));
+                if (m_Value == v) return;
+                m_Value = v;
+                m_OnValueChanged.Invoke(m_Value);
+            }
+        }
         public bool IsExpanded => m_Highlight >= 0;
 
-        void Set(int input, bool sendCallback)
-        {
-            int v = Mathf.Clamp(input, 0, Math.Max(0, options.Count - 1));
-            if (m_Value == v) return;
-            m_Value = v;
-            RefreshShownValue();
-            if (sendCallback) m_OnValueChanged.Invoke(m_Value);
-        }
+        public void AddOptions(List<string> options) { foreach (string s in options) this.options.Add(new OptionData(s)); }
 
-        public void RefreshShownValue()
-        {
-            OptionData data = options.Count > 0 && m_Value >= 0 && m_Value < options.Count ? options[m_Value] : null;
-            if (m_CaptionText != null) m_CaptionText.text = data != null && data.text != null ? data.text : "";
-            if (m_CaptionImage != null) { m_CaptionImage.sprite = data?.image; m_CaptionImage.enabled = m_CaptionImage.sprite != null; }
-        }
-
-        public void AddOptions(List<string> options) { foreach (string s in options) this.options.Add(new OptionData(s)); RefreshShownValue(); }
-
-        public void Show() { if (IsActive() && IsInteractable() && options.Count > 0) m_Highlight = m_Value; }
+        public void Show() { if (IsActive() && options.Count > 0) m_Highlight = m_Value; }
         public void Hide() => m_Highlight = -1;
 
         public virtual void OnSubmit(BaseEventData eventData)

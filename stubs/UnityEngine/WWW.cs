@@ -8,19 +8,15 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 var uri = new Uri(url);
                 if (uri.IsFile) bytes = File.ReadAllBytes(uri.LocalPath);
-                else error = "no network in this stand-in: " + url;
             }
-            catch (Exception e) { error = e.Message; }
+            catch (Exception) { }
             if (bytes == null) bytes = new byte[0];
         }
-        public string url { get; }
         public byte[] bytes { get; }
-        public string error { get; }
         public bool isDone => true;
         public override bool keepWaiting => false;
         public void Dispose() { }

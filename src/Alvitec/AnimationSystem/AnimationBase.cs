@@ -5,23 +5,19 @@ namespace Alvitec.AnimationSystem
 {
     /// <summary>
     /// Base of the animations: plays one of its states on a target over time.
-    /// The progress runs at the speed of the speed source, if one is set.
     /// </summary>
     public abstract class AnimationBase : MonoBehaviour
     {
         [SerializeField]
         protected Transform target;
 
-        [SerializeField, Tooltip("Optional; multiplies the playback speed.")]
-        protected DynamicFloat speedSource;
-
-        protected Coroutine animationRoutine;
+        private Coroutine animationRoutine;
 
         protected virtual void Awake()
         {
             if (target == null)
             {
-                target = GetComponent<Transform>();
+                target = transform;
             }
         }
 
@@ -41,13 +37,12 @@ namespace Alvitec.AnimationSystem
         public void PlayState(int index)
         {
             var state = GetState(index);
-            if (state == null || (state.playOnce && state.played) || !isActiveAndEnabled)
+            if (state == null || !isActiveAndEnabled)
             {
                 return;
             }
 
             Stop();
-            state.played = true;
             animationRoutine = StartCoroutine(IPlay(index, state));
         }
 
@@ -61,19 +56,10 @@ namespace Alvitec.AnimationSystem
             }
         }
 
-        /// <summary>Resets the animation: it stops and every state can be played again.</summary>
-        public virtual void OnReset()
+        /// <summary>Resets the animation: it stops where it is.</summary>
+        public void OnReset()
         {
             Stop();
-            for (int i = 0; i < GetStateCount(); i++)
-            {
-                GetState(i).played = false;
-            }
-        }
-
-        protected float GetSpeed()
-        {
-            return speedSource != null ? speedSource.GetValue() : 1f;
         }
 
         private IEnumerator IPlay(int index, AnimationBaseState state)
@@ -88,7 +74,7 @@ namespace Alvitec.AnimationSystem
 
             if (state.duration > 0)
             {
-                for (float t = 0; t < 1f; t += Time.deltaTime * GetSpeed() / state.duration)
+                for (float t = 0; t < 1f; t += Time.deltaTime / state.duration)
                 {
                     Apply(index, state.curve.Evaluate(t));
                     yield return null;
@@ -99,8 +85,6 @@ namespace Alvitec.AnimationSystem
             animationRoutine = null;
             state.onEnd?.Invoke();
         }
-
-        protected abstract int GetStateCount();
 
         protected abstract AnimationBaseState GetState(int index);
 

@@ -17,13 +17,7 @@ namespace Alvitec.AnimationSystem
         [CurveProperty]
         public AnimationCurve curve = AnimationCurve.Linear(0, 0, 1, 1);
 
-        /// <summary>The state plays only once until the animation is reset.</summary>
-        public bool playOnce = false;
-
         public UnityEvent onStart;
         public UnityEvent onEnd;
-
-        [NonSerialized]
-        public bool played;
     }
 }

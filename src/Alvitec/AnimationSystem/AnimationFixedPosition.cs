@@ -22,11 +22,6 @@ namespace Alvitec.AnimationSystem
             PlayState(0);
         }
 
-        protected override int GetStateCount()
-        {
-            return 1;
-        }
-
         protected override AnimationBaseState GetState(int index)
         {
             return index == 0 ? state : null;

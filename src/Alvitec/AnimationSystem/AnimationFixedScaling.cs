@@ -19,11 +19,6 @@ namespace Alvitec.AnimationSystem
 
         private Vector3 startScale;
 
-        protected override int GetStateCount()
-        {
-            return states.Length;
-        }
-
         protected override AnimationBaseState GetState(int index)
         {
             return index >= 0 && index < states.Length ? states[index] : null;

@@ -24,11 +24,6 @@ namespace Alvitec.AnimationSystem
         private Vector3 origin;
         private Transform originTarget;
 
-        protected override int GetStateCount()
-        {
-            return states.Length;
-        }
-
         protected override AnimationBaseState GetState(int index)
         {
             return index >= 0 && index < states.Length ? states[index] : null;

@@ -58,11 +58,6 @@ namespace Alvitec.AnimationSystem
             blinkSpeed = speed;
         }
 
-        protected override int GetStateCount()
-        {
-            return 1;
-        }
-
         protected override AnimationBaseState GetState(int index)
         {
             fadeState.duration = blinkSpeed;

@@ -76,11 +76,6 @@ namespace Alvitec.AnimationSystem
             }
         }
 
-        protected override int GetStateCount()
-        {
-            return 1;
-        }
-
         protected override AnimationBaseState GetState(int index)
         {
             return index == 0 ? flicker : null;

@@ -59,11 +59,6 @@ namespace Alvitec.AnimationSystem
             PlayState(0);
         }
 
-        protected override int GetStateCount()
-        {
-            return 1;
-        }
-
         protected override AnimationBaseState GetState(int index)
         {
             fadeState.duration = blinkSpeed;

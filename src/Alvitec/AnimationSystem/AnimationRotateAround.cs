@@ -27,11 +27,6 @@ namespace Alvitec.AnimationSystem
             this.point = point;
         }
 
-        protected override int GetStateCount()
-        {
-            return 1;
-        }
-
         protected override AnimationBaseState GetState(int index)
         {
             return index == 0 ? state : null;

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Alvitec.RigidbodyParentSystem
 {
     /// <summary>
@@ -7,8 +5,5 @@ namespace Alvitec.RigidbodyParentSystem
     /// </summary>
     public interface IParent
     {
-        void AddChild(GameObject child);
-
-        void RemoveChild(GameObject child);
     }
 }

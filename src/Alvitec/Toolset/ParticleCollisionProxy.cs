@@ -38,12 +38,10 @@ namespace Alvitec.Toolset
         {
             for (var t = transform; t != null; t = t.parent)
             {
-                foreach (var behaviour in t.GetComponents<MonoBehaviour>())
+                var behaviour = t.GetComponent<IParticleCollisionProxy>() as MonoBehaviour;
+                if (behaviour != null)
                 {
-                    if (behaviour is IParticleCollisionProxy)
-                    {
-                        return behaviour;
-                    }
+                    return behaviour;
                 }
             }
 

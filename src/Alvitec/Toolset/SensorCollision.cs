@@ -4,15 +4,13 @@ using UnityEngine;
 namespace Alvitec.Toolset
 {
     /// <summary>
-    /// Sensor on a collider that keeps the colliders touching it (by trigger or collision messages).
+    /// Sensor on a collider that keeps the colliders touching it (by trigger or collision messages); triggers are not counted.
     /// </summary>
     [AddComponentMenu("Alvitec/Toolset/Sensor Collision")]
     public sealed class SensorCollision : MonoBehaviour
     {
         [Tooltip("only colliders in these layers are counted")]
         [SerializeField] private LayerMask layers = ~0;
-        [Tooltip("ignore colliders that are triggers themselves")]
-        [SerializeField] private bool ignoreTriggers = true;
 
         private readonly List<Collider> hits = new List<Collider>();
 
@@ -47,7 +45,7 @@ namespace Alvitec.Toolset
 
         private void Add(Collider other)
         {
-            if (other == null || (ignoreTriggers && other.isTrigger) || !LayerTool.IsInLayer(layers, other.gameObject.layer))
+            if (other == null || other.isTrigger || !LayerTool.IsInLayer(layers, other.gameObject.layer))
             {
                 return;
             }

@@ -102,7 +102,7 @@ namespace Alvitec.Toolset
             }
             else if (mode == Mode.WaitForFPS)
             {
-                wait = new WaitForSeconds(1f / Mathf.Max(1, config.fps));
+                wait = new WaitForSeconds(1f / config.fps);
             }
 
             while (elapsed < duration)
