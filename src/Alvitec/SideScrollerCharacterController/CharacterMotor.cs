@@ -319,8 +319,9 @@ namespace Alvitec.SideScrollerCharacterController
         #region Internal
 
         /// <summary>
-        /// Carries the character with its parent (e.g. the vehicle it stands in): a simulated rigidbody
-        /// does not follow its parent transform by itself. Then measures the character's own movement.
+        /// Carries the character with its parent (e.g. the vehicle it stands in) where the hierarchy does not:
+        /// the character's simulated rigidbody follows a moved parent transform, but not the step of a simulated
+        /// rigidbody above it. Then measures the character's own movement.
         /// </summary>
         private void FollowParentAndMeasure(float dt)
         {
@@ -328,12 +329,28 @@ namespace Alvitec.SideScrollerCharacterController
             if (transform.parent != null && transform.parent == lastParent)
             {
                 carry = transform.parent.TransformPoint(lastLocalPosition) - lastPosition;
-                transform.position += carry;
+                if (IsMovedByPhysics(transform.parent))
+                {
+                    transform.position += carry;
+                }
             }
 
             var delta = transform.position - lastPosition - carry;
             moveDir = delta.sqrMagnitude > 0.000001f ? delta.normalized : Vector3.zero;
             physicalWalkSpeed = delta.x / dt;
+        }
+
+        private static bool IsMovedByPhysics(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                var body = t.GetComponent<Rigidbody>();
+                if (body != null && !body.isKinematic)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private void StoreLastPosition()
