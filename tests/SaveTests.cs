@@ -147,6 +147,38 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void AfterASecondSaveTheLoadSlotOffersIt()
+        {
+            StartReady();
+            Save();
+            Game.Input("pause", "none 5", "down", "none 5", "submit", "none 5", "cancel", "pause", "none 5");   // Load shown with the first save
+            API.Vehicle.GetBack().Teleport(new Vector3(3f, 0.3f), Quaternion.identity);
+            API.Vehicle.GetFront().Teleport(new Vector3(9f, 0.3f), Quaternion.identity);
+            float second = FrontX;
+            Save();
+            Game.Input("pause", "none 5", "down", "none 5", "submit", "none 5", "submit");
+            WaitLoaded(2);
+            Assert.Equal(second, FrontX, 0);
+        }
+
+        [Fact]
+        public void ASavePointCutShortIsSkippedAndTheGameStartsPlayable()
+        {
+            StartReady();
+            string path = Application.persistentDataPath;
+            Save();
+            string file = Directory.GetFiles(SM.GetDataPath()).Single();
+            File.WriteAllBytes(file, File.ReadAllBytes(file).Take(40).ToArray());   // the file identifier stays intact
+
+            Game.Start(path);
+            Assert.True(Game.RunUntil(() => API.Vehicle != null && API.Vehicle.IsReady()));
+            Game.Input("pause", "none 5");
+            Assert.True(API.UIManager.GetPauseScreen().IsPaused());
+            Game.Input("pause", "right 300");
+            Assert.True(FrontX > 6f);   // the lever drives
+        }
+
+        [Fact]
         public void WithoutASavePointLoadIsNotOfferedAndTheLatestLoadRestarts()
         {
             StartReady();

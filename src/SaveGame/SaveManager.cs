@@ -51,8 +51,10 @@ namespace Alvitec.FarLoneSails.SaveGame
             yield break;
         }
 
+        /// <summary>The save points, newest first; the UI has taken the change, so the list is no longer dirty.</summary>
         public SaveData[] GetSavePoints()
         {
+            savePointListDirty = false;
             return savePoints.ToArray();
         }
 
@@ -125,10 +127,9 @@ namespace Alvitec.FarLoneSails.SaveGame
                 }
             }
             savePoints.Sort((a, b) => b.Date.CompareTo(a.Date));
-            savePointListDirty = false;
         }
 
-        /// <summary>The save point in the file, null when the file is no save point.</summary>
+        /// <summary>The save point in the file, null when the file is no save point or its date can't be read.</summary>
         private static SaveData ReadSavePoint(string file)
         {
             byte[] bytes;
@@ -147,7 +148,22 @@ namespace Alvitec.FarLoneSails.SaveGame
             }
 
             ByteBuffer bb = new ByteBuffer(bytes);
-            return SaveData.SaveDataBufferHasIdentifier(bb) ? SaveData.GetRootAsSaveData(bb) : null;
+            if (!SaveData.SaveDataBufferHasIdentifier(bb))
+            {
+                return null;
+            }
+
+            SaveData data = SaveData.GetRootAsSaveData(bb);
+            try
+            {
+                new DateTime(data.Date);
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                Debug.LogWarning("SaveManager: save point " + file + " can't be read, skipped");
+                return null;
+            }
+            return data;
         }
         #endregion
 
