@@ -134,7 +134,9 @@ namespace FarLoneSails.Host
             var collector = Module<VehicleItemCollector>(modules, "ItemCollector", "repairHitbox", Box("CollectorRepairHitbox", bt, -2f, 2.5f, 1f, 1f, LeverLayer, true).GetComponent<Collider>(),
                 "triggerCollider", Box("CollectorTrigger", bt, -3f, -0.2f, 1f, 0.4f, ItemLayer, true).GetComponent<Collider>());
             var upgrade = Module<VehicleMotorUpgrade>(modules, "MotorUpgrade", "deactivateOnStart", true, "motor", motor, "leftWheel", wheels.GetFrontLeft(), "rightWheel", wheels.GetFrontRight(),
-                "motorSetting", Get(motor, "setting"), "motorSteamSetting", motor.GetSteam().GetSetting());
+                "motorSetting", Set(new VehicleMotorSetting(), "moveForce", 800f, "maxSpeed", 50f, "accelerationTime", 1f, "energyConsumption", 2f,
+                    "consumptionCurve", Curve(), "accelerationCurves", new[] { Curve(1, 1) }),
+                "motorSteamSetting", Set(new VehicleMotorSteamSetting(), "accelerationCurve", Curve(1, 0), "pushCurve", Curve(0, 1), "accelerationForce", 60f));
             var repair = Module<VehicleRepairStation>(modules, "RepairStation", "rope", Add<Rope>(Obj("RepairRope", ft, -1f, 1.5f)), "hydrant", hydrant,
                 "repairCollider", Box("RepairArea", ft, -1f, 1f, 1f, 1f, RepairLayer, true).GetComponent<Collider>(), "actors", 1 << CharacterLayer);
             Vehicle v = Set(vehicle.AddComponent<Vehicle>(), "front", front, "back", back, "pivot", Obj("Pivot", ft, -3f, 1f),

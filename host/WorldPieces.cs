@@ -139,6 +139,12 @@ namespace FarLoneSails.Host
                     var a = Add<AnimationFixedPosition>(Obj(n + side, ws), "target", target, "position", pos, "state.duration", 0.5f);
                     Set(wheelStation, n + side, a);
                     StationStep((AnimationBaseState)Get(a, "state"), side == "Right" ? n : null, wheelStation);
+                    // the new wheels on the vehicle switch the motor upgrade on
+                    if (n == "attachToAlvitec" && side == "Right") On(Get(a, "state"), "onEnd", () =>
+                    {
+                        vehicle.modules.motorUpgrade.SetActive(true);
+                        Debug.Log("MotorUpgrade: active " + vehicle.modules.motorUpgrade.IsActive());
+                    });
                 }
                 StationStep(states[0], side == "Right" ? "attacher down" : null, wheelStation);
                 StationStep(states[1], side == "Right" ? "attacher up" : null, wheelStation);
@@ -155,6 +161,20 @@ namespace FarLoneSails.Host
             PieceLog(mover, "onMoveStart", "Gate: opening");
             On(mover, "onEndPos", () => { obstacle.SetActive(false); Debug.Log("Gate: open, obstacle active " + obstacle.IsActive()); });
             PieceArea("GateArea", p, -42f, 1f, mover.Move);
+
+            // Barrier (x 80) on the track ahead: the vehicle's parts entering the trigger just in front of it hit the construction
+            // (a hard one stops the vehicle as a wall); the hit breaks the barrier (switched off) so the vehicle can go on
+            GameObject barrier = Box("Barrier", p, 80f, 1.5f, 0.5f, 3f, GroundLayer);
+            barrier.AddComponent<MeshRenderer>();
+            var barrierObstacle = Add<ConstructionObstacle>(barrier);
+            GameObject hit = Box("HitTrigger", barrier.transform, -0.5f, 0f, 1f, 3f, GroundLayer, true);
+            Add<TriggerProxy>(hit, "layers", 1 << FloorLayer);
+            On(Add<TriggerVehicle>(hit, "triggerOnce", true), "onEnterVehicle", () =>
+            {
+                vehicle.OnHitConstruction(1f, barrierObstacle.IsHard());
+                barrierObstacle.SetActive(false);
+                Debug.Log("Barrier: hit, broken, obstacle active " + barrierObstacle.IsActive());
+            });
 
             // On the vehicle: a ladder behind the back part carries the character standing at it with the back's velocity (ParentProxy),
             // and a fan on the front part that eases in, loops and eases out with the vehicle's moves at its speed (AnimationSpeedVehicle)

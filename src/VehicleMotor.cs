@@ -86,7 +86,7 @@ namespace Alvitec.FarLoneSails
 
                 if (GetSpeed() < GetMaxSpeed())
                 {
-                    torque = setting.moveForce * acceleration * pushForce * GetHealthMultiplier() * GetHeadWindMultiplier();
+                    torque = setting.moveForce * acceleration * pushForce * GetHealthMultiplier() * GetHeadWindMultiplier() * GetSurface().GetSpeed(false);
                 }
             }
             else if (!steam.IsReleasingSteam())

@@ -139,5 +139,66 @@ namespace FarLoneSails.Tests
             Game.Input("none 5");
             Assert.Equal(0.5f, M.GetWheels().GetFrontLeft().GetSurfaceSettings().GetSpeed(false));
         }
+
+        // moves the vehicle and the character on it
+        static void Shift(float dx)
+        {
+            Vector3 c = API.Character.transform.position;
+            API.Vehicle.GetFront().transform.position += Vector3.right * dx;
+            API.Vehicle.GetBack().transform.position += Vector3.right * dx;
+            API.Character.transform.position = c; // its motor carries it with the floor it stands on
+        }
+
+        [Fact]
+        public void OnSandTheLeverDrivesSlowerThanOnTheRoad()
+        {
+            StartInVehicle();
+            PushLever(350);
+            float road = M.GetSpeed();
+            Shift(133f - VX); // onto the sand (x 130..170)
+            Game.Input("right 250");
+            Assert.True(M.GetSpeed() < road - 5f);
+        }
+
+        [Fact]
+        public void DrivingIntoTheBarrierHitsItAndBreaksIt()
+        {
+            StartInVehicle();
+            Shift(66f); // past the hail, the barrier at x 80 ahead
+            float speed = 0f;
+            Walk("right", () =>
+            {
+                if (M.GetHealth().GetValue() < 100f) return true;
+                speed = M.GetSpeed();
+                return false;
+            });
+            Assert.True(speed > 10f);
+            Assert.True(M.GetSpeed() < 1f); // a hard obstacle stops it as a wall
+            Assert.Equal(75f, M.GetHealth().GetValue(), 0);
+            Assert.False(GameObject.Find("Barrier").GetComponent<ConstructionObstacle>().IsActive());
+            Game.Input("right 250");
+            Assert.True(VX > 80f); // on past it
+        }
+
+        [Fact]
+        public void TheWheelStationsNewWheelsSwitchTheUpgradeOnTheVehicleDrivesFaster()
+        {
+            StartInVehicle();
+            Vector3 seat = API.Character.transform.position;
+            API.Character.Teleport(new Vector3(-35f, 0.1f, 0f));
+            // entering the attacher lever (x -37) moves the attachers, the wheel lever (x -39) works the wheels;
+            // turning inside a lever does not enter it again: down, old wheels off, up, new off the leg, down, new on
+            for (int i = 0; i < 5; i++)
+            {
+                if (i % 2 == 0) Walk("left", () => API.Character.transform.position.x < -38.8f);
+                else Walk("right", () => API.Character.transform.position.x > -37.2f);
+                Game.Input("none 30");
+            }
+            Assert.True(API.Vehicle.modules.motorUpgrade.IsActive());
+
+            API.Character.Teleport(seat);
+            PushLever(400);
+            Assert.True(M.GetSpeed() > 40f); // the old motor's top speed
+        }
     }
 }
