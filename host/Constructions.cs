@@ -19,12 +19,13 @@ namespace FarLoneSails.Host
         }
 
         /// <summary>An overhead cord (a ButtonPushGeneric trigger above head height): jump under it to pull it.</summary>
-        static void PullCord(string name, Transform parent, float x, float y, UnityAction onPush)
+        static ButtonPushGeneric PullCord(string name, Transform parent, float x, float y, UnityAction onPush)
         {
             GameObject go = Box(name, parent, x, y, 0.6f, 0.3f, LeverLayer, true);
             var cord = Add<ButtonPushGeneric>(go, "actors", 1 << CharacterLayer, "checkColliders", false, "checkTriggers", true,
                 "trigger", Obj("Handle", go.transform), "triggerEndPos", new Vector3(0f, -0.2f, 0f), "inTime", 0.2f, "outTime", 0.2f);
             cord.onPushEvent.AddListener(onPush);
+            return cord;
         }
 
         static partial void Constructions(GameObject world)
@@ -40,6 +41,11 @@ namespace FarLoneSails.Host
                 var leash = Set(modules.Find(name).GetComponent<VehicleLeash>(), "forceDirection", dir, "enableWallCheck", false);
                 ProxyBox(name + "Reach", part, x, 1.2f, 1.6f, 2f, leash, character);
             }
+            // The winch cord over the front end: held down (2 s a pull) it winds the front rope in on the winch it is on
+            var front = modules.Find("LeashFront").GetComponent<VehicleLeash>();
+            var winchCord = Set(PullCord("WinchCord", ft, 2.6f, 2.7f, front.PullRope), "inTime", 1f, "outTime", 1f);
+            winchCord.onReleasedEvent.AddListener(front.StopPullRope);
+            On(front, "onWinchPullNotAttached", FmodEventAt(winchCord.transform, "NotAttached", "event:/Vehicle/WinchNotAttached").Play);
 
             // Item collector: the module rides on the back part; pipe trigger behind it, three slots going up into the vehicle
             Transform c = modules.Find("ItemCollector");
@@ -53,6 +59,7 @@ namespace FarLoneSails.Host
             pipe.size = new Vector3(1.8f, 0.6f, 2f);
             Add<TriggerProxy>(pipe.gameObject, "target", collector, "layers", 1 << ItemLayer);
             PullCord("CollectorCord", bt, -2.2f, 2.7f, collector.ToogleCollector);
+            FuelItem(w, "ItemByPipe", -8f, 0.3f);                    // a fourth item, for when the three slots are full
             modules.Find("Motor").GetComponent<VehicleMotor>().GetEnergy().AddOnNoEnergyListener(none => { if (!none) collector.OnEnergyFull(); });
 
             // Lift (x -3.5): the module's object is the platform (it moves itself), on the back part's floor, 2.5 m up over the sail lever
@@ -69,7 +76,7 @@ namespace FarLoneSails.Host
 
             // Ramp: a spring holds its case to the back part when anchored (physics on); it reacts to the character at the back end
             var ramp = modules.Find("Ramp").GetComponent<VehicleRamp>();
-            Set(ramp, "openAngle", 60f, "time", 1f);
+            Set(ramp, "openAngle", 110f, "time", 1f);
             var hinge = bt.Find("RampCase").gameObject.AddComponent<SpringJoint>();
             hinge.connectedBody = bt.GetComponent<Rigidbody>();
             hinge.spring = 20000f; hinge.damper = 2000f; hinge.maxDistance = 0.05f;
@@ -77,6 +84,15 @@ namespace FarLoneSails.Host
             var sw = Add<ButtonSwitch>(near, "actors", character, "checkColliders", false, "checkTriggers", true);
             On(sw, "enterEvents", ramp.PlayerEnter);
             On(sw, "exitEvents", ramp.PlayerExit);
+            // its stuck trigger is the 2 m ramp itself (up when closed, down to the ground when open), on the ground layer that the
+            // ghost body still meets; while the character is in it the ramp looks for him under it (a line at the ground behind the back)
+            ramp.transform.SetParent(bt, false);
+            ramp.transform.localPosition = new Vector3(-2.9f, 0.45f, 0f);
+            Set(ramp, "offSetPos2", 0.5f, "offSetPos3", 1f, "offSetPos4", 1.5f, "offSetPos5", 2f, "rayLenght", 1.2f, "checkFrequency", 0.25f);
+            Add<TriggerProxy>(Box("RampStuck", bt.Find("RampCase"), 0.2f, 1f, 0.2f, 2f, GroundLayer, true), "target", ramp, "layers", character | (1 << GhostLayer));
+            var characterControl = w.Find("Character").GetComponent<CharacterControl>();
+            On(ramp, "onStuckTriggerEnter", () => ramp.EnableStuckCheck(true));
+            On(ramp, "onStuckTriggerExit", () => { ramp.EnableStuckCheck(false); characterControl.EnableStuckCheck(false); });
 
             // The raft (deck x 15.5..38.5, track 15 m to the right) a short drive ahead with its winch at the far end; the cord past the winch starts it
             GameObject raftGo = Obj("Raft", w, 27f, 0f);
@@ -100,10 +116,13 @@ namespace FarLoneSails.Host
             var slots = (CollectorSlot[])Get(v.modules.itemCollector, "slots");
             string Rope(VehicleLeash l) => l.GetRope().IsPlanted() ? string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:F1}", l.GetRope().GetDistance()) : "-";
             var raft = Object.FindObjectOfType<ConstructionRaft>();
+            var queue = (System.Collections.Generic.List<Item>)Get(v.modules.itemCollector, "itemQueue");
             return " | collector " + Get(v.modules.itemCollector, "state") + " " + slots.Count(s => s.IsUsed()) + "/" + slots.Length
+                + (queue.Count > 0 ? " +" + queue.Count + " waiting" : "")
                 + " | rope front " + Rope(v.modules.leashFront) + " back " + Rope(v.modules.leashBack)
                 + (raft != null ? " | winch " + ((ConstructionWinch)Get(raft, "winch")).GetState() + " raft " + raft.transform.position.x.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + " " + Get(raft, "raftState") : "")
-                + " | lift " + v.modules.lift.state + " ramp " + Get(v.modules.ramp, "state");
+                + " | lift " + v.modules.lift.state + " ramp " + Get(v.modules.ramp, "state")
+                + (API.Character != null && API.Character.GetCharacterBody().gameObject.layer == GhostLayer ? " (character ghost)" : "");
         }
     }
 }
