@@ -2,6 +2,7 @@
 using Alvitec.FarLoneSails;
 using Alvitec.RopeSystem;
 using UnityEngine;
+using System.Linq;
 using Xunit;
 using Object = UnityEngine.Object;
 using static FarLoneSails.Host.SceneKit;
@@ -149,6 +150,83 @@ namespace FarLoneSails.Tests
             Assert.True(rampCase.isKinematic);
             ramp.PlayerExit();
             Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Closed), 120));
+        }
+        [Fact]
+        public void TheWinchCordWindsTheFrontRopeInOnTheWinchAndSaysSoWithoutOne()
+        {
+            Game.StartInVehicle();
+            var winch = (ConstructionWinch)Get(Object.FindObjectOfType<ConstructionRaft>(), "winch");
+            Rope rope = V.modules.leashFront.GetRope();
+            int notAttached = 0;
+            ((UnityEngine.Events.UnityEvent)Get(V.modules.leashFront, "onWinchPullNotAttached")).AddListener(() => notAttached++);
+            float X() => API.Character.transform.position.x;
+            float Front() => V.GetFront().transform.position.x;
+            void To(float x) { for (int i = 0; i < 3000 && X() < x; i++) Game.Input("right"); }
+            To(3.1f);
+            Game.Input("left 8", "none 5", "jump 3");
+            To(Front() + 2.6f);                                    // under the winch cord
+            Game.Input("none 10", "jump 20");
+            Assert.Equal(1, notAttached);
+            Game.Input("none 120", "take");
+            To(winch.transform.position.x - 0.5f);
+            Game.Input("none 10", "take");
+            Assert.Equal(WinchState.RopeAttached, winch.GetState());
+            Assert.True(Game.RunUntil(() => Mathf.Abs(V.GetFront().rigidbody.velocity.x) < 0.05f, 2000));
+            for (int i = 0; i < 600 && X() > Front() + 3.2f; i++) Game.Input("left");
+            Game.Input("jump 10", "jump+left 20", "none 150");      // up onto the front end
+            for (int i = 0; i < 100 && X() > Front() + 2.6f; i++) Game.Input("left");
+            float front = Front(), distance = rope.GetDistance();
+            Game.Input("none 10", "jump 20", "none 100");
+            Assert.True(rope.GetDistance() < distance - 1f);
+            Assert.True(Front() > front + 1f);
+            Assert.Equal(1, notAttached);
+        }
+
+        [Fact]
+        public void ACharacterUnderTheClosingRampIsFreed()
+        {
+            Game.StartInVehicle();
+            bool Ghost() => API.Character.GetCharacterBody().gameObject.layer == FarLoneSails.Host.Scenes.GhostLayer;
+            float X() => API.Character.transform.position.x - V.GetBack().transform.position.x;
+            Game.Input("right 200");                               // the engine lever: the vehicle drives
+            while (X() > -0.4f) Game.Input("left");                // onto the lift, up over the sail lever, down at the back end
+            Game.Input("none 10", "jump 20");
+            Assert.True(Game.RunUntil(() => V.modules.lift.state == VehicleLiftState.Up, 300));
+            while (X() > -2.6f) Game.Input("left");
+            Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Open), 200));
+            bool freed = false;
+            for (int i = 0; i < 200 && !freed; i++) { Game.Input("left"); freed = Ghost(); }   // off the back, under the ramp
+            Assert.True(freed);
+            Assert.Equal(VehicleRampState.Moving, Get(V.modules.ramp, "state"));
+            Assert.True(Game.RunUntil(() => !Ghost(), 200));       // out from under it, a character again
+        }
+
+        [Fact]
+        public void AFourthItemWaitsWhileTheCollectorIsFullAndGoesInWhenASlotEmpties()
+        {
+            Game.StartInVehicle();
+            VehicleItemCollector collector = V.modules.itemCollector;
+            var slots = (CollectorSlot[])Get(collector, "slots");
+            int used() => System.Array.FindAll(slots, s => s.IsUsed()).Length;
+            Item fourth = GameObject.Find("ItemByPipe").GetComponent<Item>();
+            collector.ToogleCollector();
+            Assert.True(Game.RunUntil(() => Get(collector, "state").Equals(ItemCollectorState.Down), 60));
+            float pipe = V.GetBack().transform.position.x - 3.5f;
+            foreach (string name in new[] { "ItemOutside", "ItemInside", "Radio" })
+            {
+                Item item = Object.FindObjectsOfType<Item>(true).First(it => it.name == name);
+                item.gameObject.SetActive(true);
+                Place(item, pipe, 0.5f);
+                int n = used() + 1;
+                Assert.True(Game.RunUntil(() => used() == n, 300));
+            }
+            Place(fourth, pipe, 0.5f);
+            Game.Input("none 60");
+            Assert.False(fourth.IsUsed());                         // full: it waits in the queue
+            while (API.Character.transform.position.x > -3.5f) Game.Input("left");
+            Game.Input("none 10", "take");                         // the character takes the item out of the first slot
+            Assert.NotNull(API.Character.GetHoldingItem());
+            Assert.True(Game.RunUntil(() => fourth.IsUsed() && used() == 3, 300));
         }
     }
 }
