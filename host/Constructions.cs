@@ -84,7 +84,7 @@ namespace FarLoneSails.Host
             var sw = Add<ButtonSwitch>(near, "actors", character, "checkColliders", false, "checkTriggers", true);
             On(sw, "enterEvents", ramp.PlayerEnter);
             On(sw, "exitEvents", ramp.PlayerExit);
-            // its stuck trigger is the 2 m ramp itself (up when closed, down to the ground when open), on the ground layer that the
+            // its stuck trigger is the 2 m ramp itself (up when closed, at 110 degrees down to the ground when open), on the ground layer the
             // ghost body still meets; while the character is in it the ramp looks for him under it (a line at the ground behind the back)
             ramp.transform.SetParent(bt, false);
             ramp.transform.localPosition = new Vector3(-2.9f, 0.45f, 0f);
