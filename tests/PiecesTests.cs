@@ -80,6 +80,18 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void TheRadioTakenOffTheHookAndDroppedBackIsHookedAgain()
+        {
+            StartAt(-12f);
+            int hooked = 0;
+            Event(Find<ItemHook>(), "onHook").AddListener(() => hooked++);
+            Game.Input("left 90", "take", "right 80", "take", "none 60"); // the radio from x -17 dropped on the hook (x -13)
+            Assert.Equal(1, hooked);
+            Game.Input("take", "none 20", "take", "none 60"); // taken off, dropped at the same spot
+            Assert.Equal(2, hooked);
+        }
+
+        [Fact]
         public void TheAntennaAngleGivesTheSignalNeedleAndCorrectRange()
         {
             StartAt(-32f);

@@ -43,6 +43,16 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void AfterTheStormLoadsTheBackgroundShowsTheStormsSprite()
+        {
+            var (_, storm) = StartInWorld();
+            for (int i = 0; i < 1500 && storm.state != WeatherState.Loaded; i++) Game.Input("right");
+            Run(600); // past the 3 s transition and the lightning's flash
+            Assert.Same(storm.GetComponentInChildren<WeatherPropertyBackground>().sprite,
+                Object.FindObjectOfType<WeatherBackgroundEngine>().GetBackgroundSprite());
+        }
+
+        [Fact]
         public void APropertyTransitionsThenLoopsUntilItsWeatherIsUnloaded()
         {
             var (start, storm) = StartInWorld();

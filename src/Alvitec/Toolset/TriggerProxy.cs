@@ -35,6 +35,15 @@ namespace Alvitec.Toolset
 
         private readonly Dictionary<Rigidbody, List<Collider>> rigidbodies = new Dictionary<Rigidbody, List<Collider>>();
 
+        private void FixedUpdate()
+        {
+            // Unity sends no exit for a collider disabled inside: forget it, so its next enter is handed on
+            foreach (var inside in rigidbodies.Values)
+            {
+                inside.RemoveAll(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
+            }
+        }
+
         private void OnTriggerEnter(Collider other)
         {
             if (!LayerTool.IsInLayer(layers, other.gameObject.layer))

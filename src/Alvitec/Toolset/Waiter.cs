@@ -107,7 +107,14 @@ namespace Alvitec.Toolset
 
             while (elapsed < duration)
             {
-                config.action?.Invoke(elapsed / duration);
+                float progress = elapsed / duration;
+                // the summed steps can miss the end by a rounding: OnEnd takes that step as the end
+                if (config.clamp == Clamp.OnEnd && Mathf.Approximately(progress, 1f))
+                {
+                    break;
+                }
+
+                config.action?.Invoke(progress);
 
                 float start = Time.time;
                 yield return wait;
