@@ -41,12 +41,13 @@ namespace FarLoneSails.Host
     public static partial class Scenes
     {
         static (string name, GameObject go)[] shown = new (string, GameObject)[0];
+        static Image helpImage;
 
-        /// <summary>The open screen and the selected row with its value, for the status line.</summary>
+        /// <summary>The open screen (the help with its sprite) and the selected row with its value, for the status line.</summary>
         public static string MenuStatus()
         {
             var s = new System.Text.StringBuilder();
-            foreach (var (name, go) in shown) if (go != null && go.activeInHierarchy) s.Append(" | " + name);
+            foreach (var (name, go) in shown) if (go != null && go.activeInHierarchy) s.Append(" | " + name + (name == "help" ? " " + helpImage.sprite.name : ""));
             GameObject sel = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             MenuRow row = sel != null ? sel.GetComponent<MenuRow>() : null;
             if (row != null) s.Append(" [" + sel.name + (row.value != null ? ": " + row.value() : "") + "]");
@@ -215,10 +216,13 @@ namespace FarLoneSails.Host
             fps.enabled = false;
             Set(auto.GetComponent<UIAutomaticSettings>(), "fpsCounter", fps);
 
-            // UX: the help overlay's panel and the saving image while saving
+            // UX: the help overlay's panel with its image (a sprite per help and platform) and the saving image while saving
             UIScreenUX ux = ui.transform.Find("UX").GetComponent<UIScreenUX>();
             GameObject uxPanel = Panel("panel", ux.transform), saving = Panel("saving", ux.transform);
-            Set(ux, "panel", uxPanel);
+            helpImage = Obj("controlImage", uxPanel.transform).AddComponent<Image>();
+            Set(ux, "panel", uxPanel, "controlImage", helpImage);
+            foreach (string platform in new[] { "spritesKeyboard", "spritesXbox", "spritesPlaystation" })
+                foreach (string h in new[] { "walk", "jump", "interact", "zoomIn", "zoomOut" }) SetField(ux, platform + "." + h, WeatherSprite(h));
             On(ux, "onSaveStart", () => saving.SetActive(true));
             On(ux, "onSaveEnd", () => saving.SetActive(false));
 

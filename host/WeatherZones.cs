@@ -1,4 +1,5 @@
-// Weather (issue 13): the WeatherSystem with its light and background engines, and two weather zones along the track.
+// Weather (issue 13): the WeatherSystem with its light and background engines, and two weather zones along the track;
+// the weather's music cues (issue 27).
 using Alvitec.FarLoneSails;
 using Alvitec.Toolset;
 using UnityEngine;
@@ -37,10 +38,10 @@ namespace FarLoneSails.Host
             GameObject bolt = Obj("Bolt", strike.transform, 0, 40);
             Add<LineRenderer>(bolt);
             Add<WeatherLightningEffect>(bolt, "target", vehicle.GetFront().gameObject);
-            Add<WeatherLightning>(strike, "bgSprite", WeatherSprite("Flash"), "lightningEffect", bolt,
+            var lightning = Add<WeatherLightning>(strike, "bgSprite", WeatherSprite("Flash"), "lightningEffect", bolt,
                 "damages", new[] { WeatherDamage(VehicleModuleReference.Sail, 15f) });
 
-            Add<WeatherHail>(WeatherBox(storm.transform, "Hail", 20f, 30f, vehicleMask), "damageInterval", new Vector2(1f, 2f),
+            var hail = Add<WeatherHail>(WeatherBox(storm.transform, "Hail", 20f, 30f, vehicleMask), "damageInterval", new Vector2(1f, 2f),
                 "damages", new[] { WeatherDamage(VehicleModuleReference.Sail, 2f), WeatherDamage(VehicleModuleReference.Cabine, 2f) });
 
             // a sandstorm at the sand (x 130..170): started at x 110, its cloud (resting out of the way) follows the bezier track
@@ -53,6 +54,18 @@ namespace FarLoneSails.Host
             OnVehicle(WeatherBox(sand.transform, "Start", 0f, 2f, vehicleMask), sandstorm.Trigger);
             OnVehicle(WeatherBox(cloud.transform, "Front", 0f, 10f, vehicleMask), () => sandstorm.OnTriggerFrontEnter(true), () => sandstorm.OnTriggerFrontEnter(false));
             OnVehicle(WeatherBox(cloud.transform, "Back", -20f, 20f, vehicleMask), () => sandstorm.OnTriggerBackEnter(true), () => sandstorm.OnTriggerBackEnter(false));
+
+            // the music cues (the scene's sound control): the storm's entrance starts the thunderstorm, its bolt strikes, the hail
+            // raises it and fades it at its end; the sandstorm builds the ash storm up, its cloud's front brings the climax, its end the die
+            var music = Add<SoundControl>(Obj("SoundControl", root.transform));
+            On(storm, "onLoad", music.MusicLightningStrikeA);
+            On(lightning, "onLightningHit", music.MusicLightningStrikeC);
+            On(hail, "onEnterHail", music.MusicLightningStrikeB);
+            On(hail, "onExitHail", music.MusicEndThunderstorm);
+            object events = Get(sandstorm, "events");
+            On(events, "onTrigger", music.MusicAshestormBuildUp);
+            On(events, "onFront", music.MusicAshestormSetClimax);
+            On(events, "onReachedEnd", music.MusicAshestormDie);
         }
 
         static Weather WeatherZone(GameObject root, string name, float x, int vehicleMask, float wind, float noise, float sun,

@@ -234,6 +234,7 @@ namespace FarLoneSails.Host
                 "itemPosTransform", ItemPosition(go.transform), "characterSound", Add<CharacterSound>(go),
                 "itemLayer.layerIndex", ItemLayer, "vehicleLayer", (1 << FloorLayer) | (1 << FakeVehicleLayer),
                 "ignoreLayer", (1 << ItemLayer) | (1 << LeverLayer));
+            FmodParts(go.GetComponent<CharacterSound>(), "Character");    // event:/Character with its walk surface and dying speed parameters
             Add<CharacterControl>(go);
         }
 

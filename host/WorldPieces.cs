@@ -1,6 +1,7 @@
 // Issue 18's world pieces behind the vehicle (the character walks left to them): item hook, radio with its music source and
 // check, water wheel under a water jet, radio station antenna with camera zoom, wheel station, gate; on the vehicle a ladder
 // (ParentProxy) and a fan spinning with the vehicle's speed; the quality listener with the antialiasing switch.
+// Issue 27: the help overlays, an explosive barrel on the vehicle and the track's end.
 #pragma warning disable 0618
 using Alvitec;
 using Alvitec.AnimationSystem;
@@ -40,6 +41,7 @@ namespace FarLoneSails.Host
             Transform p = Obj("Pieces", world.transform).transform;
             Vehicle vehicle = world.GetComponentInChildren<Vehicle>(true);
             GameObject character = world.transform.Find("Character").gameObject;
+            var help = Add<UIControl>(Obj("UIControl", p));     // the scene's UI control: its help calls go to the UX screen
 
             // Item hook (x -13): an item dropped onto its low trigger hangs at the hook above until it is taken
             GameObject hookGo = Box("ItemHook", p, -13f, 0.3f, 1f, 0.6f, GroundLayer, true);
@@ -119,6 +121,7 @@ namespace FarLoneSails.Host
                 checking = true;
                 toggle.ToggleEaseIn();
                 zoom.Activate();
+                help.ShowHelpZoomIn(true);
             });
 
             // Wheel station (x -40..-36): active while the character is at it; the attacher lever (x -37) moves the attachers
@@ -167,6 +170,24 @@ namespace FarLoneSails.Host
             var fanRotate = Add<AnimationRotate>(fan, "axis", new Vector3(0f, 0f, -1f), "speedSource", fanSpeed, "easeIn.time", 1f, "easeOut.time", 1f, "loop.time", 0f);
             PieceLog(fanRotate.easeIn, "enterEvents", "Fan: easing in");
             PieceLog(fanRotate.easeOut, "exitEvents", "Fan: stopped");
+
+            // Help: interact at the first item on the character's way (the barrel), jump once an item lies on the oven's lift
+            // under its cord
+            PieceArea("InteractHelp", back, 2f, 1f, () => help.ShowHelpInteract(true));
+            GameObject cordHelp = Box("CordHelp", front.Find("OvenLift"), 0f, 0.3f, 0.6f, 0.5f, FloorLayer, true);
+            Add<TriggerProxy>(cordHelp, "layers", 1 << ItemLayer);
+            OnVehicle(cordHelp, () => help.ShowHelpJump(true));
+
+            // An explosive barrel on the back floor (x -1, taken from past the hose looking back): burnt in the oven it explodes
+            // and sets its "Fire in the hole" stat
+            Item barrel = FuelItem(back, "ExplosiveBarrel", 2f, 0.45f);
+            Set(barrel, "fire.explosion.enabled", true);
+            PieceLog(Add<ItemExplosiveBarrel>(barrel.gameObject, "achievementProgress.attributeIdentifier", "BARREL_1"), "onBlowUp", "ExplosiveBarrel: blown up");
+
+            // The track's end (x 250): the vehicle's arrival starts the credits, after them the end screen (host/Menus.cs)
+            GameObject end = Box("TriggerVehicleEnd", p, 250f, 1f, 2f, 2f, GroundLayer, true);
+            Add<TriggerProxy>(end, "layers", 1 << FloorLayer);
+            On(Add<TriggerVehicle>(end, "triggerOnce", true), "onEnterVehicle", world.GetComponentInChildren<LogicControl>().StartCredits);
 
             // Quality: the listener's events switch the post-processing antialiasing (low: none, medium: SMAA, high: TAA)
             GameObject quality = Obj("Quality", p);

@@ -55,6 +55,15 @@ namespace FarLoneSails.Tests
             Assert.True(C.transform.IsChildOf(API.Vehicle.transform)); // rides on the vehicle's floor
         }
 
+        [Fact]
+        public void TheWalkSoundsSurfaceIsSetOnTheCharactersFmodEvent()
+        {
+            StartInVehicle();
+            var walk = (Alvitec.FmodEventParameter)Get(C.GetComponent<CharacterSound>(), "walkSurfaceParameter");
+            Assert.Equal("event:/Character", Get(walk.GetSource(), "eventPath"));
+            Assert.Equal(0f, ((System.Collections.Generic.Dictionary<string, float>)Get(walk.GetSource(), "parameters"))["WalkSurfaceParameter"]);
+        }
+
         internal static Item NewItem(string name, Vector3 at)
         {
             var go = new GameObject(name) { layer = FarLoneSails.Host.Scenes.ItemLayer };

@@ -49,15 +49,12 @@ namespace FarLoneSails.Tests
         public void ABarrelInTheOvenExplodesBreaksItAndFiresTheMotor()
         {
             StartInVehicle();
-            Item barrel = NewItem("Barrel", GameObject.Find("OvenLift").transform.position + Vector3.up * 0.4f);
-            Set(barrel, "fire.explosion.enabled", true);
-            bool blown = false;
-            var explosive = barrel.gameObject.AddComponent<ItemExplosiveBarrel>();
-            Set(explosive, "achievementProgress.attributeIdentifier", "BARREL_1");
-            ((UnityEngine.Events.UnityEvent)Get(explosive, "onBlowUp")).AddListener(() => blown = true);
-            Game.Input("none 10");
-            API.Vehicle.modules.oven.StartOvenProcess(); // as the oven button's event calls it
-            Assert.True(Game.RunUntil(() => blown, 300));
+            Walk("right", () => X > -0.4f);                      // past the hose, then looking back at the barrel (x -1)
+            Game.Input("left", "none 10", "take");
+            Assert.Equal("ExplosiveBarrel", API.Character.GetHoldingItem().name);
+            Walk("right", () => X > 0.2f);
+            Game.Input("take", "none 30", "jump");               // onto the oven's lift, jump: oven button
+            Assert.True(Game.RunUntil(() => Steamworks.SteamUserStats.StoredStats.ContainsKey("BARREL_1"), 300));
             Assert.Equal(VehicleModuleHealth.State.Defect, API.Vehicle.modules.oven.GetHealth().GetState());
             Assert.True(M.GetFire().GetValue() > 0f);
             Assert.Equal(1f, Steamworks.SteamUserStats.StoredStats["BARREL_1"]); // the barrel's "Fire in the hole" stat

@@ -137,5 +137,33 @@ namespace FarLoneSails.Tests
                 Assert.DoesNotContain("| end", Scenes.MenuStatus());
             }
         }
+
+        [Fact]
+        public void DrivingToTheTracksEndShowsTheCreditsThenTheEndAndStopsTheSession()
+        {
+            CharacterTests.StartInVehicle();
+            var ga = (GoogleAnalyticsV4)SceneKit.Get(API.AnalyticManager, "gaV4");
+            Assert.True(ga.sessionRunning);
+            API.Vehicle.modules.motor.GetEnergy().SetValue(100f); // the fuel of the track's items
+            for (int i = 0; i < 3000 && !Scenes.MenuStatus().Contains("| credits"); i++) Game.Input("right");
+            Assert.InRange(API.Vehicle.GetFront().transform.position.x, 245f, 260f);
+            Assert.True(Game.RunUntil(() => Scenes.MenuStatus().Contains("| end"), 1200));
+            Assert.False(ga.sessionRunning);
+        }
+
+        [Fact]
+        public void TheHelpShowsInteractAtTheFirstItemJumpAtTheOvenCordAndZoomAtTheRadioStation()
+        {
+            CharacterTests.StartInVehicle();
+            CharacterTests.Walk("right", () => Scenes.MenuStatus().Contains("| help interact"));
+            Assert.True(API.Character.transform.position.x < -0.5f);
+            CharacterTests.Walk("right", () => API.Character.transform.position.x > 0.2f);
+            Game.Input("take", "none 10", "take");              // the fuel onto the oven's lift
+            Assert.True(Game.RunUntil(() => Scenes.MenuStatus().Contains("| help jump"), 120));
+            Game.Input("jump", "none 60");
+            API.Character.Teleport(new Vector3(-32f, 0.1f, 0f));
+            CharacterTests.Walk("left", () => Scenes.MenuStatus().Contains("| help zoomIn"));
+            Assert.InRange(API.Character.transform.position.x, -34.5f, -33f);
+        }
     }
 }

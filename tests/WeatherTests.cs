@@ -4,6 +4,7 @@ using System.Linq;
 using Alvitec.FarLoneSails;
 using UnityEngine;
 using Xunit;
+using static FarLoneSails.Host.SceneKit;
 
 namespace FarLoneSails.Tests
 {
@@ -40,6 +41,19 @@ namespace FarLoneSails.Tests
             List<float> winds = Winds(240);
             Assert.All(winds.Zip(winds.Skip(1), (a, b) => Mathf.Abs(b - a)), step => Assert.True(step < 0.15f));
             Assert.InRange(winds.Last(), -3.5f, -2.5f);
+        }
+
+        [Fact]
+        public void TheStormAndTheSandstormGiveTheirMusicCues()
+        {
+            StartInWorld();
+            float Param(string music, string name) => ((Dictionary<string, float>)Get(Get(API.SoundManager, music), "parameters"))[name];
+            var ash = (Alvitec.FmodEvent)Get(API.SoundManager, "musicAshestorm");
+            for (int i = 0; i < 3000 && !ash.IsPlaying(); i++) Game.Input("right");  // to the sandstorm's start (x 110)
+            Assert.Equal(1f, Param("musicAshestorm", "AshestormBuildUp"));
+            Assert.True(((Alvitec.FmodEvent)Get(API.SoundManager, "musicThunderstorm")).IsPlaying());
+            Assert.Equal(1f, Param("musicThunderstorm", "StormLightningStrike"));  // the storm's bolt
+            Assert.Equal(1f, Param("musicThunderstorm", "StormFadeOut"));          // the hail's end
         }
 
         [Fact]
