@@ -68,6 +68,15 @@ namespace FarLoneSails.Tests
             Assert.InRange(P.x, API.Vehicle.GetBack().transform.position.x - 2.9f, API.Vehicle.GetFront().transform.position.x + 2.9f);
         }
 
+        [Fact]
+        public void TheWalkSoundsSurfaceIsSetOnTheCharactersFmodEvent()
+        {
+            StartInVehicle();
+            var walk = (Alvitec.FmodEventParameter)Get(C.GetComponent<CharacterSound>(), "walkSurfaceParameter");
+            Assert.Equal("event:/Character", Get(walk.GetSource(), "eventPath"));
+            Assert.Equal(0f, ((System.Collections.Generic.Dictionary<string, float>)Get(walk.GetSource(), "parameters"))["WalkSurfaceParameter"]);
+        }
+
         internal static Item NewItem(string name, Vector3 at)
         {
             var go = new GameObject(name) { layer = FarLoneSails.Host.Scenes.ItemLayer };

@@ -4,6 +4,7 @@ using System.Linq;
 using Alvitec.FarLoneSails;
 using UnityEngine;
 using Xunit;
+using static FarLoneSails.Host.SceneKit;
 
 namespace FarLoneSails.Tests
 {
@@ -50,6 +51,19 @@ namespace FarLoneSails.Tests
             Run(600); // past the 3 s transition and the lightning's flash
             Assert.Same(storm.GetComponentInChildren<WeatherPropertyBackground>().sprite,
                 Object.FindObjectOfType<WeatherBackgroundEngine>().GetBackgroundSprite());
+        }
+
+        [Fact]
+        public void TheStormAndTheSandstormGiveTheirMusicCues()
+        {
+            StartInWorld();
+            float Param(string music, string name) => ((Dictionary<string, float>)Get(Get(API.SoundManager, music), "parameters"))[name];
+            var ash = (Alvitec.FmodEvent)Get(API.SoundManager, "musicAshestorm");
+            for (int i = 0; i < 3000 && !ash.IsPlaying(); i++) Game.Input("right");  // to the sandstorm's start (x 110)
+            Assert.Equal(1f, Param("musicAshestorm", "AshestormBuildUp"));
+            Assert.True(((Alvitec.FmodEvent)Get(API.SoundManager, "musicThunderstorm")).IsPlaying());
+            Assert.Equal(1f, Param("musicThunderstorm", "StormLightningStrike"));  // the storm's bolt
+            Assert.Equal(1f, Param("musicThunderstorm", "StormFadeOut"));          // the hail's end
         }
 
         [Fact]
