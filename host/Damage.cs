@@ -37,11 +37,13 @@ namespace FarLoneSails.Host
                 ModuleRepair(m, r, part, x, own);
             }
 
-            // fire spreads to the neighbours once it is big
-            foreach (var (from, to) in new[] { (R.Motor, R.RepairStation), (R.RepairStation, R.Motor), (R.Hydrant, R.Cabine),
-                (R.Cabine, R.Hydrant), (R.Oven, R.Lift), (R.Lift, R.Oven), (R.Sail, R.Motor) })
+            // fire spreads to the modules beside it along the vehicle once it is big (the motor upgrade, off until found, at the end)
+            R[] line = { R.Ramp, R.LeashBack, R.ItemCollector, R.Oven, R.Lift, R.Cabine, R.Hydrant, R.Motor, R.RepairStation, R.Sail,
+                R.LeashFront, R.FrontLight, R.MotorUpgrade };
+            for (int i = 1; i < line.Length; i++)
             {
-                Attract(vehicle.GetControls(from).GetFire(), to);
+                Attract(vehicle.GetControls(line[i - 1]).GetFire(), line[i]);
+                Attract(vehicle.GetControls(line[i]).GetFire(), line[i - 1]);
             }
 
             // the items' own flames, which ItemFire plays once enough module flames have hit the item

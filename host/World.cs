@@ -122,7 +122,7 @@ namespace FarLoneSails.Host
                 "setting.consumptionCurve", Curve(), "setting.accelerationCurves", new[] { Curve(1, 1) },
                 "energy.value", 30f, "steam.setting.accelerationCurve", Curve(1, 0), "steam.setting.pushCurve", Curve(0, 1),
                 "steam.indicator.transform", Obj("SteamIndicator", ft, 0.8f, 1.5f), "steam.indicator.maxAngle", -270f);
-            var sail = Module<VehicleSail>(modules, "Sail", "repairHitbox", Box("SailRepairHitbox", ft, 0f, 3f, 1f, 1f, LeverLayer, true).GetComponent<Collider>());
+            var sail = Module<VehicleSail>(modules, "Sail", "repairHitbox", Box("SailRepairHitbox", ft, 0f, 1.2f, 1f, 2.4f, LeverLayer, true).GetComponent<Collider>());
             var lift = Module<VehicleLift>(modules, "Lift");
             var oven = Oven(modules, front);
             var hydrant = Module<VehicleHydrant>(modules, "Hydrant", "rope", Add<Rope>(Obj("HydrantRope", bt, 1f, 1.5f)), "actors", 1 << CharacterLayer);

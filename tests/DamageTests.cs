@@ -51,6 +51,18 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void ATornSailIsRepairedWithTheRepairRope()
+        {
+            Game.StartInVehicle();
+            VehicleModule sail = M(R.Sail);
+            sail.GetHealth().ReduceValue(100f, false);
+            Walk("right", () => X > 0.8f); // to the station
+            Game.Input("take");
+            Walk("right", () => X > 2f); // the repair area over the sail's hitbox
+            Assert.True(Game.RunUntil(() => sail.GetHealth().GetValue() == 100f, 600));
+        }
+
+        [Fact]
         public void HealthStatesChangeAtTheirLimitsAndTheRepairHitboxOpensBelowFull()
         {
             Game.StartInVehicle();
@@ -180,6 +192,21 @@ namespace FarLoneSails.Tests
                 Assert.True(Game.RunUntil(() => API.Vehicle.GetHealth().GetValue() > 0f, 120));
                 Assert.True(Game.RunUntil(() => !panel.activeSelf, 300));
             }
+        }
+
+        [Fact]
+        public void AVehicleLeftBurningBurnsDownAndWithoutASavePointTheGameStartsOver()
+        {
+            Game.StartInVehicle();
+            UIScreenGameOver screen = API.UIManager.GetDeathScreen();
+            Set(screen, "timeGameOverText", 0.2f, "timeGameOverBackground", 0.2f, "timeGameOverAfterBackground", 0.2f);
+            var panel = (GameObject)Get(screen, "panel");
+            Vehicle burnt = API.Vehicle;
+            foreach (VehicleModule m in burnt.GetAllControls()) Set(m.GetFire(), "growSpeed", 30f, "damageFire", 30f, "damageFireBig", 30f);
+            M(R.Motor).GetFire().SetFire(); // spreads to the modules beside it, front and back
+            Assert.True(Game.RunUntil(() => panel.activeSelf, 3000));
+            Assert.True(Game.RunUntil(() => !ReferenceEquals(API.Vehicle, burnt) && API.Vehicle != null && API.Vehicle.IsReady(), 3000));
+            Assert.Equal(100f, M(R.Ramp).GetHealth().GetValue());
         }
     }
 }
