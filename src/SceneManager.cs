@@ -155,6 +155,12 @@ namespace Alvitec.FarLoneSails
             Debug.LogWarning("SceneManager: no lab scene in this build");
         }
 
+        /// <summary>True while the game's scenes are unloaded and loaded again.</summary>
+        public bool IsRestarting()
+        {
+            return restartRoutine != null;
+        }
+
         public bool IsLastSavePointLoadedFromStartup()
         {
             return lastSavePointLoadedFromStartup;

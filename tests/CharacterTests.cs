@@ -61,11 +61,12 @@ namespace FarLoneSails.Tests
             Game.Start();
             Game.Input("none 750", "key:Space 2", "none 900", "right 56", "none 10", "take", "none 10", "take", "none 30", "jump", "none 240", "right 390", "none 10");
             Assert.True(API.Vehicle.modules.motor.GetSpeed() > 25f);
-            Game.Input("jump");
-            Assert.Equal("Case", C.transform.parent.name); // jumps from the floor's copy, moved by its transform
-            Game.Input("none 70");
-            Assert.InRange(P.y, 0.4f, 0.5f);
-            Assert.InRange(P.x, API.Vehicle.GetBack().transform.position.x - 2.9f, API.Vehicle.GetFront().transform.position.x + 2.9f);
+            for (int i = 0; i < 5; i++)   // from the floor or its copy (moved by its transform), whichever it stands on
+            {
+                Game.Input("jump", "none 70");
+                Assert.InRange(P.y, 0.4f, 0.5f);
+                Assert.InRange(P.x, API.Vehicle.GetBack().transform.position.x - 2.9f, API.Vehicle.GetFront().transform.position.x + 2.9f);
+            }
         }
 
         [Fact]

@@ -179,8 +179,7 @@ namespace FarLoneSails.Tests
             UIScreenGameOver screen = API.UIManager.GetDeathScreen();
             Set(screen, "timeGameOverText", 0.2f, "timeGameOverBackground", 0.2f, "timeGameOverAfterBackground", 0.2f);
             var panel = (GameObject)Get(screen, "panel");
-            VehicleModule motor = M(R.Motor);
-            motor.GetHealth().SetValue(80f);
+            M(R.Motor).GetHealth().SetValue(80f);
             API.SaveManager.SaveGame();
             Assert.True(Game.RunUntil(() => API.SaveManager.GetState() == SaveManager.State.Idle, 300));
 
@@ -188,8 +187,9 @@ namespace FarLoneSails.Tests
             {
                 foreach (VehicleModule m in API.Vehicle.GetAllControls()) m.GetHealth().SetValue(0f);
                 Assert.True(Game.RunUntil(() => panel.activeSelf, 200));
-                Assert.True(Game.RunUntil(() => motor.GetHealth().GetValue() == 80f, 300));
+                Assert.True(Game.RunUntil(() => API.Vehicle != null && M(R.Motor).GetHealth().GetValue() == 80f, 300));   // in the game scenes loaded anew
                 Assert.True(Game.RunUntil(() => API.Vehicle.GetHealth().GetValue() > 0f, 120));
+                Assert.Equal(100f, M(R.Cabine).GetHealth().GetValue());   // what the save point doesn't hold starts anew
                 Assert.True(Game.RunUntil(() => !panel.activeSelf, 300));
             }
         }

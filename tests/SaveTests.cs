@@ -72,8 +72,9 @@ namespace FarLoneSails.Tests
             StartReady();
             Vehicle v = API.Vehicle;
             var m = v.modules;
-            VehicleModule[] off = { m.lift, m.hydrant, m.leashBack, m.leashFront, m.ramp, m.frontLight, m.cabin, m.repairStation, m.motorUpgrade };
-            VehicleModule[] hurt = { m.motor, m.sail, m.oven, m.itemCollector };
+            VehicleModule[] Off() => new VehicleModule[] { m.lift, m.hydrant, m.leashBack, m.leashFront, m.ramp, m.frontLight, m.cabin, m.repairStation, m.motorUpgrade };
+            VehicleModule[] Hurt() => new VehicleModule[] { m.motor, m.sail, m.oven, m.itemCollector };
+            VehicleModule[] off = Off(), hurt = Hurt();
             float[] health = { 40f, 55f, 70f, 60f };
             foreach (VehicleModule mod in off) mod.SetActive(false);
             for (int i = 0; i < 4; i++) hurt[i].GetHealth().SetValue(health[i], true);
@@ -98,6 +99,10 @@ namespace FarLoneSails.Tests
 
             SM.LoadFromLogic(save, false);
             WaitLoaded();
+            v = API.Vehicle;   // the game scenes loaded anew
+            m = v.modules;
+            off = Off();
+            hurt = Hurt();
             Assert.Equal(front.x, v.GetFront().transform.position.x, 0);
             Assert.Equal(back.x, v.GetBack().transform.position.x, 0);
             Assert.All(off, mod => Assert.False(mod.IsActive()));
@@ -124,7 +129,7 @@ namespace FarLoneSails.Tests
             ItemSaver again = Saver("ItemInside");
             Assert.True(inside == null && again == SM.GetSavableByInstanceId(oldId));   // destroyed and made anew from its prefab
             Assert.Equal(pIn.x, again.transform.position.x, 1);
-            Assert.Equal(pOut.x, outside.transform.position.x, 1);   // the scene object keeps its identity
+            Assert.Equal(pOut.x, Saver("ItemOutside").transform.position.x, 1);   // the scene object, matched by its save id
         }
 
         [Fact]

@@ -59,6 +59,8 @@ namespace FarLoneSails.Tests
             StartInWorld();
             float Param(string music, string name) => ((Dictionary<string, float>)Get(Get(API.SoundManager, music), "parameters"))[name];
             var ash = (Alvitec.FmodEvent)Get(API.SoundManager, "musicAshestorm");
+            Game.RunUntil(() => API.Vehicle != null && API.Vehicle.IsReady());
+            API.Vehicle.modules.motor.GetEnergy().SetValue(100f); // the fuel of the track's items
             for (int i = 0; i < 3000 && !ash.IsPlaying(); i++) Game.Input("right");  // to the sandstorm's start (x 110)
             Assert.Equal(1f, Param("musicAshestorm", "AshestormBuildUp"));
             Assert.True(((Alvitec.FmodEvent)Get(API.SoundManager, "musicThunderstorm")).IsPlaying());

@@ -277,6 +277,17 @@ namespace Alvitec.FarLoneSails.SaveGame
 
         private IEnumerator ILoad(SaveData data, bool fromStartup)
         {
+            if (!fromStartup)
+            {
+                // a save point holds only part of the game's state: it is applied to freshly loaded game scenes, as at startup
+                API.SceneManager.RestartGame(false);
+                while (API.SceneManager.IsRestarting())
+                {
+                    yield return null;
+                }
+                fromStartup = true;
+            }
+
             while (API.Vehicle == null || API.Character == null || (fromStartup && !API.Vehicle.IsReady()))
             {
                 yield return null;
