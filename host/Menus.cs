@@ -243,7 +243,7 @@ namespace FarLoneSails.Host
 
             shown = new[] { ("intro", introPanel), ("help", uxPanel), ("saving", saving), ("credits", creditsPanel), ("end", endPanel),
                 ("navigation", nav), ("load", load), ("settings", settings), ("controls", controls), ("dev settings", dev),
-                ("new game", newGame), ("quit", quit) };
+                ("new game", newGame), ("quit", quit), ("game over", (GameObject)Get(ui.transform.Find("GameOver").GetComponent<UIScreenGameOver>(), "panel")) };
         }
     }
 }

@@ -159,7 +159,7 @@ namespace FarLoneSails.Host
 
             // The intro starts when the vehicle is found at the start (after loading)
             var logic = Add<LogicControl>(Obj("LogicControl", w));
-            GameObject start = Box("TriggerVehicleStart", w, 0f, 1f, 14f, 2f, GroundLayer, true);
+            GameObject start = Box("TriggerVehicleStart", w, -3f, 1f, 2f, 2f, GroundLayer, true);   // under the back part at the start only, clear of the save point's
             Add<TriggerProxy>(start, "layers", 1 << FloorLayer);
             On(Add<TriggerVehicle>(start, "triggerOnce", true), "onEnterVehicle", logic.StartIntro);
 

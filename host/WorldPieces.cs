@@ -204,6 +204,9 @@ namespace FarLoneSails.Host
             Set(barrel, "fire.explosion.enabled", true);
             PieceLog(Add<ItemExplosiveBarrel>(barrel.gameObject, "achievementProgress.attributeIdentifier", "BARREL_1"), "onBlowUp", "ExplosiveBarrel: blown up");
 
+            // The ground behind the vehicle, where the pieces lie: walking on it sounds as its surface
+            Add<CharacterGroundSurface>(Box("GroundWalkSurface", p, -35.5f, 1f, 57f, 2f, LeverLayer, true), "walkSoundSetting", new CharacterSound.WalkSoundSetting { surface = 1f });
+
             // The track's end (x 250): the vehicle's arrival starts the credits, after them the end screen (host/Menus.cs)
             GameObject end = Box("TriggerVehicleEnd", p, 250f, 1f, 2f, 2f, GroundLayer, true);
             Add<TriggerProxy>(end, "layers", 1 << FloorLayer);

@@ -70,12 +70,18 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
-        public void TheWalkSoundsSurfaceIsSetOnTheCharactersFmodEvent()
+        public void TheGroundBehindTheVehicleSetsTheWalkSoundsSurfaceOnTheCharactersFmodEvent()
         {
             StartInVehicle();
             var walk = (Alvitec.FmodEventParameter)Get(C.GetComponent<CharacterSound>(), "walkSurfaceParameter");
             Assert.Equal("event:/Character", Get(walk.GetSource(), "eventPath"));
-            Assert.Equal(0f, ((System.Collections.Generic.Dictionary<string, float>)Get(walk.GetSource(), "parameters"))["WalkSurfaceParameter"]);
+            float Surface() => ((System.Collections.Generic.Dictionary<string, float>)Get(walk.GetSource(), "parameters"))["WalkSurfaceParameter"];
+            Assert.Equal(0f, Surface());
+            C.Teleport(new Vector3(-12f, 0.1f, 0f));
+            Game.Input("none 10");
+            Assert.Equal(1f, Surface());
+            Walk("right", () => P.x > -6.5f);   // off the ground's surface, at the vehicle's back end
+            Assert.Equal(0f, Surface());
         }
 
         internal static Item NewItem(string name, Vector3 at)

@@ -277,7 +277,7 @@ namespace Alvitec.FarLoneSails.SaveGame
 
         private IEnumerator ILoad(SaveData data, bool fromStartup)
         {
-            if (!fromStartup)
+            if (!fromStartup && !API.SceneManager.IsLastSavePointLoadedFromStartup())
             {
                 // a save point holds only part of the game's state: it is applied to freshly loaded game scenes, as at startup
                 API.SceneManager.RestartGame(false);
@@ -285,7 +285,6 @@ namespace Alvitec.FarLoneSails.SaveGame
                 {
                     yield return null;
                 }
-                fromStartup = true;
             }
 
             while (API.Vehicle == null || API.Character == null || (fromStartup && !API.Vehicle.IsReady()))
