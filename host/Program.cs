@@ -114,6 +114,8 @@ namespace FarLoneSails.Host
             {
                 Weather w = API.WeatherSystem.GetCurrentWeahter();
                 s.AppendFormat(CultureInfo.InvariantCulture, " | weather {0} wind {1:F2}", w != null ? w.name : "-", API.WeatherSystem.GetWindSpeed());
+                WeatherBackgroundEngine bg = UnityEngine.Object.FindObjectOfType<WeatherBackgroundEngine>();
+                if (bg != null && bg.GetBackgroundSprite() != null) s.Append(" background " + bg.GetBackgroundSprite().name);
             }
             if (API.CameraEngine != null)
             {
