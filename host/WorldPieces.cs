@@ -207,8 +207,8 @@ namespace FarLoneSails.Host
             // The ground behind the vehicle, where the pieces lie: walking on it sounds as its surface
             Add<CharacterGroundSurface>(Box("GroundWalkSurface", p, -35.5f, 1f, 57f, 2f, LeverLayer, true), "walkSoundSetting", new CharacterSound.WalkSoundSetting { surface = 1f });
 
-            // The track's end (x 250): the vehicle's arrival starts the credits, after them the end screen (host/Menus.cs)
-            GameObject end = Box("TriggerVehicleEnd", p, 250f, 1f, 2f, 2f, GroundLayer, true);
+            // The track's end (x 175, past the sand): the vehicle's arrival starts the credits, after them the end screen (host/Menus.cs)
+            GameObject end = Box("TriggerVehicleEnd", p, 175f, 1f, 2f, 2f, GroundLayer, true);
             Add<TriggerProxy>(end, "layers", 1 << FloorLayer);
             On(Add<TriggerVehicle>(end, "triggerOnce", true), "onEnterVehicle", world.GetComponentInChildren<LogicControl>().StartCredits);
 

@@ -146,7 +146,7 @@ namespace FarLoneSails.Tests
             Assert.True(ga.sessionRunning);
             API.Vehicle.modules.motor.GetEnergy().SetValue(100f); // the fuel of the track's items
             for (int i = 0; i < 3000 && !Scenes.MenuStatus().Contains("| credits"); i++) Game.Input("right");
-            Assert.InRange(API.Vehicle.GetFront().transform.position.x, 245f, 260f);
+            Assert.InRange(API.Vehicle.GetFront().transform.position.x, 170f, 185f);
             Assert.True(Game.RunUntil(() => Scenes.MenuStatus().Contains("| end"), 1200));
             Assert.False(ga.sessionRunning);
         }
