@@ -47,18 +47,20 @@ namespace FarLoneSails.Host
             winchCord.onReleasedEvent.AddListener(front.StopPullRope);
             On(front, "onWinchPullNotAttached", FmodEventAt(winchCord.transform, "NotAttached", "event:/Vehicle/WinchNotAttached").Play);
 
-            // Item collector: the module rides on the back part; pipe trigger behind it, three slots going up into the vehicle
+            // Item collector: the module rides on the back part; pipe trigger behind it, three slots going up into the vehicle,
+            // the first (where items are taken out) over the sail lever, beside the lift's way up
             Transform c = modules.Find("ItemCollector");
             c.SetParent(bt, false);
             c.localPosition = new Vector3(-3f, 0f, 0f);
-            var slots = new[] { (2.1f, 1f), (1.2f, 1.6f), (0.3f, 1f) }
+            var slots = new[] { (1.7f, 1f), (0.95f, 1.6f), (0.25f, 1f) }
                 .Select((p, i) => Set(new CollectorSlot(), "slot", Obj("Slot" + i, c, p.Item1, p.Item2).transform)).ToArray();
             var collector = Add<VehicleItemCollector>(c.gameObject, "slots", slots, "pipeMovementTime", 0.5f);
             var pipe = bt.Find("CollectorTrigger").GetComponent<BoxCollider>();   // wide enough to drop items in from beside the vehicle
             pipe.center = new Vector3(-0.4f, 0.1f, 0f);
             pipe.size = new Vector3(1.8f, 0.6f, 2f);
             Add<TriggerProxy>(pipe.gameObject, "target", collector, "layers", 1 << ItemLayer);
-            PullCord("CollectorCord", bt, -2.2f, 2.7f, collector.ToogleCollector);
+            // its cord at x -1, away from the back end, where falls from the lift and jumps up from the ground pass under a cord
+            PullCord("CollectorCord", bt, 2f, 2.7f, collector.ToogleCollector);
             FuelItem(w, "ItemByPipe", -8f, 0.3f);                    // a fourth item, for when the three slots are full
             modules.Find("Motor").GetComponent<VehicleMotor>().GetEnergy().AddOnNoEnergyListener(none => { if (!none) collector.OnEnergyFull(); });
 

@@ -204,28 +204,21 @@ namespace FarLoneSails.Tests
         [Fact]
         public void AFourthItemWaitsWhileTheCollectorIsFullAndGoesInWhenASlotEmpties()
         {
-            Game.StartInVehicle();
-            VehicleItemCollector collector = V.modules.itemCollector;
-            var slots = (CollectorSlot[])Get(collector, "slots");
+            Game.Start();                                          // the host's walk-through, as a user plays it
+            Game.Input("none 750", "key:Space 2", "none 900", "right 56", "none 10", "take", "left 75", "none 10", "jump 20", "none 120",
+                "left 70", "right 3", "none 10", "take",           // the front floor's item over the lift and dropped behind the vehicle
+                "left 210", "none 10", "take", "right 200", "none 10", "take", "left 80", "none 10", "take", "right 80", "none 10", "take",
+                "right 20", "none 10", "jump 10", "jump+right 20", "none 30", "right 20", "none 10", "jump 10", "jump+right 20",
+                "right 60", "none 10", "jump 20", "none 100");     // radio and outside item beside it, up, over the sail lever, the cord
+            var slots = (CollectorSlot[])Get(V.modules.itemCollector, "slots");
             int used() => System.Array.FindAll(slots, s => s.IsUsed()).Length;
             Item fourth = GameObject.Find("ItemByPipe").GetComponent<Item>();
-            collector.ToogleCollector();
-            Assert.True(Game.RunUntil(() => Get(collector, "state").Equals(ItemCollectorState.Down), 60));
-            float pipe = V.GetBack().transform.position.x - 3.5f;
-            foreach (string name in new[] { "ItemOutside", "ItemInside", "Radio" })
-            {
-                Item item = Object.FindObjectsOfType<Item>(true).First(it => it.name == name);
-                item.gameObject.SetActive(true);
-                Place(item, pipe, 0.5f);
-                int n = used() + 1;
-                Assert.True(Game.RunUntil(() => used() == n, 300));
-            }
-            Place(fourth, pipe, 0.5f);
-            Game.Input("none 60");
-            Assert.False(fourth.IsUsed());                         // full: it waits in the queue
-            while (API.Character.transform.position.x > -3.5f) Game.Input("left");
-            Game.Input("none 10", "take");                         // the character takes the item out of the first slot
-            Assert.NotNull(API.Character.GetHoldingItem());
+            Assert.Equal(3, used());
+            Game.Input("left 60", "none 10", "jump 10", "jump+left 20", "left 50", "none 10", "take", "right 5", "none 10", "take", "none 60");
+            Assert.False(fourth.IsUsed());                         // dropped into the pipe while full: it waits in the queue
+            Assert.Contains(fourth, (System.Collections.Generic.List<Item>)Get(V.modules.itemCollector, "itemQueue"));
+            Game.Input("right 20", "none 10", "jump 10", "jump+right 20", "right 20", "none 10", "jump 10", "jump+right 20", "none 10", "take");
+            Assert.NotNull(API.Character.GetHoldingItem());        // out of the first slot, from the lift
             Assert.True(Game.RunUntil(() => fourth.IsUsed() && used() == 3, 300));
         }
     }
