@@ -159,9 +159,12 @@ namespace FarLoneSails.Host
 
             // The intro starts when the vehicle is found at the start (after loading)
             var logic = Add<LogicControl>(Obj("LogicControl", w));
-            GameObject start = Box("TriggerVehicleStart", w, -3f, 1f, 2f, 2f, GroundLayer, true);   // under the back part at the start only, clear of the save point's
+            GameObject start = Box("TriggerVehicleStart", w, 0f, 1f, 14f, 2f, GroundLayer, true);
             Add<TriggerProxy>(start, "layers", 1 << FloorLayer);
-            On(Add<TriggerVehicle>(start, "triggerOnce", true), "onEnterVehicle", logic.StartIntro);
+            On(Add<TriggerVehicle>(start, "triggerOnce", true), "onEnterVehicle", () =>
+            {
+                if (API.SaveManager.GetState() != Alvitec.FarLoneSails.SaveGame.SaveManager.State.Loading) logic.StartIntro();   // not when a save point is loaded into the world
+            });
 
             Character(w, back);
             FuelItem(ft, "ItemInside", 0.35f - 3f, 0.45f);

@@ -172,13 +172,19 @@ namespace FarLoneSails.Tests
             Assert.Equal(0f, Energy.GetValue());
         }
 
-        [Fact]
-        public void EmptyHealthEndsTheGameAndReloadsTheLatestSaveEachTime()
+        /// <summary>Starts in the vehicle with the death screen's fades shortened; its panel.</summary>
+        static GameObject StartWithAQuickDeathScreen()
         {
             Game.StartInVehicle();
             UIScreenGameOver screen = API.UIManager.GetDeathScreen();
             Set(screen, "timeGameOverText", 0.2f, "timeGameOverBackground", 0.2f, "timeGameOverAfterBackground", 0.2f);
-            var panel = (GameObject)Get(screen, "panel");
+            return (GameObject)Get(screen, "panel");
+        }
+
+        [Fact]
+        public void EmptyHealthEndsTheGameAndReloadsTheLatestSaveEachTime()
+        {
+            var panel = StartWithAQuickDeathScreen();
             M(R.Motor).GetHealth().SetValue(80f);
             API.SaveManager.SaveGame();
             Assert.True(Game.RunUntil(() => API.SaveManager.GetState() == SaveManager.State.Idle, 300));
@@ -197,10 +203,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void AVehicleLeftBurningBurnsDownAndWithoutASavePointTheGameStartsOver()
         {
-            Game.StartInVehicle();
-            UIScreenGameOver screen = API.UIManager.GetDeathScreen();
-            Set(screen, "timeGameOverText", 0.2f, "timeGameOverBackground", 0.2f, "timeGameOverAfterBackground", 0.2f);
-            var panel = (GameObject)Get(screen, "panel");
+            var panel = StartWithAQuickDeathScreen();
             Vehicle burnt = API.Vehicle;
             foreach (VehicleModule m in burnt.GetAllControls()) Set(m.GetFire(), "growSpeed", 30f, "damageFire", 30f, "damageFireBig", 30f);
             M(R.Motor).GetFire().SetFire(); // spreads to the modules beside it, front and back
