@@ -2,6 +2,7 @@
 using Alvitec;
 using Alvitec.AnimationSystem;
 using Alvitec.FarLoneSails;
+using Alvitec.FarLoneSails.SaveGame;
 using Alvitec.RopeSystem;
 using Alvitec.SideScrollerCharacterController;
 using Alvitec.Toolset;
@@ -163,7 +164,7 @@ namespace FarLoneSails.Host
             Add<TriggerProxy>(start, "layers", 1 << FloorLayer);
             On(Add<TriggerVehicle>(start, "triggerOnce", true), "onEnterVehicle", () =>
             {
-                if (API.SaveManager.GetState() != Alvitec.FarLoneSails.SaveGame.SaveManager.State.Loading) logic.StartIntro();   // not when a save point is loaded into the world
+                if (API.SaveManager.GetState() != SaveManager.State.Loading) logic.StartIntro();   // not when a save point is loaded into the world
             });
 
             Character(w, back);

@@ -2,7 +2,6 @@
 using Alvitec.FarLoneSails;
 using Alvitec.RopeSystem;
 using UnityEngine;
-using System.Linq;
 using Xunit;
 using Object = UnityEngine.Object;
 using static FarLoneSails.Host.SceneKit;
@@ -151,6 +150,7 @@ namespace FarLoneSails.Tests
             ramp.PlayerExit();
             Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Closed), 120));
         }
+
         [Fact]
         public void TheWinchCordWindsTheFrontRopeInOnTheWinchAndSaysSoWithoutOne()
         {
