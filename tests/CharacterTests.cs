@@ -70,6 +70,17 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void StandingStillOnTheDrivingVehiclesFrontFloorRidesAlong() // issue 31
+        {
+            Game.Start();
+            Game.Input("none 750", "key:Space 2", "none 900", "right 56", "none 10", "take", "none 10", "right 390");
+            float offset = P.x - API.Vehicle.GetFront().transform.position.x;
+            Game.Input("none 120");
+            Assert.InRange(P.x - API.Vehicle.GetFront().transform.position.x, offset - 0.5f, offset + 0.5f);
+            Assert.InRange(P.y, 0.4f, 0.5f);
+        }
+
+        [Fact]
         public void TheGroundBehindTheVehicleSetsTheWalkSoundsSurfaceOnTheCharactersFmodEvent()
         {
             StartInVehicle();

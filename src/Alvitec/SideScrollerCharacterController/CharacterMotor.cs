@@ -326,13 +326,20 @@ namespace Alvitec.SideScrollerCharacterController
         private void FollowParentAndMeasure(float dt)
         {
             var carry = Vector3.zero;
+            var body = MovingBody(transform.parent);
             if (transform.parent != null && transform.parent == lastParent)
             {
                 carry = transform.parent.TransformPoint(lastLocalPosition) - lastPosition;
-                if (IsMovedByPhysics(transform.parent))
+                if (body != null)
                 {
                     transform.position += carry;
                 }
+            }
+            else if (body != null)
+            {
+                // Set onto a new parent after the last step: that body's step since then is its velocity's
+                carry = body.GetPointVelocity(lastPosition) * dt;
+                transform.position += carry;
             }
 
             var delta = transform.position - lastPosition - carry;
@@ -340,17 +347,17 @@ namespace Alvitec.SideScrollerCharacterController
             physicalWalkSpeed = delta.x / dt;
         }
 
-        private static bool IsMovedByPhysics(Transform t)
+        private static Rigidbody MovingBody(Transform t)
         {
             for (; t != null; t = t.parent)
             {
                 var body = t.GetComponent<Rigidbody>();
                 if (body != null && !body.isKinematic)
                 {
-                    return true;
+                    return body;
                 }
             }
-            return false;
+            return null;
         }
 
         private void StoreLastPosition()
