@@ -122,7 +122,7 @@ namespace FarLoneSails.Host
                 toggle.ToggleEaseIn();
                 zoom.Activate();
                 help.ShowHelpZoomIn(true);
-            });
+            }, () => help.ShowHelpZoomIn(false));
 
             // Wheel station (x -40..-36): active while the character is at it; the attacher lever (x -37) moves the attachers
             // up/down, the wheel lever (x -39) detaches/attaches the wheels; each animation's end makes the station usable again
@@ -193,10 +193,10 @@ namespace FarLoneSails.Host
 
             // Help: interact at the first item on the character's way (the barrel), jump once an item lies on the oven's lift
             // under its cord
-            PieceArea("InteractHelp", back, 2f, 1f, () => help.ShowHelpInteract(true));
+            PieceArea("InteractHelp", back, 2f, 1f, () => help.ShowHelpInteract(true), () => help.ShowHelpInteract(false));
             GameObject cordHelp = Box("CordHelp", front.Find("OvenLift"), 0f, 0.3f, 0.6f, 0.5f, FloorLayer, true);
             Add<TriggerProxy>(cordHelp, "layers", 1 << ItemLayer);
-            OnVehicle(cordHelp, () => help.ShowHelpJump(true));
+            OnVehicle(cordHelp, () => help.ShowHelpJump(true), () => help.ShowHelpJump(false));
 
             // An explosive barrel on the back floor (x -1, taken from past the hose looking back): burnt in the oven it explodes
             // and sets its "Fire in the hole" stat

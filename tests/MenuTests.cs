@@ -152,18 +152,22 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
-        public void TheHelpShowsInteractAtTheFirstItemJumpAtTheOvenCordAndZoomAtTheRadioStation()
+        public void TheHelpShowsInteractAtTheFirstItemJumpAtTheOvenCordAndZoomAtTheRadioStationEachFadingWhenItsAreaIsLeft()
         {
             CharacterTests.StartInVehicle();
             CharacterTests.Walk("right", () => Scenes.MenuStatus().Contains("| help interact"));
             Assert.True(API.Character.transform.position.x < -0.5f);
             CharacterTests.Walk("right", () => API.Character.transform.position.x > 0.2f);
+            Assert.True(Game.RunUntil(() => !Scenes.MenuStatus().Contains("| help"), 120)); // passed without a take
             Game.Input("take", "none 10", "take");              // the fuel onto the oven's lift
             Assert.True(Game.RunUntil(() => Scenes.MenuStatus().Contains("| help jump"), 120));
-            Game.Input("jump", "none 60");
+            Game.Input("take");                                 // taken off again without a jump
+            Assert.True(Game.RunUntil(() => !Scenes.MenuStatus().Contains("| help"), 120));
             API.Character.Teleport(new Vector3(-32f, 0.1f, 0f));
             CharacterTests.Walk("left", () => Scenes.MenuStatus().Contains("| help zoomIn"));
             Assert.InRange(API.Character.transform.position.x, -34.5f, -33f);
+            CharacterTests.Walk("left", () => !Scenes.MenuStatus().Contains("| help"));
+            Assert.DoesNotContain("| help", Scenes.MenuStatus());
         }
     }
 }
