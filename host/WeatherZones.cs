@@ -34,7 +34,7 @@ namespace FarLoneSails.Host
             WeatherZone(root, "WeatherStart", back - 6f, vehicleMask, 4f, 0f, 1.2f, WeatherDayBrightness.Day, new Color(0.8f, 0.85f, 1f), 0.002f);
             Weather storm = WeatherZone(root, "WeatherStorm", front + 20f, vehicleMask, -3f, 0.5f, 0.4f, WeatherDayBrightness.Night, new Color(0.3f, 0.3f, 0.4f), 0.01f);
 
-            GameObject strike = WeatherBox(storm.transform, "Lightning", 30f, 2f, vehicleMask); // past the 3 s transition: a flash in it swaps the fading slots
+            GameObject strike = WeatherBox(storm.transform, "Lightning", 45f, 2f, vehicleMask); // past the 3 s transition even at the top speed (50 km/h): a flash in it swaps the fading slots
             GameObject bolt = Obj("Bolt", strike.transform, 0, 40);
             Add<LineRenderer>(bolt);
             Add<WeatherLightningEffect>(bolt, "target", vehicle.GetFront().gameObject);

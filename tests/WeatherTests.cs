@@ -44,11 +44,17 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
-        public void AfterTheStormLoadsTheBackgroundShowsTheStormsSprite()
+        public void AfterTheStormAndItsLightningTheBackgroundShowsTheStormsSprite()
         {
             var (_, storm) = StartInWorld();
-            for (int i = 0; i < 1500 && storm.state != WeatherState.Loaded; i++) Game.Input("right");
-            Run(600); // past the 3 s transition and the lightning's flash
+            Game.RunUntil(() => API.Vehicle != null && API.Vehicle.IsReady());
+            API.Vehicle.modules.motorUpgrade.SetActive(true); // the wheel station's new wheels: the fastest way into the storm
+            var lightning = GameObject.Find("Lightning").GetComponent<WeatherLightning>();
+            int hits = 0;
+            lightning.onLightningHit.AddListener(() => hits++);
+            for (int i = 0; i < 1500 && hits == 0; i++) Game.Input("right");
+            Run(60); // past the flash
+            Assert.Equal(1, hits);
             Assert.Same(storm.GetComponentInChildren<WeatherPropertyBackground>().sprite,
                 Object.FindObjectOfType<WeatherBackgroundEngine>().GetBackgroundSprite());
         }
