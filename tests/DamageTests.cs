@@ -208,8 +208,10 @@ namespace FarLoneSails.Tests
             foreach (VehicleModule m in burnt.GetAllControls()) Set(m.GetFire(), "growSpeed", 30f, "damageFire", 30f, "damageFireBig", 30f);
             M(R.Motor).GetFire().SetFire(); // spreads to the modules beside it, front and back
             Assert.True(Game.RunUntil(() => panel.activeSelf, 3000));
+            Assert.Contains("game over", FarLoneSails.Host.Scenes.MenuStatus());
             Assert.True(Game.RunUntil(() => !ReferenceEquals(API.Vehicle, burnt) && API.Vehicle != null && API.Vehicle.IsReady(), 3000));
             Assert.Equal(100f, M(R.Ramp).GetHealth().GetValue());
+            Assert.True(Game.RunUntil(() => !panel.activeSelf, 300));   // the death screen is gone from the new game
         }
     }
 }

@@ -270,6 +270,7 @@ namespace Alvitec.FarLoneSails.SaveGame
             {
                 Debug.Log("SaveManager: no save point, restarting the game");
                 API.SceneManager.RestartGame(false);
+                FireEvent(EventType.AfterLoading);   // the death screen fades out over the new game
                 return;
             }
             LoadFromLogic(GetSavePointByIndex(latest), false);
