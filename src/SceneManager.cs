@@ -247,10 +247,7 @@ namespace Alvitec.FarLoneSails
                 }
             }
 
-            // Let the new objects run Awake and Start (they register their save listeners there)
-            yield return null;
-            yield return null;
-
+            // At once (the objects have run Awake and Start): the world's first physics step, its start trigger, finds the load running
             if (API.SaveManager == null)
             {
                 yield break;
