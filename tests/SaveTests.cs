@@ -147,6 +147,8 @@ namespace FarLoneSails.Tests
 
             Game.Start(path);   // the program starts again: the game continues from the newest save point, paused
             Assert.True(Game.RunUntil(() => API.Vehicle != null && Mathf.Abs(FrontX - newest) < 0.5f && API.UIManager.GetPauseScreen().IsPaused()));
+            Game.Input("pause", "none 90");   // resumed: no intro over the continued game
+            Assert.False(((GameObject)SceneKit.Get(API.UIManager.GetScreenIntro(), "panel")).activeSelf);
             SM.DeleteAllSavePoints();
             Assert.True(Files == 0 && SM.GetLatestSavePointIndex() == -1);
         }
@@ -173,7 +175,7 @@ namespace FarLoneSails.Tests
             string path = Application.persistentDataPath;
             Save();
             string file = Directory.GetFiles(SM.GetDataPath()).Single();
-            File.WriteAllBytes(file, File.ReadAllBytes(file).Take(40).ToArray());   // the file identifier stays intact
+            File.WriteAllBytes(file, File.ReadAllBytes(file).Take(300).ToArray());   // the file identifier and the date stay intact
 
             Game.Start(path);
             Assert.True(Game.RunUntil(() => API.Vehicle != null && API.Vehicle.IsReady()));

@@ -157,6 +157,7 @@ namespace Alvitec.FarLoneSails.SaveGame
             try
             {
                 new DateTime(data.Date);
+                DataSaver.FBVec3(data.GetCharacter(new CharacterData()).GetPos(new Vec3()));   // written first, so it ends the file: gone when the file is cut short
             }
             catch (ArgumentOutOfRangeException)
             {
