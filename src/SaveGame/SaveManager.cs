@@ -129,7 +129,7 @@ namespace Alvitec.FarLoneSails.SaveGame
             savePoints.Sort((a, b) => b.Date.CompareTo(a.Date));
         }
 
-        /// <summary>The save point in the file, null when the file is no save point or its date can't be read.</summary>
+        /// <summary>The save point in the file, null when the file is no save point or its date or character can't be read (cut short).</summary>
         private static SaveData ReadSavePoint(string file)
         {
             byte[] bytes;
