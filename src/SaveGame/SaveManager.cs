@@ -129,7 +129,7 @@ namespace Alvitec.FarLoneSails.SaveGame
             savePoints.Sort((a, b) => b.Date.CompareTo(a.Date));
         }
 
-        /// <summary>The save point in the file, null when the file is no save point or its date can't be read.</summary>
+        /// <summary>The save point in the file, null when the file is no save point or its date or character can't be read (cut short).</summary>
         private static SaveData ReadSavePoint(string file)
         {
             byte[] bytes;
@@ -157,6 +157,7 @@ namespace Alvitec.FarLoneSails.SaveGame
             try
             {
                 new DateTime(data.Date);
+                DataSaver.FBVec3(data.GetCharacter(new CharacterData()).GetPos(new Vec3()));   // written first, so it ends the file: gone when the file is cut short
             }
             catch (ArgumentOutOfRangeException)
             {
@@ -270,6 +271,7 @@ namespace Alvitec.FarLoneSails.SaveGame
             {
                 Debug.Log("SaveManager: no save point, restarting the game");
                 API.SceneManager.RestartGame(false);
+                FireEvent(EventType.AfterLoading);   // the death screen fades out over the new game
                 return;
             }
             LoadFromLogic(GetSavePointByIndex(latest), false);
