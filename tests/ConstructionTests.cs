@@ -199,6 +199,9 @@ namespace FarLoneSails.Tests
             Assert.True(freed);
             Assert.Equal(VehicleRampState.Moving, Get(V.modules.ramp, "state"));
             Assert.True(Game.RunUntil(() => !Ghost(), 200));       // out from under it, a character again
+            float x = API.Character.transform.position.x;
+            Game.Input("none 180");                                // the ladder lets it go: it stands while the vehicle drives on
+            Assert.Equal(x, API.Character.transform.position.x, 1);
         }
 
         [Fact]

@@ -34,10 +34,12 @@ namespace Alvitec.Toolset
         [SerializeField] private LayerMask layers = ~0;
 
         private readonly Dictionary<Rigidbody, List<Collider>> rigidbodies = new Dictionary<Rigidbody, List<Collider>>();
+        private readonly HashSet<Collider> handedOn = new HashSet<Collider>();
 
         private void FixedUpdate()
         {
             // Unity sends no exit for a collider disabled inside: forget it, so its next enter is handed on
+            handedOn.RemoveWhere(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
             foreach (var inside in rigidbodies.Values)
             {
                 inside.RemoveAll(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
@@ -51,6 +53,7 @@ namespace Alvitec.Toolset
                 return;
             }
 
+            handedOn.Add(other);
             var colliderTarget = GetTarget<ITriggerProxyTarget>();
             if (colliderTarget != null)
             {
@@ -85,7 +88,8 @@ namespace Alvitec.Toolset
 
         private void OnTriggerExit(Collider other)
         {
-            if (!LayerTool.IsInLayer(layers, other.gameObject.layer))
+            // a collider handed on at its enter is handed on at its exit, whatever its layer is by then
+            if (!handedOn.Remove(other))
             {
                 return;
             }
