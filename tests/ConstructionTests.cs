@@ -205,6 +205,26 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void WithTheNewWheelsOnTheVehicleStandsStillAndTheRampStaysAnchored()
+        {
+            Game.Start();                                          // issue 36's tour: oven, radio, wheel station, back, off the back end
+            Game.Input((
+                "none 750;key:Space 2;none 900;right 30;right 12;right 20;jump;none 30;left 15;none 150;right 2;none 5;take;" +
+                "none 10;right 8;none 5;take;none 60;jump;none 200;left 60;none 10;left+jump 40;left 20;left 20;left 20;" +
+                "left 100;left 50;none 10;take;none 10;left 40;none 5;take;none 10;left 60;left 60;left 60;left 60;none 30;" +
+                "left 60;left 40;none 30;left 40;none 60;zoomin 10;none 30;left 60;none 40;left 22;none 40;right 10;none 60;" +
+                "right 40;none 60;left 40;none 60;right 40;none 60;left 40;none 60;right 200;right 200;right 200;right 120;" +
+                "none 10;left 10;none 10;jump+right 10;right 20;none 10;jump+right 12;right 40;right 40;right 16;none 5;take;" +
+                "none 30;left 50;none 10;left+jump 40;left 20;left 20;left 20;none 10;left 10;none 10").Split(';'));
+            for (int i = 0; i < 200; i++)
+            {
+                Game.Input("none");
+                Assert.True(Mathf.Abs(V.modules.motor.GetSpeed()) < 0.2f);
+                Assert.Equal(VehicleRampState.Anchor, Get(V.modules.ramp, "state"));
+            }
+        }
+
+        [Fact]
         public void AFourthItemWaitsWhileTheCollectorIsFullAndGoesInWhenASlotEmpties()
         {
             Game.Start();                                          // the host's walk-through, as a user plays it
