@@ -82,6 +82,10 @@ namespace FarLoneSails.Host
             var hinge = bt.Find("RampCase").gameObject.AddComponent<SpringJoint>();
             hinge.connectedBody = bt.GetComponent<Rigidbody>();
             hinge.spring = 20000f; hinge.damper = 2000f; hinge.maxDistance = 0.05f;
+            // the case sags on the spring while anchored; as on a hinge it is back at its pivot when it moves (kinematic, carried by the back)
+            Vector3 pivot = hinge.transform.localPosition;
+            On(ramp, "onRampOpen", () => hinge.transform.localPosition = pivot);
+            On(ramp, "onRampClose", () => hinge.transform.localPosition = pivot);
             GameObject near = Box("RampNear", bt, -2.7f, 1.2f, 1.4f, 2f, LeverLayer, true);
             var sw = Add<ButtonSwitch>(near, "actors", character, "checkColliders", false, "checkTriggers", true);
             On(sw, "enterEvents", ramp.PlayerEnter);

@@ -225,6 +225,22 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void TheRampClosedAfterHangingAnchoredDoesNotBrakeTheVehicle()
+        {
+            Game.StartInVehicle();
+            float X() => API.Character.transform.position.x;
+            while (X() > -3.4f) Game.Input("left");                // onto the lift, up over the sail lever, down at the back end
+            Game.Input("none 10", "jump 20");
+            Assert.True(Game.RunUntil(() => V.modules.lift.state == VehicleLiftState.Up, 300));
+            while (X() > -5.5f) Game.Input("left");
+            Game.Input("none 60", "left 40", "none 20");            // the ramp hangs anchored; off the back over it
+            Assert.Equal(VehicleRampState.Anchor, Get(V.modules.ramp, "state"));
+            Game.Input("right 30", "none 10", "left 10", "none 10", "jump+right 10", "right 20", "none 10", "jump+right 12", "right 640");
+            Assert.Equal(VehicleRampState.Closed, Get(V.modules.ramp, "state"));
+            Assert.True(V.modules.motor.GetSpeed() > 30f);         // back at the engine lever the vehicle drives as fast as ever
+        }
+
+        [Fact]
         public void AFourthItemWaitsWhileTheCollectorIsFullAndGoesInWhenASlotEmpties()
         {
             Game.Start();                                          // the host's walk-through, as a user plays it
