@@ -79,7 +79,8 @@ namespace FarLoneSails.Host
             var fakeRope = Add<Rope>(Obj("FakeRope", fake.transform, 0f, 0.5f));
             AutoFill(fakeRope.gameObject);
             Collider fakeArea = Hitbox("RepairArea", fake.transform, new Vector3(1f, 1f, 2f), RepairLayer, true);
-            var fakeStation = Add<VehicleRepairStationFake>(fake, "actors", 1 << CharacterLayer, "rope", fakeRope, "repairCollider", fakeArea);
+            // its actors take in the ghost body too, so a character that turned ghost inside is let go when it leaves
+            var fakeStation = Add<VehicleRepairStationFake>(fake, "actors", (1 << CharacterLayer) | (1 << GhostLayer), "rope", fakeRope, "repairCollider", fakeArea);
             HoldArea(fakeArea, fakeRope, fakeStation);
             AutoFill(fake);
 

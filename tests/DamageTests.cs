@@ -172,6 +172,19 @@ namespace FarLoneSails.Tests
             Assert.Equal(0f, Energy.GetValue());
         }
 
+        [Fact]
+        public void AGhostLeavingTheFakeStationIsLetGoAndATakeOutsidePlantsNoRope()
+        {
+            Game.StartInVehicle();
+            Walk("left+jump", () => X < -7.6f);  // off the back, into the fake station's area (x -9..-7)
+            API.Character.OnStuck();            // the ramp's stuck check turns it ghost there
+            Walk("right", () => X > -6.4f);
+            API.Character.EnableGhostMode(false);
+            Game.Input("take");
+            var rope = (Alvitec.RopeSystem.Rope)Get(GameObject.Find("RepairStationFake").GetComponent<VehicleRepairStationFake>(), "rope");
+            Assert.False(rope.IsPlanted());
+        }
+
         /// <summary>Starts in the vehicle with the death screen's fades shortened; its panel.</summary>
         static GameObject StartWithAQuickDeathScreen()
         {
