@@ -199,6 +199,45 @@ namespace FarLoneSails.Tests
             Assert.True(freed);
             Assert.Equal(VehicleRampState.Moving, Get(V.modules.ramp, "state"));
             Assert.True(Game.RunUntil(() => !Ghost(), 200));       // out from under it, a character again
+            float x = API.Character.transform.position.x;
+            Game.Input("none 180");                                // the ladder lets it go: it stands while the vehicle drives on
+            Assert.Equal(x, API.Character.transform.position.x, 1);
+        }
+
+        [Fact]
+        public void WithTheNewWheelsOnTheVehicleStandsStillAndTheRampStaysAnchored()
+        {
+            Game.Start();                                          // issue 36's tour: oven, radio, wheel station, back, off the back end
+            Game.Input((
+                "none 750;key:Space 2;none 900;right 30;right 12;right 20;jump;none 30;left 15;none 150;right 2;none 5;take;" +
+                "none 10;right 8;none 5;take;none 60;jump;none 200;left 60;none 10;left+jump 40;left 20;left 20;left 20;" +
+                "left 100;left 50;none 10;take;none 10;left 40;none 5;take;none 10;left 60;left 60;left 60;left 60;none 30;" +
+                "left 60;left 40;none 30;left 40;none 60;zoomin 10;none 30;left 60;none 40;left 22;none 40;right 10;none 60;" +
+                "right 40;none 60;left 40;none 60;right 40;none 60;left 40;none 60;right 200;right 200;right 200;right 120;" +
+                "none 10;left 10;none 10;jump+right 10;right 20;none 10;jump+right 12;right 40;right 40;right 16;none 5;take;" +
+                "none 30;left 50;none 10;left+jump 40;left 20;left 20;left 20;none 10;left 10;none 10").Split(';'));
+            for (int i = 0; i < 200; i++)
+            {
+                Game.Input("none");
+                Assert.True(Mathf.Abs(V.modules.motor.GetSpeed()) < 0.2f);
+                Assert.Equal(VehicleRampState.Anchor, Get(V.modules.ramp, "state"));
+            }
+        }
+
+        [Fact]
+        public void TheRampClosedAfterHangingAnchoredDoesNotBrakeTheVehicle()
+        {
+            Game.StartInVehicle();
+            float X() => API.Character.transform.position.x;
+            while (X() > -3.4f) Game.Input("left");                // onto the lift, up over the sail lever, down at the back end
+            Game.Input("none 10", "jump 20");
+            Assert.True(Game.RunUntil(() => V.modules.lift.state == VehicleLiftState.Up, 300));
+            while (X() > -5.5f) Game.Input("left");
+            Game.Input("none 60", "left 40", "none 20");            // the ramp hangs anchored; off the back over it
+            Assert.Equal(VehicleRampState.Anchor, Get(V.modules.ramp, "state"));
+            Game.Input("right 30", "none 10", "left 10", "none 10", "jump+right 10", "right 20", "none 10", "jump+right 12", "right 640");
+            Assert.Equal(VehicleRampState.Closed, Get(V.modules.ramp, "state"));
+            Assert.True(V.modules.motor.GetSpeed() > 30f);         // back at the engine lever the vehicle drives as fast as ever
         }
 
         [Fact]
