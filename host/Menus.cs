@@ -241,8 +241,9 @@ namespace FarLoneSails.Host
             GameObject endPanel = (GameObject)Get(end, "panel");
             Add<MenuWorldStart>(help.gameObject, "hideOnLoad", new[] { creditsPanel, endPanel });
 
-            GameObject overPanel = Panel("panel", ui.transform.Find("GameOver"));
-            Set(ui.transform.Find("GameOver").GetComponent<UIScreenGameOver>(), "panel", overPanel);
+            Transform over = ui.transform.Find("GameOver");
+            GameObject overPanel = Panel("panel", over);
+            Set(over.GetComponent<UIScreenGameOver>(), "panel", overPanel);
             shown = new[] { ("intro", introPanel), ("help", uxPanel), ("saving", saving), ("credits", creditsPanel), ("end", endPanel),
                 ("navigation", nav), ("load", load), ("settings", settings), ("controls", controls), ("dev settings", dev),
                 ("new game", newGame), ("quit", quit), ("game over", overPanel) };

@@ -247,7 +247,7 @@ namespace Alvitec.FarLoneSails
                 }
             }
 
-            // At once (the objects have run Awake and Start): the world's first physics step, its start trigger, finds the load running
+            // At once (the new objects have run Awake and Start), so the world's start trigger, on the first physics step, finds the load running
             if (API.SaveManager == null)
             {
                 yield break;

@@ -126,7 +126,7 @@ namespace UnityEngine
             Vector3 pb = connectedBody != null ? connectedBody.transform.TransformPoint(m_ConnectedAnchor) : m_ConnectedAnchor;
             Vector3 d = pb - pa;
             float dist = d.magnitude;
-            // as in PhysX, active beyond the tolerance past maxDistance and pulling by the length past that, so it takes hold without a kick
+            // slack up to maxDistance and half the tolerance; past it the spring pulls by the length beyond, so it takes hold without a kick
             float excess = Math.Max(0f, dist - sj.maxDistance - SpringJoint.Tolerance * 0.5f);
             Vector3 dir = dist > 1e-6f ? d / dist : Vector3.zero;
             Vector3 vb = connectedBody != null ? connectedBody.GetPointVelocity(pb) : Vector3.zero;

@@ -337,7 +337,7 @@ namespace Alvitec.SideScrollerCharacterController
             }
             else if (body != null)
             {
-                // Set onto a new parent after the last step: that body's step since then is its velocity's
+                // Set onto a new parent after the last step: carried by that body's velocity for this step
                 carry = body.GetPointVelocity(lastPosition) * dt;
                 transform.position += carry;
             }
