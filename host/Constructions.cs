@@ -86,8 +86,9 @@ namespace FarLoneSails.Host
             Vector3 pivot = hinge.transform.localPosition;
             On(ramp, "onRampOpen", () => hinge.transform.localPosition = pivot);
             On(ramp, "onRampClose", () => hinge.transform.localPosition = pivot);
+            // its actors take in the ghost body too, so the character turning ghost inside is let go (the ghost body never enters it)
             GameObject near = Box("RampNear", bt, -2.7f, 1.2f, 1.4f, 2f, LeverLayer, true);
-            var sw = Add<ButtonSwitch>(near, "actors", character, "checkColliders", false, "checkTriggers", true);
+            var sw = Add<ButtonSwitch>(near, "actors", character | (1 << GhostLayer), "checkColliders", false, "checkTriggers", true);
             On(sw, "enterEvents", ramp.PlayerEnter);
             On(sw, "exitEvents", ramp.PlayerExit);
             // its stuck trigger is the 2 m ramp itself (up when closed, at 110 degrees down to the ground when open), on the ground layer the

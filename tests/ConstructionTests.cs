@@ -194,14 +194,14 @@ namespace FarLoneSails.Tests
             Assert.True(Game.RunUntil(() => V.modules.lift.state == VehicleLiftState.Up, 300));
             while (X() > -2.6f) Game.Input("left");
             Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Open), 200));
-            bool freed = false;
-            for (int i = 0; i < 200 && !freed; i++) { Game.Input("left"); freed = Ghost(); }   // off the back, under the ramp
-            Assert.True(freed);
-            Assert.Equal(VehicleRampState.Moving, Get(V.modules.ramp, "state"));
+            while (X() > -3.3f) Game.Input("left");                // off the back, under the ramp, still at the back end
+            Assert.True(Game.RunUntil(Ghost, 200));                // the stuck check turns it ghost there: it has left the back end
+            Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Moving), 60));   // the ramp closes
             Assert.True(Game.RunUntil(() => !Ghost(), 200));       // out from under it, a character again
             float x = API.Character.transform.position.x;
             Game.Input("none 180");                                // the ladder lets it go: it stands while the vehicle drives on
             Assert.Equal(x, API.Character.transform.position.x, 1);
+            Assert.Equal(VehicleRampState.Closed, Get(V.modules.ramp, "state"));   // nobody at the back end
         }
 
         [Fact]
