@@ -194,9 +194,9 @@ namespace FarLoneSails.Tests
             Assert.True(Game.RunUntil(() => V.modules.lift.state == VehicleLiftState.Up, 300));
             while (X() > -2.6f) Game.Input("left");
             Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Open), 200));
-            while (X() > -3.3f) Game.Input("left");                // off the back, under the ramp, still at the back end
-            Assert.True(Game.RunUntil(Ghost, 200));                // the stuck check turns it ghost there: it has left the back end
-            Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Moving), 60));   // the ramp closes
+            while (X() > -3.3f) Game.Input("left");                // off the back, under the ramp, still in its near area
+            Assert.True(Game.RunUntil(Ghost, 200));                // the stuck check turns it ghost there
+            Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Moving), 60));   // the ramp lets it go and closes
             Assert.True(Game.RunUntil(() => !Ghost(), 200));       // out from under it, a character again
             float x = API.Character.transform.position.x;
             Game.Input("none 180");                                // the ladder lets it go: it stands while the vehicle drives on
