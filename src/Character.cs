@@ -845,10 +845,10 @@ namespace Alvitec.FarLoneSails
             rigidbody.isKinematic = state;
         }
 
-        public void Teleport(Vector3 position, Quaternion rotation = default(Quaternion))
+        public void Teleport(Vector3 position, Quaternion? rotation = null)
         {
             transform.position = position;
-            transform.rotation = rotation;
+            transform.rotation = rotation ?? Quaternion.identity;
         }
 
         /// <summary> Add a object to character on take event. </summary>

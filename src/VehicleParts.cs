@@ -249,9 +249,9 @@ namespace Alvitec.FarLoneSails
 			}
 		}
 
-		public void Teleport(Vector3 position, Quaternion rotation = default(Quaternion))
+		public void Teleport(Vector3 position, Quaternion? rotation = null)
 		{
-			transform.SetPositionAndRotation(position, rotation);
+			transform.SetPositionAndRotation(position, rotation ?? Quaternion.identity);
 		}
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)

@@ -108,7 +108,6 @@ namespace Alvitec.FarLoneSails
                     break;
                 case VehicleRampState.Anchor:
                     Anchor(true);
-                    onRampOpen.Invoke();
                     break;
             }
         }
@@ -187,6 +186,7 @@ namespace Alvitec.FarLoneSails
                 yield return null;
             }
 
+            rampCase.rotation = Quaternion.Euler(_targetRot);
             this.state = state;
         }
 
@@ -291,6 +291,14 @@ namespace Alvitec.FarLoneSails
         public override void OnActivate()
         {
             StartCoroutine(CheckMovement());
+            if (state == VehicleRampState.Moving)
+            {
+                movement = StartCoroutine(Move(_targetRot.z == closedAngle ? VehicleRampState.Closed : VehicleRampState.Open, _targetRot.z));
+            }
+            if (checkStuckRoutine != null)
+            {
+                checkStuckRoutine = StartCoroutine(CheckStuck());
+            }
         }
 
         public override void OnDeactivate()

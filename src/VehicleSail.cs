@@ -505,6 +505,10 @@ namespace Alvitec.FarLoneSails
             yield return new WaitForEndOfFrame();
             RescaleFlag();
             yield return new WaitForEndOfFrame();
+            if (state != VehicleSailState.Opening)
+            {
+                yield break;
+            }
             left.animator.SetBool(SailAnimationParameter.sailOn, true);
             right.animator.SetBool(SailAnimationParameter.sailOn, true);
             StartCoroutine(RotateSailsTo(Quaternion.Euler(setting.baseRotation), 0));
@@ -524,6 +528,7 @@ namespace Alvitec.FarLoneSails
         IEnumerator RotateSailsTo(Quaternion rot, float time = 0)
         {
             Quaternion startRot = left.big.localRotation;
+            Quaternion startRotRight = right.big.localRotation;
 
             if(time == 0)
             {
@@ -533,9 +538,11 @@ namespace Alvitec.FarLoneSails
             for (float t = 0; t < 1; t += Time.deltaTime / time)
             {
                 left.big.localRotation = Quaternion.Slerp(startRot, rot, t);
-                right.big.localRotation = Quaternion.Slerp(startRot, rot, t);
+                right.big.localRotation = Quaternion.Slerp(startRotRight, rot, t);
                 yield return Alvitec.Toolset.Waiter.waitForFixedUpdate;
             }
+            left.big.localRotation = rot;
+            right.big.localRotation = rot;
         }
         public void BlockSail(bool state)
         {

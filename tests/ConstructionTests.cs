@@ -149,6 +149,15 @@ namespace FarLoneSails.Tests
             Assert.True(rampCase.isKinematic);
             ramp.PlayerExit();
             Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Closed), 120));
+
+            ramp.PlayerEnter();                                    // switched off while it opens (as a load does) and on again: it opens on
+            Game.Input("none 10");
+            Assert.Equal(VehicleRampState.Moving, State());
+            ramp.SetActive(false);
+            ramp.SetActive(true);
+            Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Open), 120));
+            ramp.PlayerExit();
+            Assert.True(Game.RunUntil(() => State().Equals(VehicleRampState.Closed), 120));
         }
 
         [Fact]
@@ -194,6 +203,8 @@ namespace FarLoneSails.Tests
             Assert.True(Game.RunUntil(() => V.modules.lift.state == VehicleLiftState.Up, 300));
             while (X() > -2.6f) Game.Input("left");
             Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Open), 200));
+            V.modules.ramp.SetActive(false);                       // switched off and on (as a load does) with the character in it: it looks on
+            V.modules.ramp.SetActive(true);
             while (X() > -3.3f) Game.Input("left");                // off the back, under the ramp, still in its near area
             Assert.True(Game.RunUntil(Ghost, 200));                // the stuck check turns it ghost there
             Assert.True(Game.RunUntil(() => Get(V.modules.ramp, "state").Equals(VehicleRampState.Moving), 60));   // the ramp lets it go and closes
