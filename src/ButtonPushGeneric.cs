@@ -56,14 +56,14 @@ namespace Alvitec.FarLoneSails {
 
         private IEnumerator IPushOut() {
             var progress = 0f;
-            for (var t = 0f; t < 1; t += Time.deltaTime / inTime) {
-                trigger.localPosition = Vector3.Lerp(triggerEndPos, triggerStartPos, easeInCurve.Evaluate(t));
+            for (var t = 0f; t < 1; t += Time.deltaTime / outTime) {
+                trigger.localPosition = Vector3.Lerp(triggerEndPos, triggerStartPos, easeOutCurve.Evaluate(t));
                 progress = t;
                 yield return Waiter.waitForFixedUpdate;
             }
 
             if (progress < 1) {
-                trigger.localPosition = Vector3.Lerp(triggerEndPos, triggerStartPos, easeInCurve.Evaluate(1));
+                trigger.localPosition = Vector3.Lerp(triggerEndPos, triggerStartPos, easeOutCurve.Evaluate(1));
             }
         }
 

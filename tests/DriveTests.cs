@@ -26,11 +26,17 @@ namespace FarLoneSails.Tests
         {
             StartInVehicle();
             float energy = M.GetEnergy().GetValue();
+            var button = GameObject.Find("OvenButton").GetComponent<ButtonPushGeneric>();
+            button.outTime = 1f; // the button goes back slower than it goes in (0.3 s)
+            float triggered = 0f, released = 0f;
+            button.onTriggeredEvent.AddListener(() => triggered = Time.time);
+            button.onReleasedEvent.AddListener(() => released = Time.time);
             Walk("right", () => X > 0.2f);
             Game.Input("take", "none 10", "take", "none 30", "jump"); // item onto the oven's lift, jump: oven button
             GameObject item = GameObject.Find("ItemInside");
             Assert.True(Game.RunUntil(() => M.GetEnergy().GetValue() >= energy + 9.9f, 600));
             Assert.True(Game.RunUntil(() => item == null, 300));
+            Assert.InRange(released - triggered, 0.95f, 1.1f);
 
             float x = VX;
             PushLever(240);
