@@ -75,6 +75,7 @@ namespace Alvitec.FarLoneSails
         {
             this.parSteamBoost.SetAndUpdateParameter(1);
             yield return this.steamBoostDurationYield;
+            this.parSteamBoost.SetAndUpdateParameter(0);
             this.onSteamBoostRoutine = null;
         }
 

@@ -111,6 +111,8 @@ namespace FarLoneSails.Tests
 
             Assert.Contains("event:/Vehicle/MotorSteamBoost", FMOD.Studio.StandInTable.PlayingEvents());
             Assert.Equal(1f, Parameter("motorMain", "SteamBoost"));
+            Game.RunUntil(() => false, 300); // the boost lasts 4 s
+            Assert.Equal(0f, Parameter("motorMain", "SteamBoost"));
         }
 
         static float Parameter(string cue, string name)
