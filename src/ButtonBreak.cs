@@ -101,7 +101,7 @@ namespace Alvitec.FarLoneSails
                 pusher = activeObject.GetComponent<Character>();
             }
 
-            if (checkTriggers)
+            if (checkTriggers && lastCollider != null && lastCollider.attachedRigidbody != null)
             {
                 pusher = lastCollider.attachedRigidbody.GetComponent<Character>();
             }

@@ -69,14 +69,14 @@ namespace Alvitec.FarLoneSails
             if (state == VehicleLightState.On)
             {
                 SetState(false);
-                flickering.Activate();
-                flickering.FlickerOnce();
+                flickering.Deactivate();
                 return;
             }
             if (state == VehicleLightState.Off)
             {
                 SetState(true);
-                flickering.Deactivate();
+                flickering.Activate();
+                flickering.FlickerOnce();
                 return;
             }
         }

@@ -51,6 +51,7 @@ namespace Alvitec.FarLoneSails
         public void SetSetting(VehicleMotorSteamSetting setting)
         {
             this.setting = setting;
+            this.steamReleaseYield = new WaitForSeconds(this.setting.waitAfterRelease);
         }
 
         public float GetReleaseTime()
@@ -121,6 +122,8 @@ namespace Alvitec.FarLoneSails
                 SetValue(Mathf.Lerp(startSteam, 0f, t));
                 yield return Waiter.waitForFixedUpdate;
             }
+
+            SetValue(0f);
 
             yield return this.steamReleaseYield;
 

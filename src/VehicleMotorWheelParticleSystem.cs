@@ -61,9 +61,9 @@ namespace Alvitec.FarLoneSails
 			{
 				splashParticles[i].particleSystem.Play();
 			}
-			trail = tempTrail;
 			if (tempTrail != null)
 			{
+				trail = tempTrail;
 				for (int j = 0; j < tempTrail.GetTrailParticle().Count; j++)
 				{
 					tempTrail.GetTrailParticle()[j].StoreInitialParticleSystemConfiguration();

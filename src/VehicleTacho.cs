@@ -77,6 +77,7 @@ namespace Alvitec.FarLoneSails
 
         public void SetDistance(float newDistance)
         {
+            startDistance += newDistance - distance;
             distance = newDistance;
         }
 

@@ -99,7 +99,7 @@ namespace FarLoneSails.Tests
             M.GetSteam().AddOnSteamPushListener(f => push = f);
             Game.Input("jump", "none 10"); // the steam button above the lever
             Assert.True(push > 0f);
-            Assert.True(Game.RunUntil(() => M.GetSteam().GetValue() == 0f, 400));
+            Assert.True(Game.RunUntil(() => M.GetSteam().GetValue() == 0f && !M.GetSteam().IsReleasingSteam(), 400));
 
             bool burst = false;
             M.GetSteam().AddOnSteamExplosionListener(() => burst = true);
