@@ -291,12 +291,9 @@ namespace Alvitec.FarLoneSails
                 {
                     if (instance.isValid() && IsPlaying())
                     {
-                        instance.setParameterValueByIndex(i, value);
+                        instance.setParameterValue(name, value);
                     }
-                    else
-                    {
-                        Params[i].Value = value;
-                    }
+                    Params[i].Value = value;
                 }
             }
         }
@@ -307,7 +304,7 @@ namespace Alvitec.FarLoneSails
             if (instance.isValid())
             {
                 instance.getPlaybackState(out playbackState);
-                return !playbackState.Equals(PLAYBACK_STATE.STOPPED) && !playbackState.Equals(PLAYBACK_STATE.SUSTAINING);
+                return !playbackState.Equals(PLAYBACK_STATE.STOPPED);
             }
             return false;
         }

@@ -217,6 +217,7 @@ namespace Alvitec.FarLoneSails
                 yield return null;
                 t += Time.deltaTime / time;
             }
+            SetMasterVolume(to);
         }
 
         private void ChangeMusicParameter(FmodEvent musicEvent, FmodEventParameter parameter, float value, bool forcePlay = true)

@@ -121,6 +121,34 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void AnEventSourcesParameterSetWhilePlayingReachesItsEventAndStaysForTheNextPlay()
+        {
+            EngineLoop.Reset();
+            FmodEventSource Source(params string[] names)
+            {
+                var source = new GameObject("Source").AddComponent<FmodEventSource>();
+                source.Event = "event:/Ambience/Wind";
+                source.Params = System.Array.ConvertAll(names, n => new ParamRef { Name = n });
+                source.Play();
+                return source;
+            }
+            float Value(FmodEventSource source, string name)
+            {
+                ((FMOD.Studio.EventInstance)Host.SceneKit.Get(source, "instance")).getParameterByName(name, out float value);
+                return value;
+            }
+            Source("WindForce", "Gust");
+            var other = Source("Gust", "WindForce"); // the same event, its parameters listed the other way round
+
+            other.SetParameter("WindForce", 0.7f);
+            Assert.Equal(0.7f, Value(other, "WindForce"));
+            Assert.Equal(0f, Value(other, "Gust"));
+            other.Stop();
+            other.Play();
+            Assert.Equal(0.7f, Value(other, "WindForce"));
+        }
+
+        [Fact]
         public void SoundControlsCuesStartTheirMusicAndSetTheirParameters()
         {
             Game.Start();

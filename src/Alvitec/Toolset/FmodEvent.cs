@@ -112,7 +112,7 @@ namespace Alvitec
 
             PLAYBACK_STATE state;
             instance.getPlaybackState(out state);
-            return state != PLAYBACK_STATE.STOPPED && state != PLAYBACK_STATE.SUSTAINING;
+            return state != PLAYBACK_STATE.STOPPED;
         }
 
         /// <summary>
