@@ -69,7 +69,7 @@ namespace Alvitec.FarLoneSails
 
         public float GetAlpha()
         {
-            return particleSystem.main.startColor.color.a;
+            return particleSystem.main.startColor.color.a * 255f;
         }
 
         public void UpdateParticleAlpha(float alpha)
@@ -92,21 +92,27 @@ namespace Alvitec.FarLoneSails
             }
             else if (tempCurve.mode == ParticleSystemCurveMode.Curve)
             {
+                Keyframe[] keys = tempCurve.curve.keys;
                 for (int i = 0; i < tempCurve.curve.keys.Length; i++)
                 {
-                    tempCurve.curve.keys[i].value = (initialCurve.curve.keys[i].value * multyplier);
+                    keys[i].value = (initialCurve.curve.keys[i].value * multyplier);
                 }
+                tempCurve.curve = new AnimationCurve(keys);
             }
             else if (tempCurve.mode == ParticleSystemCurveMode.TwoCurves)
             {
+                Keyframe[] keysMin = tempCurve.curveMin.keys;
                 for (int i = 0; i < tempCurve.curveMin.keys.Length; i++)
                 {
-                    tempCurve.curveMin.keys[i].value = (initialCurve.curveMin.keys[i].value * multyplier);
+                    keysMin[i].value = (initialCurve.curveMin.keys[i].value * multyplier);
                 }
+                tempCurve.curveMin = new AnimationCurve(keysMin);
+                Keyframe[] keysMax = tempCurve.curveMax.keys;
                 for (int i = 0; i < tempCurve.curveMax.keys.Length; i++)
                 {
-                    tempCurve.curveMax.keys[i].value = (initialCurve.curveMax.keys[i].value * multyplier);
+                    keysMax[i].value = (initialCurve.curveMax.keys[i].value * multyplier);
                 }
+                tempCurve.curveMax = new AnimationCurve(keysMax);
             }
 
             return tempCurve;

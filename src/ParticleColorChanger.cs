@@ -9,6 +9,7 @@ namespace Alvitec.FarLoneSails
     public sealed class ParticleColorData
     {
         public ParticleSystem particles;
+        public Color startColor;
         
 
         public ParticleColorData() {}
@@ -16,7 +17,7 @@ namespace Alvitec.FarLoneSails
         public void UpdateParticleColor(float v, Color targetColor)
         {
             ParticleSystem.MainModule main = particles.main;
-            main.startColor = new ParticleSystem.MinMaxGradient(targetColor);
+            main.startColor = new ParticleSystem.MinMaxGradient(Color.Lerp(startColor, targetColor, v));
         }
 
     }
@@ -46,6 +47,7 @@ namespace Alvitec.FarLoneSails
             {
                 ParticleColorData pD = new ParticleColorData();
                 pD.particles = particleSystems[i];
+                pD.startColor = particleSystems[i].main.startColor.color;
                 particleSystemColorData.Add(pD);
             }
         }
@@ -82,17 +84,18 @@ namespace Alvitec.FarLoneSails
 
         IEnumerator UpdateParticles(float duration)
         {
-            while (startedChangingParticleColors != 0)
+            float started = startedChangingParticleColors;
+            while (started != 0)
             {
-                float transitionProgress = Mathf.Clamp01((Time.time - startedChangingParticleColors) / duration);
+                float transitionProgress = Mathf.Clamp01((Time.time - started) / duration);
                 for (int i = 0; i < colorAlters.Count; i++)
                 {
-                    colorAlters[i].UpdateParticleColor(transitionProgress);
+                    colorAlters[i].UpdateParticleColor(Mathf.Clamp01((Time.time - started) / colorAlters[i].transitionDuration));
                 }
 
                 if (transitionProgress >= 1)
                 {
-                    startedChangingParticleColors = 0;
+                    started = 0;
                 }
 
                 yield return waitForUpdateParticles;

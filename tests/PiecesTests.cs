@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Alvitec;
+using Alvitec.AnimationSystem;
 using Alvitec.FarLoneSails;
 using Alvitec.Toolset;
 using UnityEngine;
@@ -187,6 +188,79 @@ namespace FarLoneSails.Tests
             a.Trigger();
             Game.RunUntil(() => false, 30);
             Assert.Equal(x0, go.transform.position.x);
+        }
+
+        [Fact]
+        public void AFlickerLoopStoppedByDeactivationStartsAgainOnActivate()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("FrontLight");
+            var light = go.AddComponent<Light>();
+            var flicker = go.AddComponent<AnimationLightFlicker>();
+            bool Flickers() => Game.RunUntil(() => light.intensity < 0.9f, 600) && Game.RunUntil(() => light.intensity == 1f, 60);
+
+            flicker.Activate();
+            Assert.True(Flickers());
+            go.SetActive(false);
+            go.SetActive(true);
+            flicker.Activate();
+            Assert.True(Flickers());
+
+            flicker.enabled = false;
+            Game.RunUntil(() => false, 400); // past the longest wait (6 s)
+            flicker.enabled = true;
+            flicker.Activate();
+            Assert.True(Flickers());
+        }
+
+        [Fact]
+        public void WheelParticlesScaleTheirCurvesWithTheRpmAndFadeTheirAlpha()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Splash");
+            go.SetActive(false);
+            var ps = go.AddComponent<ParticleSystem>();
+            var main = ps.main;
+            main.startSpeed = new ParticleSystem.MinMaxCurve { mode = ParticleSystemCurveMode.Curve, curve = Curve(1, 2) };
+            main.startSize = new ParticleSystem.MinMaxCurve { mode = ParticleSystemCurveMode.TwoCurves, curveMin = Curve(1, 1), curveMax = Curve(2, 2) };
+            var splash = Set(new DynamicParticleSystem(), "particleSystem", ps, "speedCurve", Curve(), "sizeCurve", Curve(), "emissionCurve", Curve());
+            var wheel = Add<VehicleMotorWheelParticleSystem>(go, "splashParticles", new[] { splash });
+            go.SetActive(true);
+
+            wheel.UpdateVelocity(25f); // half the most rpm (50)
+            wheel.Activate();
+            Assert.Equal(1f, ps.main.startSpeed.curve.Evaluate(1f), 3);
+            Assert.Equal(1f, ps.main.startSize.curveMax.Evaluate(0f), 3);
+            Assert.Equal(0.5f, ps.main.startSize.curveMin.Evaluate(0f), 3);
+            wheel.UpdateVelocity(50f);
+            Game.RunUntil(() => false, 15); // the next update after 0.2 s
+            Assert.Equal(2f, ps.main.startSpeed.curve.Evaluate(1f), 3);
+            Assert.Equal(1f, ps.main.startSpeed.curve.Evaluate(0f), 3);
+
+            wheel.SetAlpha(0f); // over 6 s
+            Game.RunUntil(() => false, 15);
+            Assert.InRange(ps.main.startColor.color.a, 0.9f, 1f);
+            Game.RunUntil(() => false, 360);
+            Assert.InRange(ps.main.startColor.color.a, 0f, 0.05f);
+        }
+
+        [Fact]
+        public void TheWreckageColorChangeBlendsTheParticlesOverItsTransition()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Wheel");
+            go.SetActive(false);
+            var ps = go.AddComponent<ParticleSystem>(); // white
+            var change = Set(new ParticleColorAlteration(), "targetColor", Color.black, "particleSystems", new[] { ps }, "transitionDuration", 2f);
+            var changer = Add<ParticleColorChanger>(go, "colorAlters", new[] { change });
+            go.SetActive(true);
+            Game.RunUntil(() => false, 2);
+
+            changer.StartColorBlend();
+            Game.RunUntil(() => false, 60);
+            Assert.InRange(ps.main.startColor.color.r, 0.35f, 0.65f);
+            Game.RunUntil(() => false, 75);
+            Assert.Equal(Color.black, ps.main.startColor.color);
         }
     }
 }

@@ -61,6 +61,16 @@ namespace Alvitec.AnimationSystem
             Apply(0, 0f);
         }
 
+        private void OnDisable()
+        {
+            // disabling ends the loop: Activate starts it again
+            if (loopRoutine != null)
+            {
+                StopCoroutine(loopRoutine);
+                loopRoutine = null;
+            }
+        }
+
         /// <summary>Flickers once.</summary>
         public void FlickerOnce()
         {

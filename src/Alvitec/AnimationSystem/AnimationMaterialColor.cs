@@ -40,6 +40,14 @@ namespace Alvitec.AnimationSystem
             }
         }
 
+        private void OnDestroy()
+        {
+            if (material != null)
+            {
+                Destroy(material);
+            }
+        }
+
         public float GetBlinkSpeed()
         {
             return blinkSpeed;
