@@ -152,6 +152,17 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void AJumpHeldOnWhileThePauseButtonClosesTheMenuIsNoJump()
+        {
+            Game.StartInVehicle();
+            Game.Input("pause", "none 5");
+            float y = API.Character.transform.position.y;
+            Game.Input("pause+jump", "jump", "none 10");   // the menu closes after the frame's input was read; the jump is held one frame on
+            Assert.False(API.UIManager.GetPauseScreen().IsPaused());
+            Assert.Equal(y, API.Character.transform.position.y, 2);
+        }
+
+        [Fact]
         public void TheHelpShowsInteractAtTheFirstItemJumpAtTheOvenCordAndZoomAtTheRadioStationEachFadingWhenItsAreaIsLeft()
         {
             CharacterTests.StartInVehicle();

@@ -50,7 +50,7 @@ namespace Alvitec.FarLoneSails.Input
 
         /// <summary>
         /// True while a menu has the input. The press that closes a menu belongs to the menu:
-        /// the game actions read nothing in the frame the menu closes.
+        /// the game actions read nothing in the frame the menu closes (the next one if this frame's input was read already).
         /// </summary>
         public bool InMenu
         {
@@ -59,7 +59,7 @@ namespace Alvitec.FarLoneSails.Input
             {
                 if (inMenu && !value)
                 {
-                    menuClosedFrame = Time.frameCount;
+                    menuClosedFrame = sampledFrame == Time.frameCount ? Time.frameCount + 1 : Time.frameCount;
                 }
                 inMenu = value;
             }
