@@ -133,6 +133,21 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
+        public void ASaveThatCannotBeWrittenHidesTheSaveScreenAndTheNextSaveIsWritten()
+        {
+            StartReady();
+            Directory.Delete(SM.GetDataPath(), true);
+            File.WriteAllText(SM.GetDataPath(), "");   // a file where the save folder belongs: writing fails
+            SM.SaveGame();
+            Assert.True(Game.RunUntil(() => SM.GetState() == SaveManager.State.Idle, 300));
+            Game.Input("none 60");
+            Assert.Equal(0f, GameObject.Find("SaveScreen").GetComponent<CanvasGroup>().alpha);
+
+            File.Delete(SM.GetDataPath());
+            Save();
+        }
+
+        [Fact]
         public void TheNewestSavePointIsContinuedAfterARestartUntilAllAreDeleted()
         {
             StartReady();

@@ -200,9 +200,16 @@ namespace Alvitec.FarLoneSails.SaveGame
             }
 
             string file = Path.Combine(GetDataPath(), filePrefix + date + fileExtension);
-            Directory.CreateDirectory(GetDataPath());
-            File.WriteAllBytes(file, bytes);
-            Debug.Log("SaveManager: saved save point " + file);
+            try
+            {
+                Directory.CreateDirectory(GetDataPath());
+                File.WriteAllBytes(file, bytes);
+                Debug.Log("SaveManager: saved save point " + file);
+            }
+            catch (Exception e)
+            {
+                Debug.LogError("SaveManager: save failed: " + e);
+            }
 
             SetSavePointListDirty();
             if (state == State.Saving)
