@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// A delegate interface to language changes
@@ -40,7 +41,9 @@ namespace Alvitec.FarLoneSails
             if (File.Exists(filePath))
             {
                 
-                list = File.ReadAllLines(filePath).Select(l => l.Split(',').ToArray()).ToArray();
+                // A field in quotes may hold commas and doubled quotes
+                list = File.ReadAllLines(filePath).Select(l => Regex.Matches(l, "(?<=^|,)(?:\"(?<q>(?:[^\"]|\"\")*)\"|[^,]*)").Cast<Match>()
+                    .Select(m => m.Groups["q"].Success ? m.Groups["q"].Value.Replace("\"\"", "\"") : m.Value).ToArray()).ToArray();
 
                 //Init Language columns
                 langColumn = new int[list[0].Length];

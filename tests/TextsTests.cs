@@ -50,7 +50,7 @@ namespace FarLoneSails.Tests
         {
             string dir = Game.TempPath("lang");
             Directory.CreateDirectory(dir);
-            File.WriteAllLines(Path.Combine(dir, "lang.csv"), new[] { "-1,-1,15,10", "id,key,German,English", "0,a,Ja,Yes", "1,b,,No" });
+            File.WriteAllLines(Path.Combine(dir, "lang.csv"), new[] { "-1,-1,15,10", "id,key,German,English", "0,a,Ja,Yes", "1,b,,No", "2,c,\"Ja, \"\"gut\"\"\",\"Yes, fine\"" });
             EngineLoop.Reset();
             Application.streamingAssetsPath = dir;
             try
@@ -63,6 +63,8 @@ namespace FarLoneSails.Tests
                 Assert.Equal("", lang.GetField(1, SystemLanguage.German, true));
                 Assert.Equal("NO-T!", lang.GetField(1, SystemLanguage.German, false));
                 Assert.Equal("NO-T!", lang.GetField(0, SystemLanguage.French));
+                Assert.Equal("JA, \"GUT\"", lang.GetField(2, SystemLanguage.German));   // a quoted text keeps its commas and doubled quotes
+                Assert.Equal("YES, FINE", lang.GetField(2, SystemLanguage.English));
             }
             finally
             {
