@@ -107,8 +107,9 @@ namespace Alvitec.FarLoneSails.SaveGame
                 savablesBuffer[i].savable.LoadState(savablesBuffer[i].buffer);
             }
 
-            // Update savables, new savables could have spawned
-            savables = Object.FindObjectsOfType<Savable>();
+            // Update savables, new savables could have spawned (the ones destroyed above are found until the frame ends)
+            Savable[] before = savables;
+            savables = System.Array.FindAll(Object.FindObjectsOfType<Savable>(), s => !s.RecreateOnLoad() || System.Array.IndexOf(before, s) == -1);
         }
 
         public Savable GetSavableByInstanceId(int instanceId)
