@@ -65,7 +65,7 @@ namespace FarLoneSails.Host
                 case "submit": d.Action1.SetStandIn(v); if (down && EventSystem.current != null) EventSystem.current.SubmitStandIn(); break;
                 case "none": break;
                 default:
-                    if (control.StartsWith("key:")) Input.SetKeyStandIn((KeyCode)Enum.Parse(typeof(KeyCode), control.Substring(4)), down);
+                    if (control.StartsWith("key:") && Enum.TryParse(control.Substring(4), out KeyCode key)) Input.SetKeyStandIn(key, down);
                     else Console.WriteLine("host: unknown control " + control);
                     break;
             }

@@ -51,7 +51,12 @@ namespace Alvitec.FarLoneSails
         public void ResetAchievement(Achievement achievement)
         {
             achievement.SetUnlocked(false);
-            GalaxyInstance.Stats().ResetStatsAndAchievements();
+            GalaxyInstance.Stats().ClearAchievement(achievement.GetIdentifier());
+            if (achievement.GetAttributeIdentifier() != string.Empty)
+            {
+                GalaxyInstance.Stats().SetStatInt(achievement.GetAttributeIdentifier(), 0);
+            }
+            GalaxyInstance.Stats().StoreStatsAndAchievements();
         }
 
         public bool CheckAchievementState(Achievement achievement)

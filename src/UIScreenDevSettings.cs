@@ -100,10 +100,10 @@ namespace Alvitec.FarLoneSails
 		private IEnumerator Download(string url)
 		{
 			textSyncDone.text = "START DOWNLOADING..";
-			WWW www = new WWW(url);
+			using WWW www = new WWW(url);
 			yield return www;
 
-			if(www.isDone) {
+			if(www.isDone && string.IsNullOrEmpty(www.error)) {
 				byte[] bytes = www.bytes;
 
 				Uri uri = new Uri(url);
@@ -116,6 +116,9 @@ namespace Alvitec.FarLoneSails
 				API.SaveManager.SetSavePointListDirty();
 
 				API.UIManager.GetPauseScreen().CheckSaveGames();
+			}
+			else {
+				textSyncDone.text = "DOWNLOAD FAILED!";
 			}
 		}
 

@@ -53,6 +53,7 @@ namespace Alvitec.FarLoneSails
 			yield return Waiter.WaitForUpdate(this, timeText.x, t => {
 				textPressAnyKey.alpha = t;
 			});
+			onFadeIn.Invoke();
 
 			while(!keyPressed) {
 				if(UnityEngine.Input.anyKey) {

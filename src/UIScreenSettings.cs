@@ -21,6 +21,7 @@ namespace Alvitec.FarLoneSails
 		[SerializeField] private UIScreenControls screenControls = null;
 
 		[SerializeField] private CanvasGroup[] resolutionSlots = null;
+		private CanvasGroup[] allResolutionSlots = null;
 		[SerializeField] private CanvasGroup[] fullscreenSlots = null;
 		[SerializeField] private CanvasGroup[] qualitySlots = null;
 		[SerializeField] private CanvasGroup[] vsyncSlots = null;
@@ -75,7 +76,7 @@ namespace Alvitec.FarLoneSails
 			if (API.Logic.GetPlatform() != Platform.XboxOne && API.Logic.GetPlatform() != Platform.PlayStation)
 			{
 				fullscreenPanel.SetActive(true);
-				SetFullscreen(Screen.fullScreen, false);
+				SetFullscreen(Screen.fullScreen, true);
 			}
 			else
 			{
@@ -228,7 +229,9 @@ namespace Alvitec.FarLoneSails
 			// Sort
 			resolutions.Sort((Resolution i1, Resolution i2) => { return i2.width.CompareTo(i1.width); });
 			
-			// Shrink our slots to the number of resolutions
+			// Shrink our slots to the number of resolutions (from all of them: the list can grow again)
+			allResolutionSlots = allResolutionSlots ?? resolutionSlots;
+			resolutionSlots = allResolutionSlots;
 			if (resolutionSlots.Length > resolutions.Count)
 			{
 				Array.Resize(ref resolutionSlots, resolutions.Count);

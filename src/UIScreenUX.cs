@@ -230,7 +230,7 @@ namespace Alvitec.FarLoneSails
         private System.Collections.IEnumerator FadeOut(float time)
         {
             float startValue = controlCanvas.alpha;
-            float restTime = Converter.Remap(controlCanvas.alpha, 0f, 1f, 0f, timeFadeIn, true);
+            float restTime = Converter.Remap(controlCanvas.alpha, 0f, 1f, 0f, time, true);
 
             for (float t = 0.0f; t < 1; t += (Time.deltaTime / restTime))
             {

@@ -85,6 +85,8 @@ namespace Galaxy.Api
             Console.WriteLine("GOG: achievement set " + name);
         }
 
+        public void ClearAchievement(string name) { Achievements.Remove(name); }
+
         public int GetStatInt(string name)
         {
             int value;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW (a yieldable download; file:// URLs are read from disk, other URLs fail since this stand-in has no network).
+// Stand-in for the Unity engine: WWW (a yieldable download; file:// URLs are read from disk, other URLs fail with an error since this stand-in has no network).
 using System;
 using System.IO;
 
@@ -13,10 +13,11 @@ namespace UnityEngine
                 var uri = new Uri(url);
                 if (uri.IsFile) bytes = File.ReadAllBytes(uri.LocalPath);
             }
-            catch (Exception) { }
-            if (bytes == null) bytes = new byte[0];
+            catch (Exception e) { error = e.Message; }
+            if (bytes == null) { bytes = new byte[0]; error = error ?? "Cannot connect to destination host"; }
         }
         public byte[] bytes { get; }
+        public string error { get; }
         public bool isDone => true;
         public override bool keepWaiting => false;
         public void Dispose() { }
