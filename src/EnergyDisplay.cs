@@ -32,6 +32,7 @@ namespace Alvitec.FarLoneSails
         protected Vector3 displayLayer1StartPos;
         protected Vector3 displayLayer2StartPos;
         protected Vector3 displayLayer3StartPos;
+        private bool startPosTaken;
 
         protected ParticleSystem.EmitParams emitParams;
 
@@ -56,19 +57,23 @@ namespace Alvitec.FarLoneSails
         {
             var scale = displayLayer1.localScale;
 
-            if (overlayLayer1 != null)
+            if (!startPosTaken)     //The layers keep their offset positions when the display is enabled again
             {
-                overlayLayer1StartPos = overlayLayer1.localPosition;
-            }
+                if (overlayLayer1 != null)
+                {
+                    overlayLayer1StartPos = overlayLayer1.localPosition;
+                }
 
-            if (overlayLayer2 != null)
-            {
-                overlayLayer2StartPos = overlayLayer2.localPosition;
-            }
+                if (overlayLayer2 != null)
+                {
+                    overlayLayer2StartPos = overlayLayer2.localPosition;
+                }
 
-            displayLayer1StartPos = displayLayer1.localPosition;
-            displayLayer2StartPos = displayLayer2.localPosition;
-            displayLayer3StartPos = displayLayer3.localPosition;
+                displayLayer1StartPos = displayLayer1.localPosition;
+                displayLayer2StartPos = displayLayer2.localPosition;
+                displayLayer3StartPos = displayLayer3.localPosition;
+                startPosTaken = true;
+            }
 
             while (enabled)
             {

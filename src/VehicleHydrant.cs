@@ -305,7 +305,7 @@ namespace Alvitec.FarLoneSails
                 if (checkWaterWasteRoutine != null)
                 {
                     StopCoroutine(checkWaterWasteRoutine);
-                    onWaterWasteStop.Invoke();
+                    checkWaterWasteRoutine = null;
                 }
 
                 onWaterWasteStop.Invoke();

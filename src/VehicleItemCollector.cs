@@ -107,6 +107,9 @@ namespace Alvitec.FarLoneSails
 		public override void OnDeactivate()
 		{
 			StopAllCoroutines();
+			collectorMovement = null;
+			carusellRunning = false;
+			movingItemsRunning = 0;
 			SetState(ItemCollectorState.Up);
 			entranceOven.SetActive(true);
 		}
@@ -459,7 +462,11 @@ namespace Alvitec.FarLoneSails
 				itemQueue.Remove(item);
 			}
 
-			slots[0].PlaceItem(null);
+			for (var i = 0; i < slots.Length; i++)
+			{
+				if (slots[i].GetItem() == item)
+					slots[i].PlaceItem(null);
+			}
 
 			if (carusellRunning == false)
 				StartCoroutine(CarusellItems());
@@ -764,6 +771,13 @@ namespace Alvitec.FarLoneSails
 
 		private void OnBreak()
 		{
+			if (wallDistanceRoutine != null)
+			{
+				StopCoroutine(wallDistanceRoutine);
+				wallDistanceRoutine = null;
+				rope.SetMaxDistance(lastMaxDistance);
+			}
+
 			BreakRope();
 			if (holdingCharacter != null)
 			{
@@ -782,9 +796,12 @@ namespace Alvitec.FarLoneSails
 			{
 				SetCurrentWinch(null);
 			}
+			else
+			{
+				onWinchRemoved.Invoke();
+			}
 
 			isPulling = false;
-			onWinchRemoved.Invoke();
 		}
 
 		private void OnCharacterTake(Character character)

@@ -17,6 +17,9 @@ namespace Alvitec.FarLoneSails
         #region Virutal Functions
         public virtual void Awake()
         {
+            this.health.Init();
+            this.fire.Init();
+
             if (IsDeactivatedOnStart())
             {
                 this.SetActive(false);
@@ -24,8 +27,6 @@ namespace Alvitec.FarLoneSails
             }
 
             this.SetActive(true);
-            this.health.Init();
-            this.fire.Init();
         }
 
         public virtual void FixedUpdate()

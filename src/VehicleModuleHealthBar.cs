@@ -34,7 +34,12 @@ namespace Alvitec.FarLoneSails
         ///     This function initializes the time to wait for the blinkYield loop.
         ///     The wait time is twice the blinkAnimation variable's blinkSpeed.
         /// </summary>
-        void Start() => blinkYield = new WaitForSeconds(blinkAnimation.GetBlinkSpeed() * 2);
+        void Start() => blinkYield = blinkAnimation != null ? new WaitForSeconds(blinkAnimation.GetBlinkSpeed() * 2) : null;
+
+        /// <summary>
+        ///     This function forgets the blink routine that the deactivation stopped, so the bar blinks again once active.
+        /// </summary>
+        void OnDisable() => blinkRoutine = null;
 
         /// <summary>
         ///     This function sets the new y scale of the healthbar as per the health value.

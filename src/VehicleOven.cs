@@ -224,7 +224,7 @@ namespace Alvitec.FarLoneSails
                 yield return animationInSecond.GetAnimationRoutine();
                 animationOutSecond.PlayState(0);
                 animationInSecond.OnReset();
-                animationOutSecond.GetAnimationRoutine();
+                yield return animationOutSecond.GetAnimationRoutine();
 
                 for (float t = 0; t < 1f; t += Time.deltaTime / settings.burnTime)
                 {
@@ -297,7 +297,7 @@ namespace Alvitec.FarLoneSails
 
         public void OnTriggerExitProxy(Collider collider)
         {
-            item = collider.GetComponent<Item>();
+            item = collider.attachedRigidbody != null ? collider.attachedRigidbody.GetComponent<Item>() : collider.GetComponent<Item>();
 
             if (item != null && !item.IsUsed() && inOvenObjects.Contains(item))
             {

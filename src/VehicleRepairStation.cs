@@ -174,6 +174,7 @@ namespace Alvitec.FarLoneSails
             if (repairRoutine != null)
             {
                 StopCoroutine(repairRoutine);
+                repairRoutine = null;
                 events.onStopRepair.Invoke();
             }
         }
@@ -186,6 +187,7 @@ namespace Alvitec.FarLoneSails
                 motor.GetEnergy().ReduceValue(energyWaste * Time.fixedDeltaTime);
                 yield return Waiter.waitForFixedUpdate;
             }
+            repairRoutine = null;
             events.onStopRepair.Invoke();
             OnTriggerExitProxy(collider);
         }
@@ -350,6 +352,7 @@ namespace Alvitec.FarLoneSails
 
         private void RegisterOnHealthChangeListeners(bool state)
         {
+            damagedCounter = defectCounter = brokenCounter = 0;
             for (int i = 0; i < modules.Length; i++)
             {
                 if (modules[i] == null)

@@ -108,6 +108,7 @@ namespace Alvitec.FarLoneSails
             if (repairRoutine != null)
             {
                 StopCoroutine(repairRoutine);
+                repairRoutine = null;
                 events.onStopRepair.Invoke();
             }
         }
@@ -119,6 +120,7 @@ namespace Alvitec.FarLoneSails
             {
                 yield return Waiter.waitForFixedUpdate;
             }
+            repairRoutine = null;
             events.onStopRepair.Invoke();
             OnTriggerExitProxy(collider);
         }

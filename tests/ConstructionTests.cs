@@ -105,6 +105,9 @@ namespace FarLoneSails.Tests
             Item outside = GameObject.Find("ItemOutside").GetComponent<Item>(), inside = GameObject.Find("ItemInside").GetComponent<Item>();
             float pipe = V.GetBack().transform.position.x - 3.5f;
 
+            collector.ToogleCollector();                           // switched off and on again while its pipe moves: it moves again
+            collector.SetActive(false);
+            collector.SetActive(true);
             collector.ToogleCollector();
             Assert.True(Game.RunUntil(() => Get(collector, "state").Equals(ItemCollectorState.Down), 60));
             float full = energy.GetValue();
@@ -259,6 +262,26 @@ namespace FarLoneSails.Tests
             Game.Input("right 20", "none 10", "jump 10", "jump+right 20", "right 20", "none 10", "jump 10", "jump+right 20", "none 10", "take");
             Assert.NotNull(API.Character.GetHoldingItem());        // out of the first slot, from the lift
             Assert.True(Game.RunUntil(() => fourth.IsUsed() && used() == 3, 300));
+        }
+
+        [Fact]
+        public void ALeashRopeShortenedByTheWallCheckHasItsLengthBackWhenItBreaks()
+        {
+            Game.StartInVehicle();
+            VehicleLeash leash = V.modules.leashFront;
+            Rope rope = leash.GetRope();
+            float max = rope.GetMaxDistance();
+            Set(leash, "enableWallCheck", true);
+            var wall = new GameObject("Wall").AddComponent<BoxCollider>();
+            wall.transform.position = rope.GetStart().position + new Vector3(3.5f, 0f, 0f);
+            API.Character.Teleport(rope.GetStart().position + new Vector3(-0.3f, -1.3f, 0f));
+            Game.Input("none 10", "take");
+            Assert.Same(rope, API.Character.GetRope());
+            Assert.True(Game.RunUntil(() => rope.GetMaxDistance() < max - 1f, 300));   // a wall ahead: the rope shortens
+            API.Character.Teleport(API.Character.transform.position + new Vector3(-40f, 0f, 0f));
+            Assert.True(Game.RunUntil(() => !rope.IsPlanted(), 10));                  // far off, it breaks
+            Game.Input("none 10");
+            Assert.Equal(max, rope.GetMaxDistance());
         }
     }
 }

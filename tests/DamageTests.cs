@@ -89,10 +89,28 @@ namespace FarLoneSails.Tests
             h.ReduceValue(500f, false);
             Assert.Equal(0f, h.GetValue());
             Assert.Equal(H.Broken, h.GetState());
+            // the repair station switched off and on again counts the damage anew: repaired, no damage is left
+            VehicleRepairStation station = API.Vehicle.modules.repairStation;
+            var events = (VehhicleRepairStationEvents)Get(station, "events");
+            string told = null;
+            events.onMin1Damaged.AddListener(() => told = "damage");
+            events.onNoDamagedLeft.AddListener(() => told = "no damage");
+            station.SetActive(false);
+            station.SetActive(true);
             h.SetValue(100f);
             Assert.Equal(H.Working, h.GetState());
             Assert.Equal("Enter Full", seen[seen.Count - 1]);
             Assert.False(hitbox.enabled);
+            Assert.Equal("no damage", told);
+
+            // a module switched off while its health bar blinks: on again, its bar blinks at the next hit (on, then off)
+            VehicleModule lift = M(R.Lift);
+            var bar = (Material)Get(Get(Get(lift.GetHealth(), "bar"), "blinkAnimation"), "material");
+            lift.GetHealth().ReduceValue(10f, false);
+            lift.SetActive(false);
+            lift.SetActive(true);
+            lift.GetHealth().ReduceValue(10f, false);
+            Assert.True(Game.RunUntil(() => bar.color.r < 0.01f, 150));
         }
 
         [Fact]

@@ -192,10 +192,38 @@ namespace FarLoneSails.Tests
                 Game.Input("none 30");
             }
             Assert.True(API.Vehicle.modules.motorUpgrade.IsActive());
+            // switched on, it takes damage and fire as the other modules: its repair hitbox opens, a fire put out cools down
+            VehicleModule upgrade = API.Vehicle.modules.motorUpgrade;
+            upgrade.GetHealth().ReduceValue(10f, false);
+            Assert.True(((Collider[])Get(GameObject.Find("MotorUpgradeRepair").GetComponent<VehicleModuleRepair>(), "hitboxesRepair"))[0].enabled);
+            upgrade.GetFire().SetFire();
+            upgrade.GetFire().StopFire();
+            upgrade.GetFire().SetFire();
+            Assert.Equal(VehicleModuleFire.State.Off, upgrade.GetFire().GetState());
+            upgrade.GetHealth().SetValue(100f);
 
             API.Character.Teleport(seat);
             PushLever(400);
             Assert.True(M.GetSpeed() > 40f); // the old motor's top speed
+        }
+
+        [Fact]
+        public void AnEnergyDisplayEnabledAgainShowsItsBarsFromTheSameStart()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("LandCruiserDisplay");
+            go.SetActive(false);
+            Transform bar = new GameObject("Layer1").transform;
+            var display = Add<LandCruiserEnergyDisplay>(go, "displayLayer1", bar, "displayLayer2", new GameObject("Layer2").transform,
+                "displayLayer3", new GameObject("Layer3").transform);
+            go.SetActive(true);
+            EngineLoop.RunFrame();
+            float y = bar.localPosition.y;
+            Assert.True(y < 0f);                                   // 20 of 100: down from its start
+            display.enabled = false;
+            display.enabled = true;
+            EngineLoop.RunFrame();
+            Assert.Equal(y, bar.localPosition.y, 3);
         }
     }
 }
