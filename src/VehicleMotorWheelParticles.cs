@@ -99,7 +99,7 @@ namespace Alvitec.FarLoneSails
 		{
 			if (currentActiveParticles != null && (!currentActiveParticles.GetHideWhenCoverOpen() || !coverOpen))
 			{
-				currentActiveParticles.Activate();
+				currentActiveParticles.Activate(groundSettings.GetTrails() != null ? groundSettings.GetTrails().GetWheelTrail(wheelType) : null);
 			}
 		}
 

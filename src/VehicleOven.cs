@@ -142,7 +142,7 @@ namespace Alvitec.FarLoneSails
         {
             for (int i = 0; i < inOvenObjects.Count; i++)
             {
-                if (inOvenObjects[i].GetFire().GetExplosion().enabled == true)
+                if (inOvenObjects[i] != null && inOvenObjects[i].GetFire().GetExplosion().enabled == true)
                 {
                     return inOvenObjects[i];
                 }

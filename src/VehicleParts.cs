@@ -154,8 +154,8 @@ namespace Alvitec.FarLoneSails
 				if (positionOutOfRange || rotationOutOfRange)
 				{
 					rigidbody.constraints = RigidbodyConstraints.None;
-					tmpRot.y = Mathf.Clamp(Mathf.MoveTowards(tmpRot.y, 0f, step), 0f, 1f);
-					rigidbody.MoveRotation(tmpRot);
+					tmpRot.y = Mathf.Clamp(Mathf.MoveTowards(tmpRot.y, 0f, step), -1f, 1f);
+					rigidbody.MoveRotation(Quaternion.Normalize(tmpRot));
 					tmpPos.z = Mathf.MoveTowards(tmpPos.z, 0f, step);
 					rigidbody.MovePosition(tmpPos);
 				}
