@@ -10,7 +10,7 @@ namespace FarLoneSails.Host
     public static partial class Scenes
     {
         /// <summary>Zone 1 "WeatherStart" (behind the vehicle's start: tail wind +4, day), zone 2 "WeatherStorm" (ahead: head wind -3, night,
-        /// a lightning strike at its entrance and hail over the next stretch).</summary>
+        /// a lightning strike 45 m in and hail over the next stretch).</summary>
         static partial void WeatherZones(GameObject world)
         {
             GameObject root = Obj("Weather", world.transform);
@@ -41,7 +41,7 @@ namespace FarLoneSails.Host
             var lightning = Add<WeatherLightning>(strike, "bgSprite", WeatherSprite("Flash"), "lightningEffect", bolt,
                 "damages", new[] { WeatherDamage(VehicleModuleReference.Sail, 15f) });
 
-            var hail = Add<WeatherHail>(WeatherBox(storm.transform, "Hail", 20f, 30f, vehicleMask), "damageInterval", new Vector2(1f, 2f),
+            var hail = Add<WeatherHail>(WeatherBox(storm.transform, "Hail", 50f, 20f, vehicleMask), "damageInterval", new Vector2(1f, 2f),   // past the bolt, ending before the sandstorm
                 "damages", new[] { WeatherDamage(VehicleModuleReference.Sail, 2f), WeatherDamage(VehicleModuleReference.Cabine, 2f) });
 
             // a sandstorm at the sand (x 130..170): started at x 110, its cloud (resting out of the way) follows the bezier track

@@ -39,6 +39,8 @@ namespace Alvitec.FarLoneSails
 					for (float t = 0f; t < 1f; t += Time.deltaTime / duration)
 						yield return null;
 				}
+				if (damages.Length == 0)
+					yield return new WaitForSeconds(duration);
 			}
 		}
 

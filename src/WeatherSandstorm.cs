@@ -77,6 +77,11 @@ namespace Alvitec.FarLoneSails
 			{
 				SetVehicleState(VehicleState.Back);
 			}
+			else
+			{
+				if(!isFront)
+					SetVehicleState(VehicleState.Outside);
+			}
 		}
 
 		void SetVehicleState(VehicleState newState)
@@ -129,6 +134,7 @@ namespace Alvitec.FarLoneSails
 				state = State.End;
 				events.onReachedEnd.Invoke();
 				StopAllCoroutines();
+				regulateSpeedRoutine = null;
 			}
 		}
 

@@ -2,6 +2,7 @@ using Alvitec.FarLoneSails.SaveGame;
 using Alvitec.Toolset;
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace Alvitec.FarLoneSails
@@ -175,6 +176,7 @@ namespace Alvitec.FarLoneSails
 
 
 			int hitCount = Physics.RaycastNonAlloc(lastWeatherRay, hits, findWeatherDistance, weatherLayer, QueryTriggerInteraction.Collide);
+			System.Array.Sort(hits, 0, hitCount, Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance))); // unordered: the nearest first
 
 			for (int i = 0; i < hitCount; i++)
 			{

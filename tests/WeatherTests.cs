@@ -1,4 +1,4 @@
-// Weather (issue 13): the zones of the host's scene, WeatherProperty transitions and loops, FindLastWeather, lightning and hail.
+// Weather (issue 13): the zones of the host's scene, WeatherProperty transitions and loops, FindLastWeather, lightning, hail and the sandstorm.
 using System.Collections.Generic;
 using System.Linq;
 using Alvitec.FarLoneSails;
@@ -65,12 +65,16 @@ namespace FarLoneSails.Tests
             StartInWorld();
             float Param(string music, string name) => ((Dictionary<string, float>)Get(Get(API.SoundManager, music), "parameters"))[name];
             var ash = (Alvitec.FmodEvent)Get(API.SoundManager, "musicAshestorm");
+            float atBolt = -1f;
+            GameObject.Find("Lightning").GetComponent<WeatherLightning>().onLightningHit.AddListener(() => atBolt = Param("musicThunderstorm", "StormIntensity"));
             Game.RunUntil(() => API.Vehicle != null && API.Vehicle.IsReady());
             API.Vehicle.modules.motor.GetEnergy().SetValue(100f); // the fuel of the track's items
             for (int i = 0; i < 3000 && !ash.IsPlaying(); i++) Game.Input("right");  // to the sandstorm's start (x 110)
             Assert.Equal(1f, Param("musicAshestorm", "AshestormBuildUp"));
             Assert.True(((Alvitec.FmodEvent)Get(API.SoundManager, "musicThunderstorm")).IsPlaying());
             Assert.Equal(1f, Param("musicThunderstorm", "StormLightningStrike"));  // the storm's bolt
+            Assert.Equal(0.5f, atBolt);                                             // struck before the hail
+            Assert.Equal(1f, Param("musicThunderstorm", "StormIntensity"));         // which raised it after
             Assert.Equal(1f, Param("musicThunderstorm", "StormFadeOut"));          // the hail's end
         }
 
@@ -176,6 +180,30 @@ namespace FarLoneSails.Tests
             hail.OnRigidbodyExitProxy(back);
             Run(600);
             Assert.Equal(half, Total());
+
+            // a hail without damages waits between its shakes too (it does not hold the frame)
+            Set(hail, "damages", new VehicleModuleDamage[0]);
+            Assert.True(System.Threading.Tasks.Task.Run(() => hail.OnRigidbodyEnterProxy(front)).Wait(5000));
+            Run(300);
+            hail.OnRigidbodyExitProxy(front);
+            Assert.Equal(half, Total());
+        }
+
+        [Fact]
+        public void TheSandstormsBackDamagesOnlyWhileTheVehicleIsInIt()
+        {
+            StartInWorld();
+            var sandstorm = Object.FindObjectOfType<WeatherSandstorm>();
+            VehicleModuleHealth cabin = API.Vehicle.modules.cabin.GetHealth();
+            cabin.SetChanceOfFire(0f);
+            sandstorm.Trigger();                      // its cloud starts far ahead of the vehicle
+            sandstorm.OnTriggerBackEnter(true);       // the cloud's back box over the vehicle
+            Run(60);
+            float inside = cabin.GetValue();
+            Assert.True(inside < 100f);
+            sandstorm.OnTriggerBackEnter(false);      // and past it, the front box not reached
+            Run(60);
+            Assert.Equal(inside, cabin.GetValue());
         }
     }
 }
