@@ -107,6 +107,7 @@ namespace Alvitec.FarLoneSails
             }
 
             isPulling = false;
+            pullingRoutine = null;
         }
 
         public void StopPullWinch()
@@ -286,7 +287,7 @@ namespace Alvitec.FarLoneSails
 
             nearCharacter.RemoveOnTakeListener(OnPlayerPressTake);
 
-            if (nearCharacter.GetRope() != null)
+            if (nearCharacter.GetRope() != null && state == WinchState.Idle)
             {
                 if (debug)
                 {

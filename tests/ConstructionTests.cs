@@ -54,8 +54,18 @@ namespace FarLoneSails.Tests
             To(wx - 0.5f);
             Game.Input("none 10", "take");
             Assert.Equal(WinchState.RopeAttached, winch.GetState());
+            API.Character.SetRope(V.modules.leashBack.GetRope());  // carrying another rope out of the winch's reach
+            Game.Input("left 40");
+            API.Character.RemoveRope();
+            Assert.Same(V.modules.leashFront.GetRope(), Get(winch, "rope"));   // the winch keeps its own
             To(wx + 1.4f);
             Game.Input("none 10", "jump 20");                      // the raft's cord
+            Assert.True(Game.RunUntil(winch.IsPulling, 60));
+            winch.enabled = false;                                 // switched off while pulling, on again: a pull pulls again
+            Game.Input("none 5");
+            winch.enabled = true;
+            winch.PullWinch();
+            Assert.True(winch.IsPulling());
             Assert.True(Game.RunUntil(() => Get(raft, "raftState").Equals(RaftState.OnEnd), 2000));
             Assert.Equal(WinchState.Idle, winch.GetState());
             Assert.False(V.modules.leashFront.GetRope().IsPlanted());
@@ -90,6 +100,27 @@ namespace FarLoneSails.Tests
             Assert.True(rope.IsPlanted());
             At(max + offset + 1f, 3);
             Assert.False(rope.IsPlanted());
+
+            // planted past an obstacle on its collision layer it wraps corners round it; at their maximum it is let go
+            var obstacle = new GameObject("Obstacle");
+            obstacle.transform.position = rope.GetStart().position + Vector3.right * 3f;
+            obstacle.AddComponent<BoxCollider>().size = Vector3.one * 0.5f;
+            Set(rope, "collisionMask", (LayerMask)(1 << obstacle.layer), "maxCorners", 10);
+            var output = new System.IO.StringWriter();
+            System.IO.TextWriter console = System.Console.Out;
+            System.Console.SetOut(output);
+            try
+            {
+                rope.PlantRope(marker);
+                At(6f, 3);
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+            Assert.False(rope.IsPlanted());
+            Assert.Contains("reached maximum corners", output.ToString());
+            Assert.DoesNotContain("Exception", output.ToString());
         }
 
         [Fact]

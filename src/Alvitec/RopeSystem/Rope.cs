@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Alvitec.Toolset;
 using UnityEngine;
 using UnityEngine.Events;
@@ -27,6 +28,7 @@ namespace Alvitec.RopeSystem {
         float distanceLast = 0f;
         RaycastHit[] hits = new RaycastHit[5];
         RaycastHit[] hitRecursive = new RaycastHit[5];
+        static readonly IComparer<RaycastHit> nearestFirst = Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance));
 
         /// FIELDS: Aditional settings
         [SerializeField] Collider[] ignoredColliders;
@@ -287,7 +289,9 @@ namespace Alvitec.RopeSystem {
                 Debug.DrawRay(lastPos, dir, Color.red, 1f);
             }
             Array.Clear(hits, 0, hits.Length);
-            if(Physics.RaycastNonAlloc(lastPos, dir, hits, distance, collisionMask, QueryTriggerInteraction.Ignore) > 0) {
+            int hitCount = Physics.RaycastNonAlloc(lastPos, dir, hits, distance, collisionMask, QueryTriggerInteraction.Ignore);
+            if(hitCount > 0) {
+                Array.Sort(hits, 0, hitCount, nearestFirst); // the hits come unordered
                 for(int j = 0; j < hits.Length; j++) {
                     if(hits[j].collider != null) {
                         if(!IsColliderIgnored(hits[j].collider)) {
@@ -320,7 +324,9 @@ namespace Alvitec.RopeSystem {
                 Debug.DrawRay(targetPoint, dirToTarget, Color.blue, 1f);
             }
             Array.Clear(hitRecursive, 0, hitRecursive.Length);
-            if(Physics.RaycastNonAlloc(newPoint, dirToTarget, hitRecursive, distance, collisionMask, QueryTriggerInteraction.Ignore) > 0) {
+            int hitCount = Physics.RaycastNonAlloc(newPoint, dirToTarget, hitRecursive, distance, collisionMask, QueryTriggerInteraction.Ignore);
+            if(hitCount > 0) {
+                Array.Sort(hitRecursive, 0, hitCount, nearestFirst);
                 for(int j = 0; j < hitRecursive.Length; j++) {
                     if(hitRecursive[j].collider != null) {
                         if(!IsColliderIgnored(hitRecursive[j].collider)) {
@@ -349,6 +355,9 @@ namespace Alvitec.RopeSystem {
         }
 
         void AddCorner(Vector3 worldPos) {
+            if(!IsPlanted()) {
+                return; // cleared by a nested search that reached the maximum corners
+            }
             if((cornerCounter + 1) <= maxCorners) {
                 if(pool.Length > (cornerCounter - 1)) {
                     if((localWorld == true) && (reference != null)) {
