@@ -172,6 +172,7 @@ namespace Alvitec.FarLoneSails
                     if (currentDistance > 4)
                     {
                         nearbyItems.Remove(nearbyItems[i]);
+                        i--;
                     }
                     else if (currentDistance < smallestDistance)
                     {

@@ -18,7 +18,7 @@ namespace Alvitec.FarLoneSails
         [SerializeField] private Transform signalNeedle;
         [SerializeField] private FmodEventParameter[] parameterNeedles;
 
-        private float lastSignal;
+        private float lastSignal = float.NaN; // none yet: the first check gives enter or nothing
 
         public void StartCheck()
         {

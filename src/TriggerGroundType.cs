@@ -21,6 +21,7 @@ namespace Alvitec.FarLoneSails
         private bool triggerOnce;
 
         private bool hasBeenTriggered;
+        private bool hasExited;
 
         // Events
 
@@ -42,9 +43,10 @@ namespace Alvitec.FarLoneSails
 
         public void OnRigidbodyExitProxy(Rigidbody rigidbody)
         {
-            if (!triggerOnce || (!hasBeenTriggered))
+            if (!triggerOnce || (!hasExited))
             { 
                 onExitVehicle.Invoke();
+                hasExited = true;
             }
         }
     }

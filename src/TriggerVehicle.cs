@@ -42,7 +42,7 @@ namespace Alvitec.FarLoneSails
 
             this.vehiclePartsCounter++;
 
-            if (this.vehiclePartsCounter == 1)
+            if (this.vehiclePartsCounter == 1 && (!triggerOnce || !hasBeenTriggered))
             {
                 this.onEnterVehicle.Invoke();
             }
@@ -55,15 +55,11 @@ namespace Alvitec.FarLoneSails
                 return;
             }
 
-            if (!triggerOnce || (!hasBeenTriggered))
+            this.vehiclePartsCounter--;
+
+            if (this.vehiclePartsCounter == 0 && (!triggerOnce || !hasBeenTriggered))
             {
-                this.vehiclePartsCounter--;
-
-                if (this.vehiclePartsCounter == 0)
-                {
-                    this.onExitVehicle.Invoke();
-                }
-
+                this.onExitVehicle.Invoke();
                 hasBeenTriggered = true;
             }
         }

@@ -127,6 +127,67 @@ namespace FarLoneSails.Tests
             Assert.InRange(MathTool.GetNonGimbalEulerAxisRotation(platform.localEulerAngles.z), -62f, -58f);
         }
 
+        [Fact]
+        public void TriggersHandOnEachRigidbodyInAndOutAndInOnceModeFireOneEnterAndOneExit()
+        {
+            EngineLoop.Reset();
+            EngineLoop.FrameTime = Time.fixedDeltaTime;
+            T Zone<T>() where T : MonoBehaviour
+            {
+                var zone = new GameObject("Zone");
+                zone.AddComponent<BoxCollider>().isTrigger = true;
+                zone.AddComponent<TriggerProxy>();
+                return zone.AddComponent<T>();
+            }
+            var vehicle = Zone<TriggerVehicle>();
+            var ground = Set(Zone<TriggerGroundType>(), "triggerOnce", true);
+            var trace = new List<string>();
+            Event(vehicle, "onEnterVehicle").AddListener(() => trace.Add("in"));
+            Event(vehicle, "onExitVehicle").AddListener(() => trace.Add("out"));
+            Event(ground, "onEnterVehicle").AddListener(() => trace.Add("ground in"));
+            Event(ground, "onExitVehicle").AddListener(() => trace.Add("ground out"));
+            Rigidbody Part(float x)
+            {
+                var part = new GameObject("Part");
+                part.AddComponent<BoxCollider>().size = Vector3.one * 0.4f;
+                var body = part.AddComponent<Rigidbody>();
+                body.isKinematic = true;
+                Move(body, x);
+                return body;
+            }
+            void Move(Rigidbody body, float x)
+            {
+                body.transform.position = new Vector3(x, 0f, 0f);
+                body.position = body.transform.position;
+                Game.RunUntil(() => false, 3);
+            }
+            Rigidbody front = Part(0.2f), back = Part(-0.2f);
+            Assert.Equal(new[] { "in", "ground in" }, trace);
+
+            // switched off inside, the vehicle's parts are gone from the zone; on again, they come in again
+            trace.Clear();
+            front.gameObject.SetActive(false);
+            back.gameObject.SetActive(false);
+            Game.RunUntil(() => false, 3);
+            front.gameObject.SetActive(true);
+            back.gameObject.SetActive(true);
+            Game.RunUntil(() => false, 3);
+            Assert.Equal(new[] { "out", "ground out", "in" }, trace);
+
+            // a zone in once mode gives its exit when the last part has left, then nothing more
+            var once = Set(Zone<TriggerVehicle>(), "triggerOnce", true);
+            once.transform.position = new Vector3(10f, 0f, 0f);
+            Event(once, "onEnterVehicle").AddListener(() => trace.Add("once in"));
+            Event(once, "onExitVehicle").AddListener(() => trace.Add("once out"));
+            trace.Clear();
+            foreach (float x in new[] { 10f, 15f, 10f, 15f })
+            {
+                Move(front, x + 0.2f);
+                Move(back, x - 0.2f);
+            }
+            Assert.Equal(new[] { "once in", "out", "once out" }, trace);   // the first zone left on the way
+        }
+
         sealed class DoubleSpeed : AnimationSpeedSource
         {
             protected override void OnActivate() { }

@@ -38,11 +38,22 @@ namespace Alvitec.Toolset
 
         private void FixedUpdate()
         {
-            // Unity sends no exit for a collider disabled inside: forget it, so its next enter is handed on
+            // Unity sends no exit for a collider disabled inside: forget it, so its next enter is handed on;
+            // a rigidbody left without colliders inside is handed on as gone
             handedOn.RemoveWhere(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
-            foreach (var inside in rigidbodies.Values)
+            foreach (var body in new List<Rigidbody>(rigidbodies.Keys))
             {
+                var inside = rigidbodies[body];
                 inside.RemoveAll(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
+                if (inside.Count == 0)
+                {
+                    rigidbodies.Remove(body);
+                    var bodyTarget = GetTarget<ITriggerProxyRigidbodyTarget>();
+                    if (bodyTarget != null)
+                    {
+                        bodyTarget.OnRigidbodyExitProxy(body);
+                    }
+                }
             }
         }
 
