@@ -183,7 +183,9 @@ namespace FarLoneSails.Tests
 
             // a hail without damages waits between its shakes too (it does not hold the frame)
             Set(hail, "damages", new VehicleModuleDamage[0]);
-            Assert.True(System.Threading.Tasks.Task.Run(() => hail.OnRigidbodyEnterProxy(front)).Wait(5000));
+            var enter = new System.Threading.Thread(() => hail.OnRigidbodyEnterProxy(front)) { IsBackground = true };
+            enter.Start();
+            Assert.True(enter.Join(5000));
             Run(300);
             hail.OnRigidbodyExitProxy(front);
             Assert.Equal(half, Total());
