@@ -24,7 +24,6 @@ namespace FMOD.Studio
         {
             public string path;
             public LOADING_STATE sampleState = LOADING_STATE.UNLOADED;
-            public readonly List<string> parameterNames = new List<string>();
         }
 
         internal sealed class Instance
@@ -217,22 +216,11 @@ namespace FMOD.Studio
             return StandInTable.Result(i);
         }
 
-        /// <summary>A name seen first on an event becomes its next parameter index.</summary>
         public RESULT setParameterValue(string name, float value)
         {
             var i = I;
             if (i == null) return RESULT.ERR_INVALID_HANDLE;
-            if (!i.description.parameterNames.Contains(name)) i.description.parameterNames.Add(name);
             i.parameters[name] = value;
-            return RESULT.OK;
-        }
-
-        public RESULT setParameterValueByIndex(int index, float value)
-        {
-            var i = I;
-            if (i == null) return RESULT.ERR_INVALID_HANDLE;
-            if (index < 0 || index >= i.description.parameterNames.Count) return RESULT.ERR_INVALID_PARAM;
-            i.parameters[i.description.parameterNames[index]] = value;
             return RESULT.OK;
         }
 
