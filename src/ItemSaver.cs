@@ -13,7 +13,7 @@ public sealed class ItemSaver : Savable
     private Item item;
     private ItemData data;
     private FlatBuffers.ByteBuffer _bb;
-    private Savable _s;
+    private Savable parentSavable;
 
     private void Awake()
     {
@@ -69,15 +69,15 @@ public sealed class ItemSaver : Savable
         //Set data
         ItemData.AddPos(fbb, DataSaver.FBVec3(fbb, transform.position));
 
-        _s = null;
+        parentSavable = null;
         if (item.GetOriginalParent() != null)
         {
-            _s = item.GetOriginalParent().GetComponent<Savable>();
+            parentSavable = item.GetOriginalParent().GetComponent<Savable>();
         }
         
-        if (_s != null)
+        if (parentSavable != null)
         {
-            ItemData.AddParent(fbb, _s.GetInstanceID());
+            ItemData.AddParent(fbb, parentSavable.GetInstanceID());
         }
         else
         {
