@@ -8,8 +8,6 @@ namespace Alvitec.FarLoneSails
         [SerializeField]
         private Item targetItem;
 
-        private Vector3 temp;
-
         private void FixedUpdate()
         {
             if (transform.position != targetItem.GetPosition())
