@@ -57,10 +57,6 @@ namespace Alvitec.FarLoneSails
         private Quaternion newRot;
         private bool isInTargetPos = false;
 
-        public CameraZoom()
-        {
-        }
-
         /// <summary>
         /// Start zooming immediately on startup.
         /// </summary>
