@@ -77,7 +77,7 @@ namespace Alvitec.FarLoneSails
 
         private Collider[] allColliders;
         private int inColliderCount;
-        private Rigidbody liftRigidbody;
+        private Rigidbody rampRigidbody;
         private WaitForSeconds yieldCheckFrequency;
         private RaycastHit[] rayHits = new RaycastHit[1];
         private Coroutine checkStuckRoutine;
@@ -87,7 +87,7 @@ namespace Alvitec.FarLoneSails
         private void Start()
         {
             motor = API.Vehicle.modules.motor;
-            liftRigidbody = rampCase.GetComponent<Rigidbody>();
+            rampRigidbody = rampCase.GetComponent<Rigidbody>();
             allColliders = GetComponentsInChildren<Collider>();
             yieldCheckFrequency = new WaitForSeconds(checkFrequency);
 
@@ -192,16 +192,16 @@ namespace Alvitec.FarLoneSails
 
         void EnableRampPhysics()
         {
-            liftRigidbody.velocity = Vector3.zero;
+            rampRigidbody.velocity = Vector3.zero;
 
-            liftRigidbody.isKinematic = false;
-            liftRigidbody.useGravity = true;
+            rampRigidbody.isKinematic = false;
+            rampRigidbody.useGravity = true;
         }
 
         void DisableRampPhysics()
         {
-            liftRigidbody.isKinematic = true;
-            liftRigidbody.useGravity = false;
+            rampRigidbody.isKinematic = true;
+            rampRigidbody.useGravity = false;
         }
 
         public void PlayerEnter()
