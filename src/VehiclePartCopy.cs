@@ -79,7 +79,7 @@ namespace Alvitec.FarLoneSails
             copyRoot.transform.position = root.transform.position;
             copyRoot.transform.rotation = root.transform.rotation;
 
-            copyCase = Object.Instantiate(originalCase, originalCase.transform.position, originalCase.transform.rotation) as GameObject;
+            copyCase = Object.Instantiate(originalCase, originalCase.transform.position, originalCase.transform.rotation);
             copyCase.transform.SetLayer(copyLayer.LayerIndex);
             copyCase.name = "Case";
             copyCase.transform.SetParent(copyRoot.transform);
