@@ -67,7 +67,7 @@ namespace Alvitec.FarLoneSails
 						continue;
 					}
 					currentActiveParticles = groundTypePairings[i].GetParticleSystems();
-					if (!(currentActiveParticles != null))
+					if (currentActiveParticles == null)
 					{
 						continue;
 					}

@@ -143,11 +143,11 @@ namespace Alvitec.FarLoneSails
 				tmpPos = rigidbody.position;
 				float rotationY = rigidbody.rotation.eulerAngles.y;
 				rotationY = MathTool.GetNonGimbalEulerAxisRotation(rotationY);
-				if (!(rotationY > 0f - manualLockThreshold.y) || !(rotationY < manualLockThreshold.y))
+				if (!(rotationY > -manualLockThreshold.y) || !(rotationY < manualLockThreshold.y))
 				{
 					rotationOutOfRange = true;
 				}
-				if (!(tmpPos.z > 0f - manualLockThreshold.z) || !(tmpPos.z < manualLockThreshold.z))
+				if (!(tmpPos.z > -manualLockThreshold.z) || !(tmpPos.z < manualLockThreshold.z))
 				{
 					positionOutOfRange = true;
 				}
@@ -201,7 +201,7 @@ namespace Alvitec.FarLoneSails
 			{
 				if (!Application.isEditor || API.Debugger == null || API.Debugger.GetVisualMode() != VisualizationDebugger.VisualMode.OnlyMeshes)
 				{
-					if (!(hideCoverMeshes[i] == null))
+					if (hideCoverMeshes[i] != null)
 					{
 						hideCoverMeshes[i].enabled = !state;
 					}
