@@ -142,9 +142,7 @@ namespace Alvitec.FarLoneSails {
 
             trigger.localPosition = Vector3.Lerp(tmpTriggerPos, triggerEndPos, easeInCurve.Evaluate(1));
             
-            {
-                state = ButtonForceState.In;
-            }
+            state = ButtonForceState.In;
         }
 
         /// <summary>
