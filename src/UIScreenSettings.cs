@@ -191,9 +191,7 @@ namespace Alvitec.FarLoneSails
 			resolutions.Clear();
 
 			// Get all possible resolutions
-			Resolution[] resolutionArray = Screen
-
-				.resolutions;
+			Resolution[] resolutionArray = Screen.resolutions;
 			bool contains = false;
 			for (int i = 0; i < resolutionArray.Length; ++i)
 			{
