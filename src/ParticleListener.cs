@@ -47,7 +47,7 @@ namespace Alvitec.FarLoneSails
                         if (obj != null)
                         {
                             //Spawn object at particle
-                            GameObject newObj = Instantiate(obj, collisionEvents[i].intersection + offset, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 360), 0f));
+                            GameObject newObj = Instantiate(obj, collisionEvents[i].intersection + offset, Quaternion.Euler(0f, UnityEngine.Random.Range(0, 360), 0f));
                             newObj.transform.SetParent(transform);
                         }
 
