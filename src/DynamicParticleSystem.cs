@@ -125,12 +125,12 @@ namespace Alvitec.FarLoneSails
 
         public void UpdateParticleColor(float v, Color targetHue)
         {
-            ParticleSystem.MinMaxGradient main = particleSystem.main.startColor;
-            if  (main.mode == ParticleSystemGradientMode.Color)
+            ParticleSystem.MinMaxGradient startColor = particleSystem.main.startColor;
+            if  (startColor.mode == ParticleSystemGradientMode.Color)
             {
-                main.color = particleSystemData.initialStartColor.color + (targetHue - particleSystemData.initialStartColor.color) * v;
+                startColor.color = particleSystemData.initialStartColor.color + (targetHue - particleSystemData.initialStartColor.color) * v;
                 ParticleSystem.MainModule mainModule = particleSystem.main;
-                mainModule.startColor = main;
+                mainModule.startColor = startColor;
             } else
             {
                 Debug.LogWarning("ParticleSystem: Unable to blend between color gradients");
