@@ -215,17 +215,17 @@ namespace UnityEngine
                             if (vn < 0f)
                             {
                                 float invA = 1f / rb.mass, invB = otherDyn ? 1f / other.mass : 0f;
-                                float j2 = -vn / (invA + invB);
-                                rb.m_Velocity += n * (j2 * invA);
-                                if (otherDyn) other.m_Velocity -= n * (j2 * invB);
+                                float impulse = -vn / (invA + invB);
+                                rb.m_Velocity += n * (impulse * invA);
+                                if (otherDyn) other.m_Velocity -= n * (impulse * invB);
                                 Vector3 vt = rel - n * vn;
                                 float vtm = vt.magnitude;
                                 if (vtm > 1e-6f)
                                 {
                                     const float mu = 0.6f; // PhysicMaterial's default dynamic friction
-                                    float dv = Math.Min(vtm, mu * j2 * invA);
+                                    float dv = Math.Min(vtm, mu * impulse * invA);
                                     rb.m_Velocity -= vt / vtm * dv;
-                                    if (otherDyn) other.m_Velocity += vt / vtm * (mu * j2 * invB > vtm ? vtm : mu * j2 * invB);
+                                    if (otherDyn) other.m_Velocity += vt / vtm * (mu * impulse * invB > vtm ? vtm : mu * impulse * invB);
                                 }
                                 rb.ApplyConstraints();
                                 if (otherDyn) other.ApplyConstraints();
