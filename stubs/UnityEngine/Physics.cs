@@ -235,8 +235,8 @@ namespace UnityEngine
                                 contacts[key] = new Pair { a = a, b = b };
                             for (int k = 0; k < solids.Count; k++)
                             {
-                                Rigidbody ok = owner[solids[k]];
-                                if (ok != null && (ok == rb || ok == other || ok.transform.IsChildOf(rb.transform) || (other != null && ok.transform.IsChildOf(other.transform))))
+                                Rigidbody body = owner[solids[k]];
+                                if (body != null && (body == rb || body == other || body.transform.IsChildOf(rb.transform) || (other != null && body.transform.IsChildOf(other.transform))))
                                     bounds[k] = solids[k].bounds;
                             }
                         }
