@@ -1,4 +1,4 @@
-// Issue 10's constructions: the leashes' reach triggers, the item collector's pipe and slots, the lift, the ramp,
+// The constructions: the leashes' reach triggers, the item collector's pipe and slots, the lift, the ramp,
 // and a winch on a raft a short drive ahead (overhead cords are pressed by jumping under them).
 using System.Linq;
 using Alvitec.FarLoneSails;

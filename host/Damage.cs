@@ -1,4 +1,4 @@
-// Damage, fire, the hydrant, repair and game over (issue 12): each module's repair part with its water and repair hitboxes,
+// Damage, fire, the hydrant, repair and game over: each module's repair part with its water and repair hitboxes,
 // fire attractors, the hydrant's hose and water, the repair station's rope and repair area, a fake station on the ground
 // behind the vehicle, and the vehicle's health ending the game, as the game scene wired them.
 using System;

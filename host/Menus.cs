@@ -1,4 +1,4 @@
-// The menus (issue 15): pause (load, settings, controls, dev settings, new game, quit), automatic settings, UX help, end and credits.
+// The menus: pause (load, settings, controls, dev settings, new game, quit), automatic settings, UX help, end and credits.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// The sail module (issue 11): sail parts on a mast, the sail lever (walk LEFT into it on the back floor, x -4.4), damage states, scene-event parts.
+// The sail module: sail parts on a mast, the sail lever (walk LEFT into it on the back floor, x -4.4), damage states, scene-event parts.
 using Alvitec.FarLoneSails;
 using UnityEngine;
 using static FarLoneSails.Host.SceneKit;

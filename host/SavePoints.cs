@@ -1,4 +1,4 @@
-// Saving (issue 14): a save point a short drive from the start, savable fuel items and the save manager's prefab list.
+// Saving: a save point a short drive from the start, savable fuel items and the save manager's prefab list.
 using System.Linq;
 using Alvitec.FarLoneSails;
 using Alvitec.FarLoneSails.SaveGame;

@@ -1,5 +1,5 @@
-// Weather (issue 13): the WeatherSystem with its light and background engines, and two weather zones along the track;
-// the weather's music cues (issue 27).
+// Weather: the WeatherSystem with its light and background engines, and two weather zones along the track;
+// the weather's music cues.
 using Alvitec.FarLoneSails;
 using Alvitec.Toolset;
 using UnityEngine;

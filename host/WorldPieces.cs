@@ -1,7 +1,7 @@
-// Issue 18's world pieces behind the vehicle (the character walks left to them): item hook, radio with its music source and
+// The world pieces behind the vehicle (the character walks left to them): item hook, radio with its music source and
 // check, water wheel under a water jet, radio station antenna with camera zoom, wheel station, gate; on the vehicle a ladder
 // (ParentProxy) and a fan spinning with the vehicle's speed; the quality listener with the antialiasing switch.
-// Issue 27: the help overlays, an explosive barrel on the vehicle and the track's end.
+// The help overlays, an explosive barrel on the vehicle and the track's end.
 #pragma warning disable 0618
 using Alvitec;
 using Alvitec.AnimationSystem;
