@@ -1,4 +1,4 @@
-// The character walks, jumps, takes, carries, drops items, rides in the vehicle (issue 8).
+// The character walks, jumps, takes, carries, drops items, rides in the vehicle.
 using System;
 using Alvitec.FarLoneSails;
 using Alvitec.RopeSystem;
@@ -70,7 +70,7 @@ namespace FarLoneSails.Tests
         }
 
         [Fact]
-        public void StandingStillOnTheDrivingVehiclesFrontFloorRidesAlong() // issue 31
+        public void StandingStillOnTheDrivingVehiclesFrontFloorRidesAlong()
         {
             Game.Start();
             Game.Input("none 750", "key:Space 2", "none 900", "right 56", "none 10", "take", "none 10", "right 390");

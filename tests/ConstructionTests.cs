@@ -1,4 +1,4 @@
-// Item collector, leash and winch, raft, lift and ramp (issue 10): leash and raft through the host's scene, then the rules.
+// Item collector, leash and winch, raft, lift and ramp: leash and raft through the host's scene, then the rules.
 using Alvitec.FarLoneSails;
 using Alvitec.RopeSystem;
 using UnityEngine;
@@ -252,7 +252,7 @@ namespace FarLoneSails.Tests
         [Fact]
         public void WithTheNewWheelsOnTheVehicleStandsStillAndTheRampStaysAnchored()
         {
-            Game.Start();                                          // issue 36's tour: oven, radio, wheel station, back, off the back end
+            Game.Start();                                          // a tour: oven, radio, wheel station, back, off the back end
             Game.Input((
                 "none 750;key:Space 2;none 900;right 30;right 12;right 20;jump;none 30;left 15;none 150;right 2;none 5;take;" +
                 "none 10;right 8;none 5;take;none 60;jump;none 200;left 60;none 10;left+jump 40;left 20;left 20;left 20;" +

@@ -1,4 +1,4 @@
-// Damage, fire, hose, repair, game over (issue 12): the host's scene, then the rules.
+// Damage, fire, hose, repair, game over: the host's scene, then the rules.
 using System;
 using System.Collections.Generic;
 using Alvitec.FarLoneSails;

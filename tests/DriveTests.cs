@@ -1,4 +1,4 @@
-// Driving: fuel the oven, the engine lever, steam, brake, hits, surfaces (issue 9).
+// Driving: fuel the oven, the engine lever, steam, brake, hits, surfaces.
 using System;
 using Alvitec.FarLoneSails;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Weather (issue 13): the zones of the host's scene, WeatherProperty transitions and loops, FindLastWeather, lightning, hail and the sandstorm.
+// Weather: the zones of the host's scene, WeatherProperty transitions and loops, FindLastWeather, lightning, hail and the sandstorm.
 using System.Collections.Generic;
 using System.Linq;
 using Alvitec.FarLoneSails;
