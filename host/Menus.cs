@@ -148,18 +148,18 @@ namespace FarLoneSails.Host
             var brightness = Row<Slider>("Brightness", t, value: () => brightnessValue.text);
             volume.onValueChanged.AddListener(st.SetVolume);
             brightness.onValueChanged.AddListener(st.SetBrightness);
-            Selectable F(string n, Action<bool> select, params string[] values)
+            Selectable Field(string n, Action<bool> select, params string[] values)
             {
                 var r = Row<Selectable>(n, t, null, Chosen(st, n.ToLower() + "Slots"), select);
                 SetField(st, n.ToLower() + "Slots", Slots(r.transform, values));
                 return r;
             }
-            var quality = F("Quality", st.SelectQualityField, "Low", "Medium", "High");
-            Selectable fullscreen = F("Fullscreen", st.SelectFullscreenField, "On", "Off"), vibration = F("Vibration", st.SelectVibrationField, "On", "Off");
-            var language = F("Language", st.SelectLanguageField, "English", "German", "French", "Italian", "Spanish", "Portuguese",
+            var quality = Field("Quality", st.SelectQualityField, "Low", "Medium", "High");
+            Selectable fullscreen = Field("Fullscreen", st.SelectFullscreenField, "On", "Off"), vibration = Field("Vibration", st.SelectVibrationField, "On", "Off");
+            var language = Field("Language", st.SelectLanguageField, "English", "German", "French", "Italian", "Spanish", "Portuguese",
                 "Russian", "Polish", "Japanese", "Korean", "ChineseSimplified", "ChineseTraditional");
-            Chain(volume, brightness, F("Resolution", st.SelectResolutionField, "r0", "r1", "r2", "r3"), quality, fullscreen,
-                F("Vsync", st.SelectVsyncField, "Off", "60 FPS", "30 FPS"), vibration, language, Row<Button>("Default", t, st.ResetToDefault), Row<Button>("Back", t, back));
+            Chain(volume, brightness, Field("Resolution", st.SelectResolutionField, "r0", "r1", "r2", "r3"), quality, fullscreen,
+                Field("Vsync", st.SelectVsyncField, "Off", "60 FPS", "30 FPS"), vibration, language, Row<Button>("Default", t, st.ResetToDefault), Row<Button>("Back", t, back));
             Set(st, "volumeValue", volumeValue, "volumeSlider", volume, "brightnessValue", brightnessValue, "brightnessSlider", brightness,
                 "fullscreenPanel", fullscreen, "vibrationPanel", vibration, "languagePanel", language, "screenControls", screenControls);
 
