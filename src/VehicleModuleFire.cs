@@ -109,9 +109,9 @@ namespace Alvitec.FarLoneSails
         float onCoolDown;
 
         /// <value>
-        ///     Property <c>modules</c> represents the vehicle module currently checked by an attractor
+        ///     Property <c>attractedModule</c> represents the vehicle module currently checked by an attractor
         /// </value>
-        VehicleModule modules;
+        VehicleModule attractedModule;
 
         /// <summary>
         ///     The constructor of <c>VehicleModuleFire</c>
@@ -297,8 +297,8 @@ namespace Alvitec.FarLoneSails
                 {
                     if (value >= attractors[i].attractorLimit)
                     {
-                        modules = API.Vehicle.GetControls(attractors[i].module);
-                        if (modules.IsActive()) modules.GetFire().SetFire();
+                        attractedModule = API.Vehicle.GetControls(attractors[i].module);
+                        if (attractedModule.IsActive()) attractedModule.GetFire().SetFire();
                     }
                 }
 
