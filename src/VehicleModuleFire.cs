@@ -104,9 +104,9 @@ namespace Alvitec.FarLoneSails
         event OnFireChange onFireChange;
 
         /// <value>
-        ///     Property <c>onCoolDown</c> represents the calculated time left after fire extinguishing
+        ///     Property <c>coolDownLeft</c> represents the calculated time left after fire extinguishing
         /// </value>
-        float onCoolDown;
+        float coolDownLeft;
 
         /// <value>
         ///     Property <c>attractedModule</c> represents the vehicle module currently checked by an attractor
@@ -133,7 +133,7 @@ namespace Alvitec.FarLoneSails
         private void OnStateChange(VehicleModuleEventType type, State state)
         {
             //start the cooldown when the fire has been extinguished
-            if (type == VehicleModuleEventType.Enter && state == State.Off) onCoolDown = coolDownTime;
+            if (type == VehicleModuleEventType.Enter && state == State.Off) coolDownLeft = coolDownTime;
         }
 
         private void CheckStates()
@@ -234,7 +234,7 @@ namespace Alvitec.FarLoneSails
         public void SetFire()
         {
             //check if module is fired and is not on cooldown
-            if (state == State.Off && onCoolDown == 0f) SetValue(1);
+            if (state == State.Off && coolDownLeft == 0f) SetValue(1);
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace Alvitec.FarLoneSails
         public void SetFireBig()
         {
             //check if module is not on cooldown
-            if (onCoolDown == 0f) SetValue(fireBigLimit);
+            if (coolDownLeft == 0f) SetValue(fireBigLimit);
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace Alvitec.FarLoneSails
         public void Update(VehicleModuleHealth health, float deltaTime)
         {
             //check if cooldown is still active
-            if (onCoolDown > 0) onCoolDown = Mathf.Clamp(onCoolDown - deltaTime, 0, coolDownTime);
+            if (coolDownLeft > 0) coolDownLeft = Mathf.Clamp(coolDownLeft - deltaTime, 0, coolDownTime);
 
             //check if health of module caused fire
             if (health.CausedFire()) SetFire();
