@@ -104,9 +104,9 @@ namespace Alvitec.FarLoneSails
         VehicleModule module;
 
         /// <value>
-        ///     Property <c>reduceEnergyAmountCounter</c> represents counter for module healthReduce for accumulating amount
+        ///     Property <c>reduceHealthAmountCounter</c> represents counter for module healthReduce for accumulating amount
         /// </value>
-        float reduceEnergyAmountCounter;
+        float reduceHealthAmountCounter;
 
         /// <value>
         ///     Property <c>repairRoutine</c> represents repair coroutine
@@ -267,13 +267,13 @@ namespace Alvitec.FarLoneSails
                 //accumulating module emitting for amounts<1
                 if (amount < 1f)
                 {
-                    if (reduceEnergyAmountCounter < 1f)
+                    if (reduceHealthAmountCounter < 1f)
                     {
-                        reduceEnergyAmountCounter += amount;
+                        reduceHealthAmountCounter += amount;
                         return;
                     }
                     amount = 1f;
-                    reduceEnergyAmountCounter = 0f;
+                    reduceHealthAmountCounter = 0f;
                 }
             
                 onHealthReduceParticle.Emit(Mathf.RoundToInt(amount * onHealthReduceMultiplier));
