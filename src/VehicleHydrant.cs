@@ -118,8 +118,8 @@ namespace Alvitec.FarLoneSails
             {
                 nearCharacter = collider.attachedRigidbody.GetComponent<Character>();
 
-                nearCharacter.RemoveOnTakeListener(new OnCharacterTake(OnPressTake));
-                nearCharacter.AddOnTakeListener(new OnCharacterTake(OnPressTake));
+                nearCharacter.RemoveOnTakeListener(OnPressTake);
+                nearCharacter.AddOnTakeListener(OnPressTake);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Alvitec.FarLoneSails
             {
                 if (!rope.IsPlanted())
                 {
-                    nearCharacter.RemoveOnTakeListener(new OnCharacterTake(OnPressTake));
+                    nearCharacter.RemoveOnTakeListener(OnPressTake);
                 }
 
                 nearCharacter = null;
@@ -179,7 +179,7 @@ namespace Alvitec.FarLoneSails
 
                     if (character != nearCharacter)
                     {
-                        character.RemoveOnTakeListener(new OnCharacterTake(OnPressTake));
+                        character.RemoveOnTakeListener(OnPressTake);
                     }
                     activePlayer = null;
                 }
