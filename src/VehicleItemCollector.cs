@@ -896,7 +896,7 @@ namespace Alvitec.FarLoneSails
 				                    dir * (rope.GetMaxDistance() + 2),
 				                    out wallDistanceHit,
 				                    rope.GetMaxDistance() + 2,
-				                    (int)API.Character.GetWallCheckObjectsLayerMask(),
+				                    API.Character.GetWallCheckObjectsLayerMask(),
 				                    QueryTriggerInteraction.Ignore))
 				{
 					if (debugWallHit)
