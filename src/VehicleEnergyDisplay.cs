@@ -10,13 +10,10 @@ namespace Alvitec.FarLoneSails
             intervalYield = new WaitForSeconds(updateInterval);
             noEnergyTimeYield = new WaitForSeconds(noEnergyLightTime);
 
-            API.Vehicle.onVehicleReady += new OnVehicleReady(
-                () => 
-                {
-                    StartCoroutine(UpdateDisplay());
-                }
-                
-                );
+            API.Vehicle.onVehicleReady += () =>
+            {
+                StartCoroutine(UpdateDisplay());
+            };
 
             API.Vehicle.modules.motor.AddOnIndicateNoEnergyListener(NoEnergyLight);
         }
