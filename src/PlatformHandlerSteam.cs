@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using Steamworks;
 using UnityEngine;
 
@@ -9,7 +8,6 @@ namespace Alvitec.FarLoneSails
     {
         [SerializeField]
         private SteamManager steamManager;
-        private static Dictionary<string, int> kp;
 
         public  override void Init()
         {
