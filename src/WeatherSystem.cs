@@ -2,7 +2,6 @@ using Alvitec.FarLoneSails.SaveGame;
 using Alvitec.Toolset;
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace Alvitec.FarLoneSails
@@ -176,7 +175,7 @@ namespace Alvitec.FarLoneSails
 
 
 			int hitCount = Physics.RaycastNonAlloc(lastWeatherRay, hits, findWeatherDistance, weatherLayer, QueryTriggerInteraction.Collide);
-			System.Array.Sort(hits, 0, hitCount, Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance))); // unordered: the nearest first
+			ArrayTool.SortByDistance(hits, hitCount);
 
 			for (int i = 0; i < hitCount; i++)
 			{

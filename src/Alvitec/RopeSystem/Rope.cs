@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Alvitec.Toolset;
 using UnityEngine;
 using UnityEngine.Events;
@@ -28,7 +27,6 @@ namespace Alvitec.RopeSystem {
         float distanceLast = 0f;
         RaycastHit[] hits = new RaycastHit[5];
         RaycastHit[] hitRecursive = new RaycastHit[5];
-        static readonly IComparer<RaycastHit> nearestFirst = Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance));
 
         /// FIELDS: Aditional settings
         [SerializeField] Collider[] ignoredColliders;
@@ -291,7 +289,7 @@ namespace Alvitec.RopeSystem {
             Array.Clear(hits, 0, hits.Length);
             int hitCount = Physics.RaycastNonAlloc(lastPos, dir, hits, distance, collisionMask, QueryTriggerInteraction.Ignore);
             if(hitCount > 0) {
-                Array.Sort(hits, 0, hitCount, nearestFirst); // the hits come unordered
+                ArrayTool.SortByDistance(hits, hitCount);
                 for(int j = 0; j < hits.Length; j++) {
                     if(hits[j].collider != null) {
                         if(!IsColliderIgnored(hits[j].collider)) {
@@ -326,7 +324,7 @@ namespace Alvitec.RopeSystem {
             Array.Clear(hitRecursive, 0, hitRecursive.Length);
             int hitCount = Physics.RaycastNonAlloc(newPoint, dirToTarget, hitRecursive, distance, collisionMask, QueryTriggerInteraction.Ignore);
             if(hitCount > 0) {
-                Array.Sort(hitRecursive, 0, hitCount, nearestFirst);
+                ArrayTool.SortByDistance(hitRecursive, hitCount);
                 for(int j = 0; j < hitRecursive.Length; j++) {
                     if(hitRecursive[j].collider != null) {
                         if(!IsColliderIgnored(hitRecursive[j].collider)) {

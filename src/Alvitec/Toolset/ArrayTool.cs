@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Alvitec.Toolset
 {
@@ -28,6 +29,16 @@ namespace Alvitec.Toolset
             }
 
             return false;
+        }
+
+        private static readonly IComparer<RaycastHit> nearestFirst = Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance));
+
+        /// <summary>
+        /// Sorts the first count hits of a non-alloc raycast (they come unordered), the nearest first.
+        /// </summary>
+        public static void SortByDistance(RaycastHit[] hits, int count)
+        {
+            System.Array.Sort(hits, 0, count, nearestFirst);
         }
     }
 }
